@@ -1,0 +1,34 @@
+using System;
+using Siemens.Automation.CommonServices.CommonObjectIdService;
+using Siemens.Automation.CommonServices.CommonObjectIdService.Provider;
+using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.Lang.CrossReference.XRefBrowsable;
+using Siemens.Welrator.PlcLanguages.CrossReference;
+using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.DLCs;
+
+namespace Siemens.Welrator.Lang.CrossReference.Services.CommonObjectIdResolver
+{
+	internal class LabelXRefCommonObjectIdResolver : AbstractDlc, ICommonObjectIdResolver, IStrongCommonObjectIdResolver
+	{
+		object ICommonObjectIdResolver.Resolve(CommonObjectIdFormat format, ICommonObjectIdReader reader, object parent)
+		{
+			return ((IStrongCommonObjectIdResolver)this).Resolve(reader, parent);
+		}
+
+		object IStrongCommonObjectIdResolver.Resolve(ICommonObjectIdReader reader, object parent)
+		{
+			ICoreObject coreObject = parent as ICoreObject;
+			if (coreObject == null)
+			{
+				throw new IECPL_XRefException("Resolve common object id: parent object must be a core object instance");
+			}
+			coreObject.GetTarget();
+			if (reader == null)
+			{
+				throw new ArgumentNullException("reader");
+			}
+			int refId = reader.ReadInt32();
+			return new LabelXRefBrowsable(coreObject, refId);
+		}
+	}
+}

@@ -1,0 +1,7 @@
+namespace Siemens.Welrator.Lang.CrossReference.Services.Transaction
+{
+  internal interface IIECPL_XRefDataSourceTransaction
+  {
+    void GetTransaction();
+  }
+}
