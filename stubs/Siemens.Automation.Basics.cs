@@ -1,0 +1,185 @@
+// Stand-in for the host engineering framework, not part of this project: Siemens.Automation.Basics.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Resources;
+using Siemens.Automation.ObjectFrame;
+
+namespace Siemens.Automation.Basics
+{
+    /// <summary>A text in the languages of the project; the stand-in has one language.</summary>
+    public class MultilingualText
+    {
+        private readonly Func<string> m_Text;
+        public MultilingualText(Func<string> text) { m_Text = text; }
+        public string this[string language] => m_Text();
+        public string this[CultureInfo culture] => m_Text();
+        public override string ToString() => m_Text() ?? string.Empty;
+        public static implicit operator MultilingualText(string text) => new MultilingualText(() => text ?? string.Empty);
+    }
+
+    /// <summary>Creates texts from strings or from the resources of a type.</summary>
+    public static class MultilingualTextFactory
+    {
+        public static MultilingualText CreateStringBased(string text) => text;
+
+        /// <summary>Looks the key up in the ResourceManager of <paramref name="resourceType"/> when read; a missing key gives empty text.</summary>
+        public static MultilingualText CreateResourceBased(string key, Type resourceType) => new MultilingualText(() => Lookup(key, resourceType));
+
+        public static MultilingualText Concat(MultilingualText first, MultilingualText second) =>
+            new MultilingualText(() => first?.ToString() + second?.ToString());
+
+        internal static string Lookup(string key, Type resourceType)
+        {
+            var property = resourceType?.GetProperty("ResourceManager", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+            var manager = property?.GetValue(null) as ResourceManager;
+            try
+            {
+                return manager?.GetString(key) ?? string.Empty;
+            }
+            catch (MissingManifestResourceException)
+            {
+                return string.Empty;
+            }
+        }
+    }
+
+    /// <summary>A display string; like <see cref="MultilingualText"/>, with one language.</summary>
+    public class MultiLanguageString
+    {
+        private readonly Func<string> m_Text;
+        public MultiLanguageString(string key, Type resourceType) { m_Text = () => MultilingualTextFactory.Lookup(key, resourceType); }
+        private MultiLanguageString(Func<string> text) { m_Text = text; }
+        public override string ToString() => m_Text() ?? string.Empty;
+        public static explicit operator MultiLanguageString(string text) => new MultiLanguageString(() => text ?? string.Empty);
+        public static explicit operator MultiLanguageString(MultilingualText text) => text == null ? null : new MultiLanguageString(text.ToString);
+    }
+
+    /// <summary>An icon; nothing draws it here.</summary>
+    public class ImageResource
+    {
+        public ImageResource(string name) { Name = name; }
+        public string Name { get; }
+        public override string ToString() => Name;
+    }
+
+    /// <summary>What the DLC manager knows of one loadable DLC.</summary>
+    public interface IDlcMetaInfo
+    {
+        string ServiceId { get; }
+    }
+
+    public class DlcLoadFilter
+    {
+        public string[] InterfaceIds { get; set; }
+    }
+
+    /// <summary>Loads DLCs of a working context by id.</summary>
+    public interface IDlcManager
+    {
+        object Load(string id);
+        T LoadByDlcId<T>(string id) where T : class;
+        T LoadByDlcId<T>(string id, bool mustExist) where T : class;
+        IEnumerable<IDlcMetaInfo> FindDlcMetaInfos(DlcLoadFilter filter);
+    }
+
+    public interface IWorkingContext
+    {
+        IDlcManager DlcManager { get; }
+    }
+
+    public interface IWorkingContextProvider
+    {
+        IWorkingContext WorkingContext { get; }
+    }
+
+    /// <summary>Implemented by DLCs that the manager attaches to a working context.</summary>
+    public interface IAttachableDlc
+    {
+        void Attach(IWorkingContext workingContext);
+        void PostAttach();
+    }
+
+    /// <summary>
+    /// The stand-in's working context: its DLC manager creates one instance per id on first use, from a registered host
+    /// service or from the class that carries <see cref="ExportDlcAttribute"/> with that id, and attaches it.
+    /// </summary>
+    public class WorkingContext : IWorkingContext, IDlcManager, ICoreContext
+    {
+        private readonly Dictionary<string, object> m_Instances = new Dictionary<string, object>();
+        private readonly Dictionary<string, Func<object>> m_Factories = new Dictionary<string, Func<object>>();
+        private readonly Dictionary<string, Type> m_Exported = new Dictionary<string, Type>();
+
+        public WorkingContext()
+        {
+            foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
+                Scan(assembly);
+            AppDomain.CurrentDomain.AssemblyLoad += (s, e) => Scan(e.LoadedAssembly);
+        }
+
+        private void Scan(Assembly assembly)
+        {
+            Type[] types;
+            try { types = assembly.GetTypes(); }
+            catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
+            foreach (var type in types)
+                foreach (ExportDlcAttribute export in type.GetCustomAttributes(typeof(ExportDlcAttribute), false))
+                    m_Exported[export.Id] = type;
+        }
+
+        public IDlcManager DlcManager => this;
+        IWorkingContext IDlc.WorkingContext => this;
+        public EnvironmentType EnvironmentType { get; set; } = EnvironmentType.Offline;
+        public string DefaultLanguage { get; set; } = "en-US";
+
+        /// <summary>Registers a host service under an id.</summary>
+        public void Register(string id, object service) => m_Instances[id] = service;
+
+        /// <summary>Registers a host service created on first load.</summary>
+        public void Register(string id, Func<object> factory) => m_Factories[id] = factory;
+
+        public object Load(string id)
+        {
+            if (m_Instances.TryGetValue(id, out var instance))
+                return instance;
+            if (m_Factories.TryGetValue(id, out var factory))
+                instance = factory();
+            else if (m_Exported.TryGetValue(id, out var type))
+                instance = Activator.CreateInstance(type, true);
+            else
+                return null;
+            m_Instances[id] = instance;
+            if (instance is IAttachableDlc dlc)
+            {
+                dlc.Attach(this);
+                dlc.PostAttach();
+            }
+            return instance;
+        }
+
+        public T LoadByDlcId<T>(string id) where T : class => LoadByDlcId<T>(id, true);
+
+        public T LoadByDlcId<T>(string id, bool mustExist) where T : class
+        {
+            var result = Load(id) as T;
+            if (result == null && mustExist)
+                throw new InvalidOperationException("No DLC '" + id + "' of type " + typeof(T).Name + ".");
+            return result;
+        }
+
+        public IEnumerable<IDlcMetaInfo> FindDlcMetaInfos(DlcLoadFilter filter)
+        {
+            var ids = new HashSet<string>(filter?.InterfaceIds ?? new string[0]);
+            return m_Exported.Where(e => e.Value.GetInterfaces().Any(i => ids.Contains(i.Name)))
+                .Select(e => (IDlcMetaInfo)new DlcMetaInfo(e.Key)).ToList();
+        }
+
+        private sealed class DlcMetaInfo : IDlcMetaInfo
+        {
+            public DlcMetaInfo(string serviceId) { ServiceId = serviceId; }
+            public string ServiceId { get; }
+        }
+    }
+}

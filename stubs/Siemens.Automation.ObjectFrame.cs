@@ -1,0 +1,137 @@
+// Stand-in for the host engineering framework, not part of this project: Siemens.Automation.ObjectFrame.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Siemens.Automation.Basics;
+using Siemens.Automation.Basics.Browsing;
+
+namespace Siemens.Automation.ObjectFrame
+{
+    public enum EnvironmentType { Offline, Online, ReferenceLib, ProjectLib, GlobalLib }
+
+    /// <summary>A DLC: a plug-in attached to a working context.</summary>
+    public interface IDlc
+    {
+        IWorkingContext WorkingContext { get; }
+    }
+
+    /// <summary>The context an object lives in; it is the DLC of its working context.</summary>
+    public interface ICoreContext : IDlc
+    {
+        EnvironmentType EnvironmentType { get; }
+        string DefaultLanguage { get; }
+    }
+
+    /// <summary>An object of the host's object model.</summary>
+    public interface ICoreObject : IServiceProvider
+    {
+        string TypeName { get; }
+        string Name { get; }
+        ICoreContext Context { get; }
+        ICoreObject Parent { get; }
+        IEnumerable<ICoreObject> Children { get; }
+        bool IsDeleted { get; }
+        bool IsDeleting { get; }
+        T GetAttributeSet<T>() where T : class;
+        ICoreObject GetLinkedObject(string relation);
+        IEnumerable<ICoreObject> EnumerateLinkedObjects(string relation);
+    }
+
+    /// <summary>Marks a DLC class with the id it is loaded under.</summary>
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public sealed class ExportDlcAttribute : Attribute
+    {
+        public ExportDlcAttribute(string id) { Id = id; }
+        public string Id { get; }
+    }
+
+    [Flags]
+    public enum TrimDlcInstantiationFlags { None = 0, StaticConstructors = 1, ExportAttributes = 2, ImportDlcViaInterface = 4 }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class TrimDlcInstantiationAttribute : Attribute
+    {
+        public TrimDlcInstantiationAttribute(TrimDlcInstantiationFlags flags) { Flags = flags; }
+        public TrimDlcInstantiationFlags Flags { get; }
+    }
+
+    /// <summary>The stand-in's one object class: type name, attribute sets, named links, parent, services.</summary>
+    public class CoreObject : ICoreObject, IBrowsable, IBrowsableTypeInfo
+    {
+        private readonly Dictionary<Type, object> m_AttributeSets = new Dictionary<Type, object>();
+        private readonly Dictionary<Type, object> m_Services = new Dictionary<Type, object>();
+        private readonly Dictionary<string, List<ICoreObject>> m_Links = new Dictionary<string, List<ICoreObject>>();
+        private readonly List<ICoreObject> m_Children = new List<ICoreObject>();
+        private ICoreContext m_Context;
+
+        public CoreObject(string typeName, string name, CoreObject parent = null, ICoreContext context = null)
+        {
+            TypeName = typeName;
+            Name = name;
+            Parent = parent;
+            m_Context = context;
+            parent?.m_Children.Add(this);
+        }
+
+        public string TypeName { get; }
+        public string Name { get; set; }
+        public ICoreObject Parent { get; private set; }
+        public IEnumerable<ICoreObject> Children => m_Children;
+        public ICoreContext Context => m_Context ?? Parent?.Context;
+        public bool IsDeleted { get; set; }
+        public bool IsDeleting { get; set; }
+        public bool IsLink => false;
+        public bool SupportsMultiRelationQuery => false;
+
+        /// <summary>Stores an attribute set, keyed by its interface type.</summary>
+        public CoreObject With<T>(T attributeSet) where T : class { m_AttributeSets[typeof(T)] = attributeSet; return this; }
+        public T GetAttributeSet<T>() where T : class => m_AttributeSets.TryGetValue(typeof(T), out var set) ? (T)set : null;
+
+        /// <summary>Registers a service that GetService hands out.</summary>
+        public CoreObject AddService<T>(T service) where T : class { m_Services[typeof(T)] = service; return this; }
+        public virtual object GetService(Type serviceType)
+        {
+            if (m_Services.TryGetValue(serviceType, out var service))
+                return service;
+            if (serviceType.IsInstanceOfType(this))
+                return this;
+            if (serviceType == typeof(IWorkingContextProvider) && Context != null)
+                return new WorkingContextProvider(Context.WorkingContext);
+            return null;
+        }
+
+        public void Link(string relation, ICoreObject target)
+        {
+            if (!m_Links.TryGetValue(relation, out var list))
+                m_Links[relation] = list = new List<ICoreObject>();
+            list.Add(target);
+        }
+        public void Unlink(string relation, ICoreObject target) { if (m_Links.TryGetValue(relation, out var list)) list.Remove(target); }
+        public ICoreObject GetLinkedObject(string relation) => EnumerateLinkedObjects(relation).FirstOrDefault();
+        public IEnumerable<ICoreObject> EnumerateLinkedObjects(string relation) =>
+            m_Links.TryGetValue(relation, out var list) ? list.ToList() : Enumerable.Empty<ICoreObject>();
+
+        public void Delete()
+        {
+            IsDeleted = true;
+            (Parent as CoreObject)?.m_Children.Remove(this);
+        }
+
+        public IBrowsableTypeInfo GetBrowsableType() => this;
+        public IBrowsableCollection GetRelatedObjects(string[] relationNames, IBrowsingFilter filter, IBrowsingSorter sorter,
+            string[] preloadAttributes, BrowsableCollectionBehavior collectionBehavior) => null;
+        public IBrowsableTypeInfo[] GetBaseTypes() => null;
+        public ImageResource GetIcon() => null;
+        public MultiLanguageString GetLocalizedAttributeName(string attributeName) => null;
+        public MultiLanguageString GetLocalizedTypeName(bool plural) => null;
+        public string GetNameOfNameAttribute() => "Name";
+
+        public override string ToString() => Name;
+
+        private sealed class WorkingContextProvider : IWorkingContextProvider
+        {
+            public WorkingContextProvider(IWorkingContext workingContext) { WorkingContext = workingContext; }
+            public IWorkingContext WorkingContext { get; }
+        }
+    }
+}

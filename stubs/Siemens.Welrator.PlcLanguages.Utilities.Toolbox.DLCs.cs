@@ -1,0 +1,24 @@
+// Stand-in for the host engineering framework, not part of this project: Siemens.Welrator.PlcLanguages.Utilities.Toolbox.DLCs.
+using Siemens.Automation.Basics;
+using Siemens.Automation.ObjectFrame;
+
+namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox.DLCs
+{
+    /// <summary>Base of the DLCs: attached to a working context by the DLC manager.</summary>
+    public abstract class AbstractDlc : IDlc, IAttachableDlc
+    {
+        public IWorkingContext WorkingContext { get; private set; }
+
+        void IAttachableDlc.Attach(IWorkingContext workingContext)
+        {
+            WorkingContext = workingContext;
+            OnAttach();
+        }
+
+        void IAttachableDlc.PostAttach() => OnPostAttach();
+
+        protected virtual void OnAttach() { }
+        protected virtual void OnPostAttach() { }
+        protected virtual void OnPreDetach() { }
+    }
+}
