@@ -33,8 +33,31 @@ namespace Siemens.Automation.ObjectFrame
         bool IsDeleted { get; }
         bool IsDeleting { get; }
         T GetAttributeSet<T>() where T : class;
+        object GetAttributeSet(Type type);
         ICoreObject GetLinkedObject(string relation);
         IEnumerable<ICoreObject> EnumerateLinkedObjects(string relation);
+    }
+
+    /// <summary>Common attributes of every object.</summary>
+    public interface ICoreAttributes
+    {
+        string Name { get; }
+        bool IsReadOnly { get; }
+        Siemens.Welrator.PlcLanguages.Toolbox.eKnowHowProtectionType Protection { get; }
+    }
+
+    public class CoreAttributes : ICoreAttributes
+    {
+        public string Name { get; set; }
+        public bool IsReadOnly { get; set; }
+        public Siemens.Welrator.PlcLanguages.Toolbox.eKnowHowProtectionType Protection { get; set; }
+    }
+
+    public static class CoreAttributesExtensions
+    {
+        /// <summary>The object's <see cref="ICoreAttributes"/>; the stand-in makes them from the name when none are set.</summary>
+        public static ICoreAttributes GetCoreAttributes(this ICoreObject coreObject) =>
+            coreObject.GetAttributeSet<ICoreAttributes>() ?? new CoreAttributes { Name = coreObject.Name };
     }
 
     /// <summary>Marks a DLC class with the id it is loaded under.</summary>
@@ -85,7 +108,8 @@ namespace Siemens.Automation.ObjectFrame
 
         /// <summary>Stores an attribute set, keyed by its interface type.</summary>
         public CoreObject With<T>(T attributeSet) where T : class { m_AttributeSets[typeof(T)] = attributeSet; return this; }
-        public T GetAttributeSet<T>() where T : class => m_AttributeSets.TryGetValue(typeof(T), out var set) ? (T)set : null;
+        public T GetAttributeSet<T>() where T : class => (T)GetAttributeSet(typeof(T));
+        public object GetAttributeSet(Type type) => m_AttributeSets.TryGetValue(type, out var set) ? set : null;
 
         /// <summary>Registers a service that GetService hands out.</summary>
         public CoreObject AddService<T>(T service) where T : class { m_Services[typeof(T)] = service; return this; }

@@ -102,8 +102,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Services.ResultMatching
 					}
 					if (array2[j] != int.MinValue && array[j] == int.MinValue)
 					{
-						result = FilterMatch.NotEqual;
-						break;
+						return FilterMatch.NotEqual;
 					}
 					if (array[j] != array2[j])
 					{

@@ -1,0 +1,6 @@
+// Stand-in for the host engineering framework, not part of this project: Siemens.Automation.DomainModel.
+namespace Siemens.Automation.DomainModel
+{
+    /// <summary>Operand mnemonics: BOOL the international set (I/Q/C), FC the German one (E/A/Z).</summary>
+    public enum Mnemonic { BOOL, FC }
+}
