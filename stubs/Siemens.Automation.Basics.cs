@@ -117,6 +117,17 @@ namespace Siemens.Automation.Basics
             foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
                 Scan(assembly);
             AppDomain.CurrentDomain.AssemblyLoad += (s, e) => Scan(e.LoadedAssembly);
+            RegisterHostServices();
+        }
+
+        /// <summary>The host's own services, under the ids its DLCs use.</summary>
+        private void RegisterHostServices()
+        {
+            var addressService = new Siemens.Automation.DomainServices.AddressService();
+            Register(Siemens.Welrator.PlcLanguages.Utilities.DlcIds.Iecpl.BlockLogic.BlockService, new Siemens.Welrator.PlcLanguages.BlockLogic.BlockService());
+            Register(Siemens.Welrator.PlcLanguages.Utilities.DlcIds.Platform.DomainServices.AddressService, addressService);
+            Register(Siemens.Welrator.PlcLanguages.Utilities.DlcIds.Platform.DomainServices.AddressFinder, addressService);
+            Register(typeof(Siemens.Automation.DomainServices.ITagService).FullName, new Siemens.Automation.DomainServices.TagService());
         }
 
         private void Scan(Assembly assembly)
@@ -181,5 +192,14 @@ namespace Siemens.Automation.Basics
             public DlcMetaInfo(string serviceId) { ServiceId = serviceId; }
             public string ServiceId { get; }
         }
+    }
+
+    public static class ServiceProviderExtensions
+    {
+        public static T GetService<T>(this IServiceProvider provider) where T : class => provider?.GetService(typeof(T)) as T;
+
+        /// <summary>The service of type T, or the object itself when it is one.</summary>
+        public static T AccessService<T>(this object provider) where T : class =>
+            provider as T ?? (provider as IServiceProvider)?.GetService(typeof(T)) as T;
     }
 }

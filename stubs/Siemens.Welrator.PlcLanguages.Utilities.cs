@@ -8,4 +8,45 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
         /// <summary>Creates the value on first use.</summary>
         public static T Get<T>(ref T field, Func<T> create) where T : class => field ?? (field = create());
     }
+
+    /// <summary>Ids under which the DLC manager loads DLCs.</summary>
+    public static class DlcIds
+    {
+        public static class Iecpl
+        {
+            public static class BlockLogic
+            {
+                public const string BlockService = "Siemens.Welrator.PlcLanguages.BlockLogic.BlockService";
+            }
+
+            public static class CrossRef
+            {
+                public const string XRefDataSource = "Siemens.Welrator.Lang.CrossReference.XRefDataSource";
+                public const string IecplMenuPerformanceTrace = "Siemens.Welrator.Lang.CrossReference.IecplMenuPerformanceTrace";
+                public const string XRefDataBaseSynchronization = "Siemens.Welrator.Lang.CrossReference.XRefDataBaseSynchronization";
+                public const string LocationTextService = "Siemens.Welrator.Lang.CrossReference.LocationTextService";
+                public const string XRefBrowsableProvider = "Siemens.Welrator.Lang.CrossReference.XRefBrowsableProvider";
+            }
+        }
+
+        public static class Platform
+        {
+            public static class CommonServices
+            {
+                public const string CommandProcessor = "Siemens.Automation.CommonServices.CommandProcessor";
+                public const string GenericBrowser = "Siemens.Automation.CommonServices.GenericBrowser";
+            }
+
+            public static class DomainServices
+            {
+                public const string AddressService = "Siemens.Automation.DomainServices.AddressService";
+                public const string AddressFinder = "Siemens.Automation.DomainServices.AddressFinder";
+            }
+
+            public static class XRef
+            {
+                public const string XRefDataCollector = "Siemens.Automation.XRef.XRefDataCollector";
+            }
+        }
+    }
 }

@@ -18,6 +18,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic;
 
 namespace Siemens.Welrator.Lang.CrossReference.Services.EditableXRef
 {
+    [ExportDlc("Siemens.Welrator.Lang.CrossReference.Services.EditableXRef.ObjectLookup")]
     sealed internal class ObjectLookup : DlcBase, IObjectLookup
     {
         public IBrowsable LookUp(ICoreObject target, string memberPath)

@@ -1,0 +1,74 @@
+// Stand-in for the host engineering framework, not part of this project: Siemens.Automation.DomainServices.
+using System.Collections.Generic;
+using System.Linq;
+using Siemens.Automation.Basics.Browsing;
+using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.PlcLanguages.BlockLogic;
+
+namespace Siemens.Automation.DomainServices
+{
+    /// <summary>Looks up the object that typed operand text names.</summary>
+    public interface IObjectLookup
+    {
+        IBrowsable LookUp(ICoreObject target, string memberPath);
+        IBrowsable LookUp(ICoreObject target, string memberPath, bool useEditableXref);
+    }
+
+    /// <summary>Tags of a controller target.</summary>
+    public interface ITagService
+    {
+        ICoreObject FindRootTagByName(string name, ICoreObject target, string tagTableName, bool caseSensitive);
+    }
+
+    /// <summary>Finds the tags below the target's tag tables by name, as the host's tag service does.</summary>
+    public class TagService : ITagService
+    {
+        public ICoreObject FindRootTagByName(string name, ICoreObject target, string tagTableName, bool caseSensitive) =>
+            Descendants(target).FirstOrDefault(o => o.GetAttributeSet<ITagAddress>() != null &&
+                string.Equals(o.Name, name, caseSensitive ? System.StringComparison.Ordinal : System.StringComparison.OrdinalIgnoreCase));
+
+        internal static IEnumerable<ICoreObject> Descendants(ICoreObject root) =>
+            root.Children.SelectMany(c => new[] { c }.Concat(Descendants(c)));
+    }
+
+    /// <summary>The absolute address of a tag (e.g. "%I0.0").</summary>
+    public interface ITagAddress
+    {
+        string Address { get; }
+    }
+
+    public class TagAddress : ITagAddress
+    {
+        public TagAddress(string address) { Address = address; }
+        public string Address { get; }
+    }
+
+    /// <summary>Parsed address; the stand-in keeps the normalised text.</summary>
+    public class AddressDescriptor
+    {
+        public AddressDescriptor(string address) { Address = address; }
+        public string Address { get; }
+    }
+
+    public interface IAddressService
+    {
+        AddressDescriptor GetAddressDescriptor(object addressScope, string tagDataType, string address, IBLDataType dataType);
+    }
+
+    public interface IAddressFinder
+    {
+        IList<IBrowsable> FindTagsByAddressDeep(ICoreObject target, AddressDescriptor addressDescriptor);
+    }
+
+    /// <summary>Parses addresses and finds the tags of a target that carry one.</summary>
+    public class AddressService : IAddressService, IAddressFinder
+    {
+        public AddressDescriptor GetAddressDescriptor(object addressScope, string tagDataType, string address, IBLDataType dataType) =>
+            new AddressDescriptor(address?.ToUpperInvariant());
+
+        public IList<IBrowsable> FindTagsByAddressDeep(ICoreObject target, AddressDescriptor addressDescriptor) =>
+            TagService.Descendants(target)
+                .Where(o => string.Equals(o.GetAttributeSet<ITagAddress>()?.Address, addressDescriptor.Address, System.StringComparison.OrdinalIgnoreCase))
+                .OfType<IBrowsable>().ToList();
+    }
+}
