@@ -8,6 +8,7 @@ namespace Siemens.Welrator.Lang.CrossReference.DOL.XRefLocationManager.IdentComp
     /// <summary>
     /// XRefLocationMangerFactory
     /// </summary>
+    [Siemens.Automation.ObjectFrame.ExportDlc("Siemens.Welrator.Lang.CrossReference.DOL.XRefLocationManager.IdentCompatibilityApi.IdentCompatibleXRefLocationManagerFactory")]
     public class IdentCompatibleXRefLocationManagerFactory : DlcBase, IIdentCompatibleXRefLocationManagerFactory
     {
         /// <summary>

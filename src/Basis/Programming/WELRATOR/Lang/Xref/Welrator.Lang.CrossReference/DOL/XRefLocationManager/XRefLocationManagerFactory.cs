@@ -10,6 +10,7 @@ namespace Siemens.Welrator.Lang.CrossReference.DOL.XRefLocationManager
     /// <summary>
     /// Factory class for <see cref="IXRefLocationManager"/>
     /// </summary>
+    [Siemens.Automation.ObjectFrame.ExportDlc("Siemens.Welrator.Lang.CrossReference.DOL.XRefLocationManager.XRefLocationManagerFactory")]
     public class XRefLocationManagerFactory : DlcBase, IXRefLocationManagerFactory
     {
         #region interface IXRefLocationManagerFactory
