@@ -47,6 +47,24 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
             {
                 public const string XRefDataCollector = "Siemens.Automation.XRef.XRefDataCollector";
             }
+    /// <summary>Disposables that run an action when disposed.</summary>
+    public sealed class OnDispose : IDisposable
+    {
+        private Action m_Action;
+
+        private OnDispose(Action action) { m_Action = action; }
+
+        /// <summary>A disposable that does nothing.</summary>
+        public static IDisposable DoNothing() => new OnDispose(null);
+
+        /// <summary>A disposable that runs <paramref name="action"/> on its first Dispose.</summary>
+        public static IDisposable Invoke(Action action) => new OnDispose(action);
+
+        public void Dispose()
+        {
+            var action = m_Action;
+            m_Action = null;
+            action?.Invoke();
         }
     }
 }
