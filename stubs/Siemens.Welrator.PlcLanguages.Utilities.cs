@@ -47,6 +47,9 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
             {
                 public const string XRefDataCollector = "Siemens.Automation.XRef.XRefDataCollector";
             }
+        }
+    }
+
     /// <summary>Disposables that run an action when disposed.</summary>
     public sealed class OnDispose : IDisposable
     {
