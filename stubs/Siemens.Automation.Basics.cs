@@ -128,6 +128,7 @@ namespace Siemens.Automation.Basics
             Register(Siemens.Welrator.PlcLanguages.Utilities.DlcIds.Platform.DomainServices.AddressService, addressService);
             Register(Siemens.Welrator.PlcLanguages.Utilities.DlcIds.Platform.DomainServices.AddressFinder, addressService);
             Register(typeof(Siemens.Automation.DomainServices.ITagService).FullName, new Siemens.Automation.DomainServices.TagService());
+            Register("PlcLanguages.IdentManager.GlobalNotificationService", new Siemens.Welrator.Lang.IdentManager.DOLExternal.Notification.GlobalIdentNotificationService());
         }
 
         private void Scan(Assembly assembly)
@@ -201,5 +202,11 @@ namespace Siemens.Automation.Basics
         /// <summary>The service of type T, or the object itself when it is one.</summary>
         public static T AccessService<T>(this object provider) where T : class =>
             provider as T ?? (provider as IServiceProvider)?.GetService(typeof(T)) as T;
+    }
+
+    public static class ServiceProviderHelper
+    {
+        /// <summary>The service of type T, or the object itself when it is one.</summary>
+        public static T AccessService<T>(object provider) where T : class => provider.AccessService<T>();
     }
 }

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Siemens.Automation.DomainServices.StructureProvider.TypeSystem;
 
 namespace Siemens.Automation.DomainServices.StructureProvider
 {
@@ -10,6 +11,42 @@ namespace Siemens.Automation.DomainServices.StructureProvider
     {
         string Name { get; }
         IEnumerable<IStructureItem> Children { get; }
+        IStructureItem Root { get; }
+        IAbsoluteAddress AbsoluteAddress { get; }
+        IDataType DataType { get; }
+    }
+
+    /// <summary>A generic address: values by category ("OperandRange", "Address", "BitAddress").</summary>
+    public interface IAddressGeneric
+    {
+        IDictionary<string, object> CategoriesAndValues { get; }
+    }
+
+    /// <summary>The absolute address of a structure item.</summary>
+    public interface IAbsoluteAddress
+    {
+        bool SupportsGenericAddressing { get; }
+        bool IsValidGenericAddress { get; }
+        IAddressGeneric GenericAddress { get; }
+    }
+
+    /// <summary>An absolute address given by operand range, byte and bit (-1: none); no range means no valid address.</summary>
+    public class AbsoluteAddress : IAbsoluteAddress, IAddressGeneric
+    {
+        public AbsoluteAddress(int operandRange, int address, int bitAddress = -1)
+        {
+            CategoriesAndValues = new Dictionary<string, object>
+            {
+                { "OperandRange", operandRange }, { "Address", address }, { "BitAddress", bitAddress }
+            };
+        }
+
+        public static AbsoluteAddress None => new AbsoluteAddress(0, 0) { IsValidGenericAddress = false };
+
+        public bool SupportsGenericAddressing => true;
+        public bool IsValidGenericAddress { get; private set; } = true;
+        public IAddressGeneric GenericAddress => this;
+        public IDictionary<string, object> CategoriesAndValues { get; }
     }
 
     /// <summary>The root of the structure of a block or tag.</summary>
@@ -34,6 +71,9 @@ namespace Siemens.Automation.DomainServices.StructureProvider
         public string Name { get; }
         public StructureItem Parent { get; }
         public IEnumerable<IStructureItem> Children => m_Children;
+        public IStructureItem Root => Parent?.Root ?? this;
+        public IAbsoluteAddress AbsoluteAddress { get; set; } = StructureProvider.AbsoluteAddress.None;
+        public IDataType DataType { get; set; }
         public StructureItem AddService<T>(T service) where T : class { m_Services[typeof(T)] = service; return this; }
         public object GetService(Type serviceType) =>
             m_Services.TryGetValue(serviceType, out var s) ? s : serviceType.IsInstanceOfType(this) ? this : null;

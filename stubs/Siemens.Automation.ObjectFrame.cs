@@ -25,6 +25,7 @@ namespace Siemens.Automation.ObjectFrame
     /// <summary>An object of the host's object model.</summary>
     public interface ICoreObject : IServiceProvider
     {
+        CoreObjectId Id { get; }
         string TypeName { get; }
         string Name { get; }
         ICoreContext Context { get; }
@@ -55,6 +56,9 @@ namespace Siemens.Automation.ObjectFrame
 
     public static class CoreAttributesExtensions
     {
+        /// <summary>The service of type T of the object.</summary>
+        public static T GetService<T>(this ICoreObject coreObject) where T : class => coreObject?.GetService(typeof(T)) as T;
+
         /// <summary>The object's <see cref="ICoreAttributes"/>; the stand-in makes them from the name when none are set.</summary>
         public static ICoreAttributes GetCoreAttributes(this ICoreObject coreObject) =>
             coreObject.GetAttributeSet<ICoreAttributes>() ?? new CoreAttributes { Name = coreObject.Name };
@@ -96,6 +100,7 @@ namespace Siemens.Automation.ObjectFrame
             parent?.m_Children.Add(this);
         }
 
+        public CoreObjectId Id { get; } = CoreObjectId.Next();
         public string TypeName { get; }
         public string Name { get; set; }
         public ICoreObject Parent { get; private set; }
@@ -157,5 +162,32 @@ namespace Siemens.Automation.ObjectFrame
             public WorkingContextProvider(IWorkingContext workingContext) { WorkingContext = workingContext; }
             public IWorkingContext WorkingContext { get; }
         }
+    }
+    /// <summary>Id of a relation of the object model; links are kept under its name.</summary>
+    public readonly struct RelationId : IEquatable<RelationId>
+    {
+        private readonly string m_Name;
+        public RelationId(string name) { m_Name = name; }
+        public static implicit operator RelationId(string name) => new RelationId(name);
+        public static implicit operator string(RelationId id) => id.m_Name;
+        public static bool operator ==(RelationId a, RelationId b) => a.m_Name == b.m_Name;
+        public static bool operator !=(RelationId a, RelationId b) => a.m_Name != b.m_Name;
+        public bool Equals(RelationId other) => m_Name == other.m_Name;
+        public override bool Equals(object obj) => obj is RelationId other && Equals(other);
+        public override int GetHashCode() => m_Name?.GetHashCode() ?? 0;
+        public override string ToString() => m_Name;
+    }
+
+    /// <summary>Id of an object, unique in the process.</summary>
+    public readonly struct CoreObjectId : IEquatable<CoreObjectId>
+    {
+        private static int s_Next;
+        private readonly int m_Value;
+        private CoreObjectId(int value) { m_Value = value; }
+        internal static CoreObjectId Next() => new CoreObjectId(System.Threading.Interlocked.Increment(ref s_Next));
+        public bool Equals(CoreObjectId other) => m_Value == other.m_Value;
+        public override bool Equals(object obj) => obj is CoreObjectId other && Equals(other);
+        public override int GetHashCode() => m_Value;
+        public override string ToString() => m_Value.ToString();
     }
 }

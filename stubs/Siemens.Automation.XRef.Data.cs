@@ -143,6 +143,26 @@ namespace Siemens.Automation.XRef.Data
         None, Read, Write, RW, Call, UC, CC, Open, Jump, Pointer, Definition, Declaration, Usage, Reference, Instruction, Interface, InstanceDB, Actions, ArrayBoundary, CreateReference, CreateReferenceAndSymbol, DefaultValue, Force, InstanceAlarm, InstanceAndSymbol, Interlock, Modify, Monitor, Multiinstance, MultiinstanceAndSymbol, Parameterinstance, ParameterinstanceAndSymbol, Pheripherie, ProDiagSupervision, ReadAndSymbol, ReadWriteAndSymbol, StringLength, Supervision, Transition, TypeAlarm, WriteAndSymbol, Extended, Unknown
     }
 
+    /// <summary>The address range of a tag: operand range and first and last bit.</summary>
+    public struct AddressData : IEquatable<AddressData>
+    {
+        public AddressData(int operandRange, int startBit, int endBit)
+        {
+            OperandRange = operandRange;
+            StartBit = startBit;
+            EndBit = endBit;
+        }
+
+        public int OperandRange { get; }
+        public int StartBit { get; }
+        public int EndBit { get; }
+
+        public bool Equals(AddressData other) => OperandRange == other.OperandRange && StartBit == other.StartBit && EndBit == other.EndBit;
+        public override bool Equals(object obj) => obj is AddressData other && Equals(other);
+        public override int GetHashCode() => HashCode.Combine(OperandRange, StartBit, EndBit);
+        public override string ToString() => $"{OperandRange}:{StartBit}-{EndBit}";
+    }
+
     /// <summary>Attributes of one XRef row.</summary>
     public class ReferenceInfo
     {

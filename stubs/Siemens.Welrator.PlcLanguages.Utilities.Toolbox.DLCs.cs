@@ -17,7 +17,8 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox.DLCs
 
         void IAttachableDlc.PostAttach() => OnPostAttach();
 
-        protected virtual void OnAttach() { }
+        /// <summary>Called on attach; false when the DLC could not attach.</summary>
+        protected virtual bool OnAttach() => true;
         protected virtual void OnPostAttach() { }
         protected virtual void OnPreDetach() { }
     }

@@ -48,7 +48,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Services
             if (modifiedObject.IsTypeOf(DataBlockData.FullName))
             {
                 IObjectChanges dataBlockChanges = new CreateObjectChanges();
-                ProcessLinkChanges(modifiedObject, dataBlockChanges, m_HandableLinkRelations);
+                ProcessLinkChanges(modifiedObject, dataBlockChanges, m_HandableLinkRelations, null);
             }
         }
 
@@ -61,7 +61,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Services
 
             this.m_Cache = cache;
 
-            Action<Type, Type, string, HandleLinkChange> addRelation =
+            Action<Type, Type, RelationId, HandleLinkChange> addRelation =
                 (destinationObjectType, referencedObjectType, relationName, handleLinkChangeMethod) =>
                 {
                     m_HandableLinkRelations.Add(new ObjectFrameLinkRelation(destinationObjectType, referencedObjectType,
@@ -157,7 +157,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Services
             var xrefObjectTarget = new XrefObjectDescription(IecplXRefSupportUtil.GetSupportedXRefObjectType(refBlock as IBrowsable, null), target, refBlock);
 
             IecplXRefSupportUtil.LoadXRefDataSourceService(target)
-                .DeleteLocation(dataBlockTarget, xrefObjectTarget, XRefRelationType.Definition, usageKind,
+                .DeleteLocation(dataBlockTarget, xrefObjectTarget, XRefRelationType.Usage, usageKind,
                     IecplXRefConstants.XRefUpdateContext_KeepIncomings);
         }
     }

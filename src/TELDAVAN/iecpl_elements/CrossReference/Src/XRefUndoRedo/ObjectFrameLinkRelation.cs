@@ -6,7 +6,6 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefUndoRedo
     using Automation.ObjectFrame.Meta;
     using Automation.ObjectFrame.Notification;
 
-    public delegate bool HandleLinkChange(ICoreObject sourceObject, ILinkChange change); 
         
     public class ObjectFrameLinkRelation
     {

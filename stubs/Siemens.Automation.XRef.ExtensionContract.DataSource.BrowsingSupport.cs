@@ -1,0 +1,4 @@
+// Stand-in for the host engineering framework, not part of this project: Siemens.Automation.XRef.ExtensionContract.DataSource.BrowsingSupport.
+namespace Siemens.Automation.XRef.ExtensionContract.DataSource.BrowsingSupport
+{
+}
