@@ -1,0 +1,8 @@
+// Stand-in for the host engineering framework, not part of this project: Siemens.Welrator.Lang.IdentManager.DOLExternal.DependencyStructures.
+namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.DependencyStructures
+{
+    /// <summary>Declares the namespace, which the project imports.</summary>
+    internal static class NamespaceDoc
+    {
+    }
+}
