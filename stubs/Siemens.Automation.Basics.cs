@@ -31,6 +31,26 @@ namespace Siemens.Automation.Basics
         public static MultilingualText Concat(MultilingualText first, MultilingualText second) =>
             new MultilingualText(() => first?.ToString() + second?.ToString());
 
+        /// <summary>Looks the key up in the resources named <paramref name="typeFullName"/> of the assembly when read; missing resources give empty text.</summary>
+        public static MultilingualText CreateResourceBased(string key, string assemblyFullName, string typeFullName) =>
+            new MultilingualText(() => Lookup(key, assemblyFullName, typeFullName));
+
+        internal static string Lookup(string key, string assemblyFullName, string typeFullName)
+        {
+            try
+            {
+                var assembly = Assembly.Load(new AssemblyName(assemblyFullName));
+                var type = assembly.GetType(typeFullName);
+                if (type != null && type.GetProperty("ResourceManager", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic) != null)
+                    return Lookup(key, type);
+                return new ResourceManager(typeFullName, assembly).GetString(key) ?? string.Empty;
+            }
+            catch (Exception e) when (e is MissingManifestResourceException || e is System.IO.IOException || e is ArgumentException)
+            {
+                return string.Empty;
+            }
+        }
+
         internal static string Lookup(string key, Type resourceType)
         {
             var property = resourceType?.GetProperty("ResourceManager", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
@@ -51,18 +71,54 @@ namespace Siemens.Automation.Basics
     {
         private readonly Func<string> m_Text;
         public MultiLanguageString(string key, Type resourceType) { m_Text = () => MultilingualTextFactory.Lookup(key, resourceType); }
+        public MultiLanguageString(string text) { m_Text = () => text ?? string.Empty; }
         private MultiLanguageString(Func<string> text) { m_Text = text; }
         public override string ToString() => m_Text() ?? string.Empty;
-        public static explicit operator MultiLanguageString(string text) => new MultiLanguageString(() => text ?? string.Empty);
+
+        /// <summary>True if the text is given.</summary>
+        public bool IsValid => !string.IsNullOrEmpty(ToString());
+
+        /// <summary>The text itself; the stand-in has no resource ids.</summary>
+        public string UniqueId => ToString();
+        public static implicit operator MultiLanguageString(string text) => new MultiLanguageString(() => text ?? string.Empty);
+        public static MultiLanguageString operator +(MultiLanguageString first, MultiLanguageString second) =>
+            new MultiLanguageString(() => first?.ToString() + second?.ToString());
         public static explicit operator MultiLanguageString(MultilingualText text) => text == null ? null : new MultiLanguageString(text.ToString);
     }
 
-    /// <summary>An icon; nothing draws it here.</summary>
+    /// <summary>An icon; nothing draws it here. Icons with the same name are equal.</summary>
     public class ImageResource
     {
         public ImageResource(string name) { Name = name; }
+        public ImageResource(Type resourceType, string name) : this(name) { ResourceType = resourceType; }
+        public ImageResource(object image) : this(image?.ToString()) { }
         public string Name { get; }
+        public Type ResourceType { get; }
+        public override bool Equals(object obj) => obj is ImageResource other && other.Name == Name;
+        public override int GetHashCode() => Name?.GetHashCode() ?? 0;
         public override string ToString() => Name;
+    }
+
+    /// <summary>The host's common icons.</summary>
+    public static class Icons
+    {
+    }
+
+    /// <summary>Where a working context lives.</summary>
+    public enum WorkingContextEnvironment { Project, LibraryElement }
+
+    public static class ServiceProviderHelper
+    {
+        /// <summary>The object itself if it is a <typeparamref name="T"/>, else the service it provides.</summary>
+        public static T AccessService<T>(object serviceProvider) where T : class =>
+            serviceProvider as T ?? (serviceProvider as IServiceProvider)?.GetService(typeof(T)) as T;
+    }
+
+    public static class WorkingContextExtensions
+    {
+        /// <summary>A common service of the working context, loaded under its type's full name.</summary>
+        public static T GetCommonService<T>(this IWorkingContext workingContext) where T : class =>
+            workingContext?.DlcManager.Load(typeof(T).FullName) as T;
     }
 
     /// <summary>What the DLC manager knows of one loadable DLC.</summary>
@@ -88,6 +144,7 @@ namespace Siemens.Automation.Basics
     public interface IWorkingContext
     {
         IDlcManager DlcManager { get; }
+        WorkingContextEnvironment WorkingContextEnvironment { get; }
     }
 
     public interface IWorkingContextProvider
@@ -132,7 +189,9 @@ namespace Siemens.Automation.Basics
         public IDlcManager DlcManager => this;
         IWorkingContext IDlc.WorkingContext => this;
         public EnvironmentType EnvironmentType { get; set; } = EnvironmentType.Offline;
+        public Siemens.Automation.ObjectFrame.Meta.IMetaInfo Meta { get; } = new Siemens.Automation.ObjectFrame.Meta.MetaInfo();
         public string DefaultLanguage { get; set; } = "en-US";
+        public WorkingContextEnvironment WorkingContextEnvironment { get; set; } = WorkingContextEnvironment.Project;
 
         /// <summary>Registers a host service under an id.</summary>
         public void Register(string id, object service) => m_Instances[id] = service;

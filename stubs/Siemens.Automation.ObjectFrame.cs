@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Siemens.Automation.Basics;
 using Siemens.Automation.Basics.Browsing;
+using Siemens.Automation.ObjectFrame.Meta;
 
 namespace Siemens.Automation.ObjectFrame
 {
@@ -20,11 +21,65 @@ namespace Siemens.Automation.ObjectFrame
     {
         EnvironmentType EnvironmentType { get; }
         string DefaultLanguage { get; }
+        IMetaInfo Meta { get; }
+    }
+
+    /// <summary>How linked objects are looked up.</summary>
+    [Flags]
+    public enum GetLinkedObjectsFlags
+    {
+        None = 0,
+        RecursiveUp = 1,
+        OneOnly = 2,
+        UseSubstitute = 4,
+        DoNotLinkTraceDependencies = 8,
+        EndObjectWithCoreReference = 16,
+        EndObjectNotLocked = 32
+    }
+
+    /// <summary>Identifies a relation of the object model by name.</summary>
+    public struct RelationId : IEquatable<RelationId>
+    {
+        public RelationId(string name) { Name = name; }
+        public string Name { get; }
+        public bool Equals(RelationId other) => other.Name == Name;
+        public override bool Equals(object obj) => obj is RelationId other && Equals(other);
+        public override int GetHashCode() => Name?.GetHashCode() ?? 0;
+        public override string ToString() => Name;
+        public static implicit operator string(RelationId relation) => relation.Name;
+    }
+
+    /// <summary>A text in the languages of the project.</summary>
+    public interface ICoreText
+    {
+        string this[string language] { get; }
+    }
+
+    /// <summary>A text attribute of an object; the stand-in keeps one text for every language.</summary>
+    public class CoreTextAttribute : ICoreText
+    {
+        public CoreTextAttribute(string text) { Text = text; }
+        public string Text { get; }
+        public string this[string language] => Text;
+        public override string ToString() => Text;
     }
 
     /// <summary>An object of the host's object model.</summary>
     public interface ICoreObject : IServiceProvider
     {
+        Guid Id { get; }
+        bool IsTRef { get; }
+        bool IsReadOnly { get; }
+        IObjectTypeInfo GetObjectType();
+        bool IsTypeOf(string typeName);
+        bool IsTypeOf(Type type);
+        object GetAttributeSet(Type type, bool mustExist);
+        ICoreObject GetLinkedObject(string relation, GetLinkedObjectsFlags flags);
+        IEnumerable<ICoreObject> TryGetLinkedObjects(RelationId relation);
+        IEnumerable<ICoreObject> EnumerateLinkedObjects(RelationId relation, bool recursive);
+        object GetCoreService(Type serviceType);
+        T GetService<T>() where T : class;
+        T AccessService<T>() where T : class;
         string TypeName { get; }
         string Name { get; }
         ICoreContext Context { get; }
@@ -38,17 +93,28 @@ namespace Siemens.Automation.ObjectFrame
         IEnumerable<ICoreObject> EnumerateLinkedObjects(string relation);
     }
 
+    /// <summary>Attributes read by name.</summary>
+    public interface IGenericAttributeSet
+    {
+        object GetAttribute(string name);
+    }
+
     /// <summary>Common attributes of every object.</summary>
     public interface ICoreAttributes
     {
         string Name { get; }
+        string Subtype { get; }
+        CoreTextAttribute Comment { get; }
         bool IsReadOnly { get; }
         Siemens.Welrator.PlcLanguages.Toolbox.eKnowHowProtectionType Protection { get; }
     }
 
-    public class CoreAttributes : ICoreAttributes
+    public class CoreAttributes : ICoreAttributes, IGenericAttributeSet
     {
+        public object GetAttribute(string name) => GetType().GetProperty(name)?.GetValue(this);
         public string Name { get; set; }
+        public string Subtype { get; set; }
+        public CoreTextAttribute Comment { get; set; }
         public bool IsReadOnly { get; set; }
         public Siemens.Welrator.PlcLanguages.Toolbox.eKnowHowProtectionType Protection { get; set; }
     }
@@ -58,6 +124,19 @@ namespace Siemens.Automation.ObjectFrame
         /// <summary>The object's <see cref="ICoreAttributes"/>; the stand-in makes them from the name when none are set.</summary>
         public static ICoreAttributes GetCoreAttributes(this ICoreObject coreObject) =>
             coreObject.GetAttributeSet<ICoreAttributes>() ?? new CoreAttributes { Name = coreObject.Name };
+    }
+
+    public static class CoreObjectFrameExtensions
+    {
+        /// <summary>The controller target the object belongs to: its own or its parents' "Target" link.</summary>
+        public static ICoreObject GetTarget(this ICoreObject coreObject) =>
+            coreObject?.GetLinkedObject("Target", GetLinkedObjectsFlags.RecursiveUp | GetLinkedObjectsFlags.OneOnly);
+
+        /// <summary>The working context of the object's context.</summary>
+        public static IWorkingContext GetWorkingContext(this ICoreObject coreObject) => coreObject?.Context?.WorkingContext;
+
+        /// <summary>The parent of the object.</summary>
+        public static ICoreObject GetParent(this ICoreObject coreObject) => coreObject?.Parent;
     }
 
     /// <summary>Marks a DLC class with the id it is loaded under.</summary>
@@ -96,6 +175,12 @@ namespace Siemens.Automation.ObjectFrame
             parent?.m_Children.Add(this);
         }
 
+        /// <summary>Relation from an object to the object it is derived from (a block to its instruction type).</summary>
+        public const string IsDerivedFrom = "Siemens.Automation.ObjectFrame.CoreObject.IsDerivedFrom";
+
+        public Guid Id { get; } = Guid.NewGuid();
+        public bool IsTRef { get; set; }
+        public bool IsReadOnly { get; set; }
         public string TypeName { get; }
         public string Name { get; set; }
         public ICoreObject Parent { get; private set; }
@@ -109,7 +194,17 @@ namespace Siemens.Automation.ObjectFrame
         /// <summary>Stores an attribute set, keyed by its interface type.</summary>
         public CoreObject With<T>(T attributeSet) where T : class { m_AttributeSets[typeof(T)] = attributeSet; return this; }
         public T GetAttributeSet<T>() where T : class => (T)GetAttributeSet(typeof(T));
-        public object GetAttributeSet(Type type) => m_AttributeSets.TryGetValue(type, out var set) ? set : null;
+        public object GetAttributeSet(Type type) =>
+            m_AttributeSets.TryGetValue(type, out var set) ? set : type == typeof(ICoreAttributes) ? new CoreAttributes { Name = Name, IsReadOnly = IsReadOnly } : null;
+        public object GetAttributeSet(Type type, bool mustExist) =>
+            GetAttributeSet(type) ?? (mustExist ? throw new InvalidOperationException(Name + " has no attribute set " + type.Name + ".") : (object)null);
+
+        public IObjectTypeInfo GetObjectType() => new ObjectTypeInfo(TypeName);
+        public bool IsTypeOf(string typeName) => TypeName == typeName;
+        public bool IsTypeOf(Type type) => type != null && IsTypeOf(type.FullName);
+        public T GetService<T>() where T : class => GetService(typeof(T)) as T;
+        public T AccessService<T>() where T : class => GetService<T>();
+        public object GetCoreService(Type serviceType) => GetService(serviceType);
 
         /// <summary>Registers a service that GetService hands out.</summary>
         public CoreObject AddService<T>(T service) where T : class { m_Services[typeof(T)] = service; return this; }
@@ -132,6 +227,18 @@ namespace Siemens.Automation.ObjectFrame
         }
         public void Unlink(string relation, ICoreObject target) { if (m_Links.TryGetValue(relation, out var list)) list.Remove(target); }
         public ICoreObject GetLinkedObject(string relation) => EnumerateLinkedObjects(relation).FirstOrDefault();
+
+        /// <summary>The first object linked by <paramref name="relation"/>; with RecursiveUp also the parents' links.</summary>
+        public ICoreObject GetLinkedObject(string relation, GetLinkedObjectsFlags flags)
+        {
+            var linked = GetLinkedObject(relation);
+            if (linked == null && (flags & GetLinkedObjectsFlags.RecursiveUp) != 0)
+                linked = Parent?.GetLinkedObject(relation, flags);
+            return linked;
+        }
+
+        public IEnumerable<ICoreObject> TryGetLinkedObjects(RelationId relation) => EnumerateLinkedObjects(relation.Name);
+        public IEnumerable<ICoreObject> EnumerateLinkedObjects(RelationId relation, bool recursive) => EnumerateLinkedObjects(relation.Name);
         public IEnumerable<ICoreObject> EnumerateLinkedObjects(string relation) =>
             m_Links.TryGetValue(relation, out var list) ? list.ToList() : Enumerable.Empty<ICoreObject>();
 

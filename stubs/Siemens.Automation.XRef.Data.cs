@@ -86,7 +86,7 @@ namespace Siemens.Automation.XRef.Data
         public static readonly XRefObjectType Unspecified = new XRefObjectType(0);
         private readonly short m_Value;
         public XRefObjectType(short value) { m_Value = value; }
-        public static explicit operator XRefObjectType(Enum value) => new XRefObjectType(Convert.ToInt16(value));
+        public static implicit operator XRefObjectType(Enum value) => new XRefObjectType(Convert.ToInt16(value));
         public static explicit operator short(XRefObjectType value) => value.m_Value;
         public static bool operator ==(XRefObjectType a, XRefObjectType b) => a.m_Value == b.m_Value;
         public static bool operator !=(XRefObjectType a, XRefObjectType b) => a.m_Value != b.m_Value;
@@ -123,6 +123,12 @@ namespace Siemens.Automation.XRef.Data
             m_Location = location ?? Binary.Empty; m_FilterData = filterData ?? Binary.Empty;
         }
 
+        public PlainHierarchyObject(XRefObjectType type, ICoreObject scope, ICoreObject primary, Binary subObject,
+            Binary primaryLocation, Binary location)
+            : this(type, scope, primary, subObject, primaryLocation, location, Binary.Empty)
+        {
+        }
+
         public XRefObjectType GetXRefObjectType() => m_Type;
         public ICoreObject GetScopeObject() => m_Scope;
         public ICoreObject GetPrimaryObject() => m_Primary;
@@ -135,17 +141,133 @@ namespace Siemens.Automation.XRef.Data
             && Equals(o.GetScopeObject(), m_Scope) && Equals(o.GetPrimaryObject(), m_Primary) && o.GetSubObject() == m_SubObject
             && o.GetPrimaryLocation() == m_PrimaryLocation && o.GetLocation() == m_Location && o.GetFilterData() == m_FilterData;
         public override int GetHashCode() => HashCode.Combine(m_Type, m_Primary, m_SubObject, m_Location, m_FilterData);
+
+        public override string ToString() => m_Type + " " + m_Primary + (m_SubObject.IsEmpty ? "" : " sub=" + m_SubObject)
+            + (m_Location.IsEmpty ? "" : " loc=" + m_Location) + (m_FilterData.IsEmpty ? "" : " filter=" + m_FilterData);
     }
 
     /// <summary>How a reference uses its object.</summary>
     public enum UsageKind
     {
-        None, Read, Write, RW, Call, UC, CC, Open, Jump, Pointer, Definition, Declaration, Usage, Reference, Instruction, Interface, InstanceDB, Actions, ArrayBoundary, CreateReference, CreateReferenceAndSymbol, DefaultValue, Force, InstanceAlarm, InstanceAndSymbol, Interlock, Modify, Monitor, Multiinstance, MultiinstanceAndSymbol, Parameterinstance, ParameterinstanceAndSymbol, Pheripherie, ProDiagSupervision, ReadAndSymbol, ReadWriteAndSymbol, StringLength, Supervision, Transition, TypeAlarm, WriteAndSymbol, Extended, Unknown
+        None, Read, Write, RW, Call, UC, CC, Open, Jump, Pointer, Definition, Declaration, Usage, Reference, Instruction, Interface, InstanceDB, Actions, ArrayBoundary, CreateReference, CreateReferenceAndSymbol, DefaultValue, Force, InstanceAlarm, InstanceAndSymbol, Interlock, Modify, Monitor, Multiinstance, MultiinstanceAndSymbol, Parameterinstance, ParameterinstanceAndSymbol, Pheripherie, ProDiagSupervision, ReadAndSymbol, ReadWriteAndSymbol, StringLength, Supervision, Transition, TypeAlarm, WriteAndSymbol, Extended, Unknown,
+        NoValue, AddressComment, AddressLocationMap, BasicInstructionCall, Bit, DocumentationOnly, FirmwareVersion, GlobalTagCall, InOut, Input,
+        LocalTagCall, LocalVariableInitialValue, Lock, Meta, Output, Raw, Return, Stay, SystemConstantOperation, SystemFlagOperation, Time,
+        UnassignableSystemConstantOperation, UnassignableSystemFlagOperation, WriteProtection
     }
 
-    /// <summary>Attributes of one XRef row.</summary>
-    public class ReferenceInfo
+    /// <summary>Attributes of one XRef row: relation, usage and a detail number; compared by value.</summary>
+    public class ReferenceInfo : IEquatable<ReferenceInfo>
     {
+        public ReferenceInfo(XRefRelationType relation, UsageKind usage, int detailInfo)
+        {
+            Relation = relation;
+            Usage = usage;
+            DetailInfo = detailInfo;
+        }
+
+        public XRefRelationType Relation { get; }
+        public UsageKind Usage { get; }
+        public int DetailInfo { get; }
+
+        public bool Equals(ReferenceInfo other) => other != null && other.Relation == Relation && other.Usage == Usage && other.DetailInfo == DetailInfo;
+        public override bool Equals(object obj) => Equals(obj as ReferenceInfo);
+        public override int GetHashCode() => HashCode.Combine(Relation, Usage, DetailInfo);
+        public override string ToString() => Relation + "/" + Usage + (DetailInfo != 0 ? "/" + DetailInfo : string.Empty);
+    }
+
+    /// <summary>Relation of an XRef row; Undefined (also None, Unknown) is no relation.</summary>
+    public enum XRefRelationType
+    {
+        Undefined = 0,
+        None = Undefined,
+        Unknown = Undefined,
+        Plain,
+        Reference,
+        Definition,
+        Usage,
+        TypeReference,
+        WriteAccess,
+        HardConstraint,
+        SoftConstraint
+    }
+
+    /// <summary>State of an object or reference shown in the XRef view.</summary>
+    public enum XRefObjectState { Default = 0, Exists, ExistsNot, OutOfDate, UpToDate }
+
+    /// <summary>Maps an XRef support to the object type named <paramref name="name"/> of the enum <paramref name="enumType"/>.</summary>
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public sealed class XRefObjectTypeMappingAttribute : Attribute
+    {
+        public XRefObjectTypeMappingAttribute(string name, Type enumType)
+        {
+            XRefObjectTypeInfo = new XRefObjectTypeInfo((Enum)Enum.Parse(enumType, name));
+        }
+
+        public XRefObjectTypeInfo XRefObjectTypeInfo { get; }
+    }
+
+    /// <summary>An XRef object type given by an enum value.</summary>
+    public class XRefObjectTypeInfo
+    {
+        public XRefObjectTypeInfo(Enum value) { XRefObjectType = value; Name = value.ToString(); }
+        public XRefObjectType XRefObjectType { get; }
+        public string Name { get; }
+    }
+
+    /// <summary>Maps an XRef support to browsable type names.</summary>
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public sealed class BrowsableTypeMappingAttribute : Attribute
+    {
+        public BrowsableTypeMappingAttribute(params string[] browsableTypes) { BrowsableTypes = browsableTypes; }
+        public string[] BrowsableTypes { get; }
+    }
+
+    public enum XRefOptimization { None = 0, ProvidesFilterData = 1 }
+
+    /// <summary>Tells the XRef store what a support provides.</summary>
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class XRefOptimizeAttribute : Attribute
+    {
+        public XRefOptimizeAttribute(XRefOptimization optimization) { Optimization = optimization; }
+        public XRefOptimization Optimization { get; }
+    }
+
+    /// <summary>Address range of a tag in the XRef store: operand range and the first and last bit.</summary>
+    public sealed class AddressData : IEquatable<AddressData>
+    {
+        public AddressData(int operandRange, int startBit, int endBit) { OperandRange = operandRange; StartBit = startBit; EndBit = endBit; }
+        public int OperandRange { get; }
+        public int StartBit { get; }
+        public int EndBit { get; }
+        public bool Equals(AddressData other) => other != null && other.OperandRange == OperandRange && other.StartBit == StartBit && other.EndBit == EndBit;
+        public override bool Equals(object obj) => Equals(obj as AddressData);
+        public override int GetHashCode() => HashCode.Combine(OperandRange, StartBit, EndBit);
+        public override string ToString() => OperandRange + ":" + StartBit + "-" + EndBit;
+    }
+
+    /// <summary>What the XRef view shows of an object.</summary>
+    public interface IDisplayInformation
+    {
+        Siemens.Automation.Basics.Browsing.IBrowsable GetBrowsable();
+        Siemens.Automation.Basics.ImageResource GetIcon();
+        string GetName();
+        string GetDeviceName();
+        string GetAddress();
+        Siemens.Automation.Basics.MultiLanguageString GetObjectType();
+        Siemens.Automation.Basics.MultilingualText GetComment();
+        XRefObjectState GetState();
+        Siemens.Automation.CommonServices.ILocationNavigator GetLocationProvider();
+        bool CanBeDeleted();
+    }
+
+    /// <summary>What the XRef view shows of a usage: location, access and more detail.</summary>
+    public interface IDetailedDisplayInformation : IDisplayInformation, IServiceProvider
+    {
+        Siemens.Automation.Basics.MultilingualText GetDetailedLocationDescription();
+        Siemens.Automation.CommonServices.ILocationNavigator GetDetailedLocationProvider();
+        Siemens.Automation.Basics.MultilingualText GetAccess();
+        Siemens.Automation.Basics.MultilingualText GetMoreDetail();
+        XRefObjectState GetState(IXRefHierarchyObject sourceObject, IXRefHierarchyObject referencedObject, ReferenceInfo referenceInfo);
     }
 
     public class DataCorruptedException : Exception

@@ -1,13 +1,46 @@
 // Stand-in for the host engineering framework, not part of this project: Siemens.Welrator.PlcLanguages.BlockLogic.
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using Siemens.Automation.Basics;
 using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.Lang.API.TypeSystem;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
     /// <summary>The business logic of a block.</summary>
     public interface IBlock
     {
+        ICoreObject CoreObject { get; }
+        string Name { get; }
+        ICompileUnits CompileUnits { get; }
+        bool OnlySymbolicAccess { get; }
+    }
+
+    /// <summary>The business logic of a code block.</summary>
+    public interface ICodeBlock : IBlock
+    {
+    }
+
+    /// <summary>An object of the PLC languages' business logic.</summary>
+    public interface IIECPLObject
+    {
+        ICoreObject CoreObject { get; }
+        BlockClass Blocktype { get; }
+    }
+
+    /// <summary>A network of a block.</summary>
+    public interface ICompileUnit
+    {
+        string ProgrammingLanguage { get; }
+        string Title { get; }
+    }
+
+    /// <summary>The networks of a block, by network id.</summary>
+    public interface ICompileUnits : IEnumerable<ICompileUnit>
+    {
+        ICompileUnit TryGetCompileUnit(int netId);
+        int IndexOf(ICompileUnit compileUnit);
     }
 
     /// <summary>Know-how protection state of a block in the editor.</summary>
@@ -16,16 +49,113 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         bool IsUnlocked { get; }
     }
 
+    /// <summary>What the PLC languages know of a controller target.</summary>
+    public interface IPLCInfo
+    {
+        object PlcLibrary { get; }
+    }
+
+    /// <summary>The block logic's extraction interface: what address texts are built with.</summary>
+    public interface IBlockLogicExtractionInterface
+    {
+        /// <summary>The mnemonics (international or German) of the project.</summary>
+        object MNemonicConstants { get; }
+    }
+
+    /// <summary>Describes the compilers: the programming language of a block.</summary>
+    public interface ICompilerDescriptionPlugIn
+    {
+        MultiLanguageString GetProgrammingLanguageString(ICoreObject block);
+    }
+
+    /// <summary>A network of the stand-in's blocks.</summary>
+    public class CompileUnit : ICompileUnit
+    {
+        public CompileUnit(int netId, string programmingLanguage, string title = "")
+        {
+            NetId = netId;
+            ProgrammingLanguage = programmingLanguage;
+            Title = title;
+        }
+
+        public int NetId { get; }
+        public string ProgrammingLanguage { get; }
+        public string Title { get; }
+    }
+
+    /// <summary>
+    /// The stand-in's block logic: name, block class, language and networks of a block core object. It is the block's
+    /// <see cref="IBlock"/> service; further services (e.g. <see cref="IIecplObjectProtection"/>) can be added.
+    /// </summary>
+    public class Block : ICodeBlock, IIECPLObject, IServiceProvider, ICompileUnits
+    {
+        private readonly List<CompileUnit> m_Units = new List<CompileUnit>();
+        private readonly Dictionary<Type, object> m_Services = new Dictionary<Type, object>();
+
+        public Block(ICoreObject coreObject, BlockClass blockClass, string language = "LAD")
+        {
+            CoreObject = coreObject;
+            Blocktype = blockClass;
+            Language = language;
+        }
+
+        public ICoreObject CoreObject { get; }
+        public string Name => CoreObject.GetCoreAttributes().Name;
+        public BlockClass Blocktype { get; }
+        public string Language { get; set; }
+        public ICompileUnits CompileUnits => this;
+        public bool OnlySymbolicAccess { get; set; } = true;
+
+        /// <summary>Whether the XRef database must not follow this (failsafe) block.</summary>
+        public bool SuppressXRefSynchronization { get; set; }
+
+        /// <summary>How often the suppression was asked for.</summary>
+        public int SuppressionQueries { get; private set; }
+
+        public Block AddUnit(CompileUnit unit) { m_Units.Add(unit); return this; }
+        public Block AddService<T>(T service) where T : class { m_Services[typeof(T)] = service; return this; }
+        public object GetService(Type serviceType) => m_Services.TryGetValue(serviceType, out var service) ? service : null;
+
+        public ICompileUnit TryGetCompileUnit(int netId) => m_Units.FirstOrDefault(u => u.NetId == netId);
+        public int IndexOf(ICompileUnit compileUnit) => m_Units.IndexOf(compileUnit as CompileUnit);
+        public IEnumerator<ICompileUnit> GetEnumerator() => m_Units.Cast<ICompileUnit>().GetEnumerator();
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
+
+        internal bool QuerySuppression()
+        {
+            SuppressionQueries++;
+            return SuppressXRefSynchronization;
+        }
+    }
+
+    /// <summary>The stand-in's compiler description: the language of the block logic.</summary>
+    [ExportDlc("PlcLanguages.BlockLogic.CompilerDescriptionService")]
+    public class CompilerDescriptionService : ICompilerDescriptionPlugIn
+    {
+        public MultiLanguageString GetProgrammingLanguageString(ICoreObject block) =>
+            (IecplUtilities.GetBusinessLogicBlock(block) as Block)?.Language ?? string.Empty;
+    }
+
     public static class IecplUtilities
     {
         /// <summary>The block logic registered as the object's <see cref="IBlock"/> service.</summary>
         public static object GetBusinessLogicBlock(ICoreObject coreObject) => coreObject?.GetService(typeof(IBlock));
+
+        /// <summary>The object's business logic of the PLC languages (its <see cref="IBlock"/> service).</summary>
+        public static IIECPLObject GetIECPLObject(this ICoreObject coreObject) => GetBusinessLogicBlock(coreObject) as IIECPLObject;
+
+        /// <summary>What the PLC languages know of the object's target (its <see cref="IPLCInfo"/> service).</summary>
+        public static object GetTargetInfo(ICoreObject coreObject) => coreObject?.GetTarget()?.GetService(typeof(IPLCInfo));
     }
 
     public static class InternalUtilities
     {
         /// <summary>A language service of the block, taken from its services.</summary>
         public static T GetLanguageService<T>(IBlock block) where T : class => (block as IServiceProvider)?.GetService(typeof(T)) as T;
+
+        /// <summary>Whether the XRef database must not follow the (failsafe) block.</summary>
+        public static bool SuppressionOfXRefDataBaseSynchronizationForFailsafeBlockNecessary(IBlock block) =>
+            (block as Block)?.QuerySuppression() ?? false;
     }
 
     public static class StringUtils

@@ -8,4 +8,88 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
         /// <summary>Creates the value on first use.</summary>
         public static T Get<T>(ref T field, Func<T> create) where T : class => field ?? (field = create());
     }
+
+    /// <summary>Disposables that run an action when disposed.</summary>
+    public sealed class OnDispose : IDisposable
+    {
+        private Action m_Action;
+
+        private OnDispose(Action action) { m_Action = action; }
+
+        /// <summary>A disposable that does nothing.</summary>
+        public static IDisposable DoNothing() => new OnDispose(null);
+
+        /// <summary>A disposable that runs <paramref name="action"/> on its first Dispose.</summary>
+        public static IDisposable Invoke(Action action) => new OnDispose(action);
+
+        public void Dispose()
+        {
+            var action = m_Action;
+            m_Action = null;
+            action?.Invoke();
+        }
+    }
+
+    /// <summary>Ids under which the DLC manager loads services.</summary>
+    public static class DlcIds
+    {
+        public static class Platform
+        {
+            public static class XRef
+            {
+                public const string XRefDataCollector = "Siemens.Automation.XRef.XRefDataCollector";
+            }
+
+            public static class CommonServices
+            {
+                public const string CommandProcessor = "Siemens.Automation.CommonServices.CommandProcessor";
+                public const string GenericBrowser = "Siemens.Automation.CommonServices.GenericBrowser";
+            }
+
+            public static class DomainServices
+            {
+                public const string AddressService = "Siemens.Automation.DomainServices.AddressService";
+                public const string AddressFinder = "Siemens.Automation.DomainServices.AddressFinder";
+            }
+        }
+
+        public static class Iecpl
+        {
+            public static class CrossRef
+            {
+                public const string XRefDataSource = "Siemens.Welrator.PlcLanguages.CrossRef.XRefDataSource";
+                public const string XRefDataBaseSynchronization = "Siemens.Welrator.PlcLanguages.CrossRef.XRefDataBaseSynchronization";
+                public const string IecplMenuPerformanceTrace = "Siemens.Welrator.PlcLanguages.CrossRef.IecplMenuPerformanceTrace";
+                public const string LocationTextService = "Siemens.Welrator.PlcLanguages.CrossRef.LocationTextService";
+                public const string XRefBrowsableProvider = "Siemens.Welrator.PlcLanguages.CrossRef.XRefBrowsableProvider";
+            }
+
+            public static class BlockLogic
+            {
+                public const string BlockService = "Siemens.Welrator.PlcLanguages.BlockLogic.BlockService";
+            }
+        }
+    }
+
+    /// <summary>Whether a failed load throws.</summary>
+    public enum ThrowOnError
+    {
+        No = 0,
+        Yes = 1,
+        Throw = Yes
+    }
+
+    public static class DlcManagerExtensions
+    {
+        /// <summary>Loads a DLC; a missing one throws when <paramref name="throwOnError"/> says so.</summary>
+        public static T LoadByDlcId<T>(this Siemens.Automation.Basics.IDlcManager dlcManager, string id, ThrowOnError throwOnError) where T : class =>
+            dlcManager.LoadByDlcId<T>(id, throwOnError != ThrowOnError.No);
+    }
+
+    public static class ProjectStateHelper
+    {
+        /// <summary>True if the object lives in a reference project (a read-only opened project).</summary>
+        public static bool IsFromReferenceProject(Siemens.Automation.ObjectFrame.ICoreObject coreObject) =>
+            coreObject?.Context?.EnvironmentType == Siemens.Automation.ObjectFrame.EnvironmentType.ReferenceLib;
+    }
 }

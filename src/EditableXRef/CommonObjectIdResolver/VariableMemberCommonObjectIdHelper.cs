@@ -65,6 +65,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Services.CommonObjectIdResolver
 
 
 
+    [ExportDlc("Welrator.Lang.CrossReference.VariableTagMemberAccessXRefCommonObjectIdSupport")]
     internal class VariableTagMemberAccessXRefCommonObjectIdSupport : Siemens.Welrator.PlcLanguages.Utilities.Toolbox.DLCs.AbstractDlc,
         ICommonObjectIdSupport
     {
@@ -96,6 +97,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Services.CommonObjectIdResolver
     /// <summary>
     /// Resolver for VariableTagMemberAccessXRefBrowsable browsables
     /// </summary>
+    [ExportDlc("Welrator.Lang.CrossReference.VariableTagMemberAccessXRefCommonObjectIdResolver")]
     internal class VariableTagMemberAccessXRefCommonObjectIdResolver : Siemens.Welrator.PlcLanguages.Utilities.Toolbox.DLCs.AbstractDlc,
         ICommonObjectIdResolver,
         IStrongCommonObjectIdResolver
@@ -133,6 +135,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Services.CommonObjectIdResolver
     /// <summary>
     /// Converter for UnifiedMemberAccessXRefBrowsable browsables
     /// </summary>
+    [ExportDlc("Welrator.Lang.CrossReference.VariableMemberAccessXRefCommonObjectIdSupport")]
     internal class VariableMemberAccessXRefCommonObjectIdSupport : Siemens.Welrator.PlcLanguages.Utilities.Toolbox.DLCs.AbstractDlc,
         ICommonObjectIdSupport
     {

@@ -8,6 +8,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Services
     /// <summary>
     /// This class represents a XRef component as part of the synchronization of changes of the IECPL Ident Manager.
     /// </summary>
+    [Siemens.Automation.ObjectFrame.ExportDlc(DlcIds.Iecpl.CrossRef.XRefDataBaseSynchronization)]
     internal class IECPL_XRefDataBaseSynchronization : AbstractDlc, IXRefDataBaseSynchronization
     {
         /// <summary>

@@ -501,7 +501,7 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefUndoRedo
             XrefSourceObjectDescription sourceDescription = new XrefSourceObjectDescription(
                 referenceType1,
                 sourceObject,
-                null);
+                (IIdentXRefLocation?)null);
 
             SPLXRefObjectType referenceType2 = SPLXRefObjectType.UserDataTypeInstance;
             XrefObjectDescription referenceDescription = new XrefObjectDescription(referenceType2, xrefUsage.ReferencedBlock);

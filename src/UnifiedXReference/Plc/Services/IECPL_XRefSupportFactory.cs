@@ -13,6 +13,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Services
     /// <summary>
     /// Factory for IXRefSupports of the STL/IEC languages
     /// </summary>
+    [Siemens.Automation.ObjectFrame.ExportDlc("Welrator.Lang.CrossReference.IECPL_XRefSupportFactory")]
     internal class IECPL_XRefSupportFactory : AbstractDlc, IXRefSupportFactory
     {
 

@@ -8,6 +8,7 @@ using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.DLCs;
 
 namespace Siemens.Welrator.Lang.CrossReference.Services.CommonObjectIdResolver
 {
+	[ExportDlc("Welrator.Lang.CrossReference.LabelXRefCommonObjectIdResolver")]
 	internal class LabelXRefCommonObjectIdResolver : AbstractDlc, ICommonObjectIdResolver, IStrongCommonObjectIdResolver
 	{
 		object ICommonObjectIdResolver.Resolve(CommonObjectIdFormat format, ICommonObjectIdReader reader, object parent)

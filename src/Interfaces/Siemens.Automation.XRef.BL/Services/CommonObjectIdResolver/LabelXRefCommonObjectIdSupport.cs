@@ -7,6 +7,7 @@ using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.DLCs;
 
 namespace Siemens.Welrator.Lang.CrossReference.Services.CommonObjectIdResolver
 {
+	[Siemens.Automation.ObjectFrame.ExportDlc("Welrator.Lang.CrossReference.LabelXRefCommonObjectIdSupport")]
 	internal class LabelXRefCommonObjectIdSupport : AbstractDlc, ICommonObjectIdSupport
 	{
 		string ICommonObjectIdSupport.ResolverDlcId

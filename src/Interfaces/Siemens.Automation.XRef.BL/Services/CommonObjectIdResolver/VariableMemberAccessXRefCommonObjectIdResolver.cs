@@ -8,6 +8,7 @@ using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.DLCs;
 
 namespace Siemens.Welrator.Lang.CrossReference.Services.CommonObjectIdResolver
 {
+	[ExportDlc("Welrator.Lang.CrossReference.VariableMemberAccessXRefCommonObjectIdResolver")]
 	internal class VariableMemberAccessXRefCommonObjectIdResolver : AbstractDlc, ICommonObjectIdResolver, IStrongCommonObjectIdResolver
 	{
 		object ICommonObjectIdResolver.Resolve(CommonObjectIdFormat format, ICommonObjectIdReader reader, object parent)

@@ -42,6 +42,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Services
   /// <summary>
   /// Provides the one and only source for XRef information for the IECPL
   /// </summary>
+  [ExportDlc(DlcIds.Iecpl.CrossRef.XRefDataSource), ExportDlc(DlcIds.Iecpl.CrossRef.IecplMenuPerformanceTrace)]
   internal class IECPL_XRefDataSource : AbstractDlc, IIECPL_XRefDataSourceService, IIECPL_XRefPerformanceTrace, IIECPL_XRefClientSupport
   {
     #region Private fields

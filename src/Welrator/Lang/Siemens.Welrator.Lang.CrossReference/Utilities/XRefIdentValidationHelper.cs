@@ -1,5 +1,6 @@
 using JetBrains.Annotations;
 using Siemens.Automation.ObjectFrame;
+using Siemens.Automation.XRef.Data;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident;
 
@@ -10,6 +11,9 @@ namespace Siemens.Welrator.Lang.CrossReference.Utilities
     /// </summary>
     internal class XRefIdentValidationHelper
     {
+        /// <summary>Usage kind of links whose access kind gives none.</summary>
+        public static readonly UsageKind DefaultUsageKind = UsageKind.None;
+
         public static bool HasValidXRefInformation([CanBeNull] IIdent ident)
         {
             return new XRefIdentValidationHelper().HasValidXRefInformationFor(ident);

@@ -71,7 +71,7 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefBrowsable
       if (((ICoreAttributes)RootObject.GetAttributeSet(typeof(ICoreAttributes))).IsReadOnly)
       {
         var iconService = RootObject.GetWorkingContext().DlcManager.Load("Siemens.Automation.CommonServices.IconService") as IIconService;
-        var overlay = new ImageResource(typeof(Basics.Icons), "ICO_PE_Overlay_BlockReadonly");
+        var overlay = new ImageResource(typeof(Automation.Basics.Icons), "ICO_PE_Overlay_BlockReadonly");
         
         if (iconService == null)
         {

@@ -54,7 +54,9 @@ namespace Siemens.Welrator.Lang.CrossReference.DisplayInformation
 
         public MultilingualText GetDetailedLocationDescription()
         {
-            return m_LocationTextService.GetXRefLocationUIText(this.DataBlock);
+            int netId, uid;
+            this.GetNetIdUId(out netId, out uid);
+            return m_LocationTextService.GetXRefLocationUIText(this.DataBlock, netId, uid);
         }
 
         public ILocationNavigator GetDetailedLocationProvider()

@@ -1,0 +1,86 @@
+// Stand-in for the host engineering framework, not part of this project: Siemens.Welrator.Lang.Model.Blocks.
+using Siemens.Automation.ObjectFrame;
+
+namespace Siemens.Welrator.Lang.Model.Blocks
+{
+    /// <summary>Kind of a block in its number range.</summary>
+    public enum BlockType { Undefined, OB, FB, FC, DB, InstanceDataBlock, UserDataType }
+
+    /// <summary>Kind of a data block.</summary>
+    public enum DatablockType { GlobalDB, InstanceDB, MasterDB, ArrayDB, MultiInstanceDB }
+
+    /// <summary>Source attributes of every block.</summary>
+    public interface IGeneralBlockSourceData
+    {
+        BlockType BlockType { get; }
+        int Number { get; }
+        ICoreText Comment { get; }
+
+        /// <summary>Bumped when the XRef data of the block must be rebuilt.</summary>
+        int XRefChangeCounter { get; set; }
+    }
+
+    /// <summary>Source attributes of a data block.</summary>
+    public interface IGeneralDataBlockSourceData
+    {
+        DatablockType Type { get; }
+    }
+
+    /// <summary>The stand-in's block attributes.</summary>
+    public class GeneralBlockSourceData : IGeneralBlockSourceData, IGeneralDataBlockSourceData
+    {
+        public BlockType BlockType { get; set; }
+        public int Number { get; set; }
+        public ICoreText Comment { get; set; }
+        public int XRefChangeCounter { get; set; }
+        public DatablockType Type { get; set; }
+    }
+
+    /// <summary>The type of code blocks (OB, FB, FC).</summary>
+    public static class CodeBlockData
+    {
+        public const string FullName = "Siemens.Welrator.Lang.Model.Blocks.CodeBlockData";
+
+        /// <summary>From an FB to the instance DBs generated from it.</summary>
+        public static readonly RelationId GeneratedByThis = new RelationId(FullName + ".GeneratedByThis");
+    }
+
+    /// <summary>The type of data blocks.</summary>
+    public static class DataBlockData
+    {
+        public const string FullName = "Siemens.Welrator.Lang.Model.Blocks.DataBlockData";
+
+        /// <summary>From an instance DB to the block it was generated from.</summary>
+        public static readonly RelationId IsGeneratedFrom = new RelationId(FullName + ".IsGeneratedFrom");
+
+        /// <summary>From a DB to the master it was generated from.</summary>
+        public static readonly RelationId GeneratedFromMaster = new RelationId(FullName + ".GeneratedFromMaster");
+    }
+
+    /// <summary>The type of technology object DBs.</summary>
+    public static class TechnologicalDataBlockData
+    {
+        public const string FullName = "Siemens.Welrator.Lang.Model.Blocks.TechnologicalDataBlockData";
+    }
+
+    /// <summary>The type of PLC data types.</summary>
+    public static class UserTypeData
+    {
+        public const string FullName = "Siemens.Welrator.Lang.Model.Blocks.UserTypeData";
+
+        /// <summary>From a UDT to the DBs generated from it.</summary>
+        public static readonly RelationId GeneratedByThis = new RelationId(FullName + ".GeneratedByThis");
+    }
+
+    /// <summary>The type of the proxies of library instructions in the program.</summary>
+    public static class IECPLInstructionProxyData
+    {
+        public const string FullName = "Siemens.Welrator.Lang.Model.Blocks.IECPLInstructionProxyData";
+
+        public static class InRelations
+        {
+            /// <summary>From the program-blocks folder to its instruction proxies.</summary>
+            public static readonly RelationId Folder2IECPLInstructionProxyData = new RelationId(FullName + ".Folder2IECPLInstructionProxyData");
+        }
+    }
+}
