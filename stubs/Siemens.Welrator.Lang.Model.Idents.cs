@@ -19,7 +19,9 @@ namespace Siemens.Welrator.Lang.Model.Idents
         KindStaticSymIdInfoAssignment,
         KindTempSymIdInfoAssignment,
         KindTempSymIdInfoAssignerIndex,
-        KindStaticSymIdInfoPullParam
+        KindStaticSymIdInfoPullParam,
+        Call,
+        InstanceDB
     }
 
     /// <summary>Where an ident is used: access kind, line, name, network, operation, UID and hidden flag.</summary>

@@ -29,7 +29,7 @@ namespace Siemens.Welrator.PlcLanguages.CrossReference
       XrefObjectDescription referenceDescription,
       XRefRelationType relationType,
       UsageKind usageKind,
-      XRefUpdateContext updateContext = XRefUpdateContext.NotificationBased);
+      XRefUpdateContext updateContext = XRefUpdateContext.UndoRedo);
 
     /// <summary>
     /// Deletes the link with the given relation type.
@@ -39,7 +39,7 @@ namespace Siemens.Welrator.PlcLanguages.CrossReference
       XrefObjectDescription referenceDescription,
       XRefRelationType relationType,
       UsageKind usageKind,
-      XRefUpdateContext updateContext = XRefUpdateContext.NotificationBased);
+      XRefUpdateContext updateContext = XRefUpdateContext.UndoRedo);
 
     /// <summary>
     /// Deletes all outgoing links of the source location.

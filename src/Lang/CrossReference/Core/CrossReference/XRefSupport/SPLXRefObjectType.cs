@@ -80,8 +80,9 @@ namespace Siemens.Welrator.PlcLanguages.CrossReference.ObjectDescription
         BasicInstructionCall = BlockInstruction,
         SPLFunctionCall = 71,
 
-        VariableReferenceAccess = 80,
-        StructVariableReference = 81,
-        BlockVariableReferenceAccess = 82,
+        // Reference types the rebuild writes for tag, constant and tag member accesses: they carry the types of the supports that show them.
+        VariableReferenceAccess = ConstantTag,
+        StructVariableReference = TagMember,
+        BlockVariableReferenceAccess = Tag,
     }
 }
