@@ -63,12 +63,11 @@ namespace Siemens.Welrator.Lang.CrossReference.Example
                 Console.WriteLine($"  {text,-8} -> {(lookup.LookUp(plc, text) as ICoreObject)?.Name ?? "(nothing)"}");
         }
 
-        private class HostIdent : IIdent, IIdentDependencyInfo
+        private class HostIdent : IdentBase, IIdentDependencyInfo
         {
             private static int s_Next;
-            public HostIdent(string name) { Name = name; }
+            public HostIdent(string name) { Name = name; RefId = ++s_Next; }
             public string Name { get; }
-            public int RefId { get; } = ++s_Next;
             public List<IIdent> Deps { get; } = new List<IIdent>();
             public List<IIdent> Index { get; } = new List<IIdent>();
             public IList<IIdent> GetIdentsDependingOnThisIdent() => new List<IIdent>();

@@ -1,4 +1,6 @@
 // Stand-in for the host engineering framework, not part of this project: Siemens.Automation.DomainServices.StructureProvider.TypeSystem.
+using Siemens.Automation.DomainServices.StructureProvider;
+
 namespace Siemens.Automation.DomainServices.StructureProvider.TypeSystem
 {
     /// <summary>The data type of a structure item.</summary>
@@ -10,7 +12,7 @@ namespace Siemens.Automation.DomainServices.StructureProvider.TypeSystem
         int BitLength { get; }
     }
 
-    public class DataType : IDataType
+    public class DataType : IDataType, IStructureDataType
     {
         public DataType(string name, int bitLength, bool isStruct = false, bool isArray = false)
         {

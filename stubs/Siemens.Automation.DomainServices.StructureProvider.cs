@@ -6,14 +6,31 @@ using Siemens.Automation.DomainServices.StructureProvider.TypeSystem;
 
 namespace Siemens.Automation.DomainServices.StructureProvider
 {
+    /// <summary>The data type of a structure root.</summary>
+    public interface IStructureDataType
+    {
+        bool IsStruct { get; }
+    }
+
+    /// <summary>The root of the structure of a tag, DB or data type.</summary>
+    public interface IStructureRoot : IServiceProvider
+    {
+        IStructureDataType DataType { get; }
+        bool TryResolveRelativeNamePath(string namePath, out IStructureItem structureItem);
+        IStructureItem TryFindStructureItem(string namePath);
+    }
+
     /// <summary>One element of a structure (a member of a block or tag).</summary>
     public interface IStructureItem : IServiceProvider
     {
         string Name { get; }
+        IStructureRoot Root { get; }
         IEnumerable<IStructureItem> Children { get; }
-        IStructureItem Root { get; }
         IAbsoluteAddress AbsoluteAddress { get; }
         IDataType DataType { get; }
+        string GetNamePath();
+        string GetQuotedNamePath();
+        T GetService<T>() where T : class;
     }
 
     /// <summary>A generic address: values by category ("OperandRange", "Address", "BitAddress").</summary>
@@ -30,7 +47,7 @@ namespace Siemens.Automation.DomainServices.StructureProvider
         IAddressGeneric GenericAddress { get; }
     }
 
-    /// <summary>An absolute address given by operand range, byte and bit (-1: none); no range means no valid address.</summary>
+    /// <summary>An absolute address given by operand range, byte and bit (-1: none).</summary>
     public class AbsoluteAddress : IAbsoluteAddress, IAddressGeneric
     {
         public AbsoluteAddress(int operandRange, int address, int bitAddress = -1)
@@ -41,18 +58,13 @@ namespace Siemens.Automation.DomainServices.StructureProvider
             };
         }
 
+        /// <summary>No valid address (e.g. an optimized member).</summary>
         public static AbsoluteAddress None => new AbsoluteAddress(0, 0) { IsValidGenericAddress = false };
 
         public bool SupportsGenericAddressing => true;
         public bool IsValidGenericAddress { get; private set; } = true;
         public IAddressGeneric GenericAddress => this;
         public IDictionary<string, object> CategoriesAndValues { get; }
-    }
-
-    /// <summary>The root of the structure of a block or tag.</summary>
-    public interface IStructureRoot
-    {
-        IStructureItem TryFindStructureItem(string path);
     }
 
     /// <summary>Plain structure item; its services are registered by the model.</summary>
@@ -71,18 +83,27 @@ namespace Siemens.Automation.DomainServices.StructureProvider
         public string Name { get; }
         public StructureItem Parent { get; }
         public IEnumerable<IStructureItem> Children => m_Children;
-        public IStructureItem Root => Parent?.Root ?? this;
+        public IStructureRoot Root => Parent != null ? Parent.Root : this as IStructureRoot;
         public IAbsoluteAddress AbsoluteAddress { get; set; } = StructureProvider.AbsoluteAddress.None;
         public IDataType DataType { get; set; }
         public StructureItem AddService<T>(T service) where T : class { m_Services[typeof(T)] = service; return this; }
         public object GetService(Type serviceType) =>
             m_Services.TryGetValue(serviceType, out var s) ? s : serviceType.IsInstanceOfType(this) ? this : null;
+        public T GetService<T>() where T : class => GetService(typeof(T)) as T;
+
+        /// <summary>The names from below the root down to this item, dotted.</summary>
+        public string GetNamePath() => Parent == null ? string.Empty : Parent.Parent == null ? Name : Parent.GetNamePath() + "." + Name;
+
+        /// <summary>The path with the quoted root name first ("Tag".a.b).</summary>
+        public string GetQuotedNamePath() => Parent == null ? "\"" + Name + "\"" : Parent.GetQuotedNamePath() + "." + Name;
     }
 
-    /// <summary>Finds items by their dotted name path ("Member[1].x").</summary>
+    /// <summary>The root of a structure; finds items by their dotted name path ("Member[1].x").</summary>
     public class StructureRoot : StructureItem, IStructureRoot
     {
-        public StructureRoot() : base(string.Empty) { }
+        public StructureRoot(string name = "") : base(name) { }
+
+        IStructureDataType IStructureRoot.DataType => DataType as IStructureDataType;
 
         public IStructureItem TryFindStructureItem(string path)
         {
@@ -95,5 +116,8 @@ namespace Siemens.Automation.DomainServices.StructureProvider
             }
             return item;
         }
+
+        public bool TryResolveRelativeNamePath(string namePath, out IStructureItem structureItem) =>
+            (structureItem = TryFindStructureItem(namePath)) != null;
     }
 }

@@ -1,4 +1,5 @@
 // Stand-in for the host engineering framework, not part of this project: Siemens.Automation.ObjectFrame.Notification.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Siemens.Automation.ObjectFrame.Meta;
@@ -39,7 +40,7 @@ namespace Siemens.Automation.ObjectFrame.Notification
     /// <summary>The changes of a transaction, per object.</summary>
     public interface IModelChanges
     {
-        IObjectChanges GetObjectChanges(CoreObjectId id);
+        IObjectChanges GetObjectChanges(Guid id);
     }
 
     public class LinkChange : ILinkChange
@@ -94,10 +95,10 @@ namespace Siemens.Automation.ObjectFrame.Notification
     /// <summary>The changes of one transaction; objects without changes have none (null).</summary>
     public class ModelChanges : IModelChanges
     {
-        private readonly Dictionary<CoreObjectId, IObjectChanges> m_Changes = new Dictionary<CoreObjectId, IObjectChanges>();
+        private readonly Dictionary<Guid, IObjectChanges> m_Changes = new Dictionary<Guid, IObjectChanges>();
 
         public ModelChanges Add(ICoreObject coreObject, IObjectChanges changes) { m_Changes[coreObject.Id] = changes; return this; }
 
-        public IObjectChanges GetObjectChanges(CoreObjectId id) => m_Changes.TryGetValue(id, out var changes) ? changes : null;
+        public IObjectChanges GetObjectChanges(Guid id) => m_Changes.TryGetValue(id, out var changes) ? changes : null;
     }
 }

@@ -165,7 +165,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests.LocationManager
             Assert.Throws<InvalidOperationException>(() => Manager().AddLocation(new BareIdent(), L(XRefAccessKind.Read, 1, 1, 1)));
         }
 
-        private sealed class BareIdent : IIdent
+        private sealed class BareIdent : IdentBase
         {
         }
 

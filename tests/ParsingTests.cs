@@ -159,6 +159,10 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests
         private sealed class BlockLogic : IBlock, IServiceProvider, IIecplObjectProtection
         {
             public bool IsUnlocked { get; set; }
+            public ICoreObject CoreObject => null;
+            public string Name => "FB1";
+            public ICompileUnits CompileUnits => null;
+            public bool OnlySymbolicAccess => false;
             public object GetService(Type serviceType) => serviceType.IsInstanceOfType(this) ? this : null;
         }
     }
