@@ -19,6 +19,27 @@ namespace Siemens.Automation.DomainModel
     public static class EAMTZTagData
     {
         public const string FullName = "Siemens.Automation.DomainModel.EAMTZTagData";
+
+        /// <summary>The id of the type, as its object type gives it.</summary>
+        public const string TypeId = FullName;
+
+        /// <summary>From a tag to its data type (a PLC data type for a structured tag).</summary>
+        public static readonly Siemens.Automation.ObjectFrame.Meta.IRelationInfo DataTypeRef =
+            new Siemens.Automation.ObjectFrame.Meta.RelationInfo(new Siemens.Automation.ObjectFrame.RelationId(FullName + ".DataTypeRef"));
+    }
+
+    /// <summary>The base type of tags and constants of tag tables.</summary>
+    public static class TagData
+    {
+        public const string FullName = "Siemens.Automation.DomainModel.TagData";
+    }
+
+    /// <summary>The base type of data types: the inverse relation of a tag to its data type.</summary>
+    public static class BasicDataTypeData
+    {
+        /// <summary>From a data type to the tags of that type.</summary>
+        public static readonly Siemens.Automation.ObjectFrame.Meta.IRelationInfo DataTypeRefInverse =
+            new Siemens.Automation.ObjectFrame.Meta.RelationInfo(new Siemens.Automation.ObjectFrame.RelationId(EAMTZTagData.FullName + ".DataTypeRefInverse"));
     }
 
     /// <summary>The type of PLC constants.</summary>

@@ -10,6 +10,8 @@ namespace Siemens.Automation.ObjectFrame.Meta
     /// <summary>An object type of the meta model.</summary>
     public interface IObjectTypeInfo
     {
+        /// <summary>The id of the type; the stand-in uses its full name.</summary>
+        string Id { get; }
         string FullName { get; }
         string Name { get; }
         IPackageInfo Package { get; }
@@ -30,6 +32,23 @@ namespace Siemens.Automation.ObjectFrame.Meta
 
     public class ObjectTypeInfo : IObjectTypeInfo, IPackageInfo
     {
+        /// <summary>The type each derived type of the stand-in's model derives from.</summary>
+        private static readonly System.Collections.Generic.Dictionary<string, string> s_BaseTypes = new System.Collections.Generic.Dictionary<string, string>
+        {
+            { "Siemens.Automation.DomainModel.EAMTZTagData", "Siemens.Automation.DomainModel.TagData" },
+            { "Siemens.Automation.DomainModel.WelratorConstantTagData", "Siemens.Automation.DomainModel.TagData" },
+        };
+
+        /// <summary>True if <paramref name="typeName"/> is <paramref name="expectedTypeName"/> or derives from it.</summary>
+        public static bool IsTypeOf(string typeName, string expectedTypeName)
+        {
+            for (var type = typeName; type != null; type = s_BaseTypes.TryGetValue(type, out var baseType) ? baseType : null)
+                if (type == expectedTypeName)
+                    return true;
+            return false;
+        }
+
+        public string Id => FullName;
         public ObjectTypeInfo(string fullName) { FullName = fullName; }
         public string FullName { get; }
         public string Name => FullName?.Substring(FullName.LastIndexOf('.') + 1);

@@ -49,6 +49,23 @@ namespace Siemens.Automation.ObjectFrame
         public static implicit operator string(RelationId relation) => relation.Name;
     }
 
+    /// <summary>Objects the object model hands out; disposing releases them.</summary>
+    public interface ICoreObjectCollection : IReadOnlyCollection<ICoreObject>, IDisposable
+    {
+        ICoreObject[] ToArray();
+    }
+
+    public class CoreObjectCollection : ICoreObjectCollection
+    {
+        private readonly List<ICoreObject> m_Objects;
+        public CoreObjectCollection(IEnumerable<ICoreObject> objects) { m_Objects = objects.ToList(); }
+        public int Count => m_Objects.Count;
+        public ICoreObject[] ToArray() => m_Objects.ToArray();
+        public IEnumerator<ICoreObject> GetEnumerator() => m_Objects.GetEnumerator();
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
+        public void Dispose() { }
+    }
+
     /// <summary>A text in the languages of the project.</summary>
     public interface ICoreText
     {
@@ -76,6 +93,7 @@ namespace Siemens.Automation.ObjectFrame
         object GetAttributeSet(Type type, bool mustExist);
         ICoreObject GetLinkedObject(string relation, GetLinkedObjectsFlags flags);
         IEnumerable<ICoreObject> TryGetLinkedObjects(RelationId relation);
+        ICoreObjectCollection GetLinkedObjects(RelationId relation);
         IEnumerable<ICoreObject> EnumerateLinkedObjects(RelationId relation, bool recursive);
         object GetCoreService(Type serviceType);
         T GetService<T>() where T : class;
@@ -201,7 +219,7 @@ namespace Siemens.Automation.ObjectFrame
             GetAttributeSet(type) ?? (mustExist ? throw new InvalidOperationException(Name + " has no attribute set " + type.Name + ".") : (object)null);
 
         public IObjectTypeInfo GetObjectType() => new ObjectTypeInfo(TypeName);
-        public bool IsTypeOf(string typeName) => TypeName == typeName;
+        public bool IsTypeOf(string typeName) => ObjectTypeInfo.IsTypeOf(TypeName, typeName);
         public bool IsTypeOf(Type type) => type != null && IsTypeOf(type.FullName);
         public T GetService<T>() where T : class => GetService(typeof(T)) as T;
         public T AccessService<T>() where T : class => GetService<T>();
@@ -239,6 +257,7 @@ namespace Siemens.Automation.ObjectFrame
         }
 
         public IEnumerable<ICoreObject> TryGetLinkedObjects(RelationId relation) => EnumerateLinkedObjects(relation.Name);
+        public ICoreObjectCollection GetLinkedObjects(RelationId relation) => new CoreObjectCollection(EnumerateLinkedObjects(relation.Name));
         public IEnumerable<ICoreObject> EnumerateLinkedObjects(RelationId relation, bool recursive) => EnumerateLinkedObjects(relation.Name);
         public IEnumerable<ICoreObject> EnumerateLinkedObjects(string relation) =>
             m_Links.TryGetValue(relation, out var list) ? list.ToList() : Enumerable.Empty<ICoreObject>();

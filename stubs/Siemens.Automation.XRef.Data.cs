@@ -152,7 +152,8 @@ namespace Siemens.Automation.XRef.Data
         None, Read, Write, RW, Call, UC, CC, Open, Jump, Pointer, Definition, Declaration, Usage, Reference, Instruction, Interface, InstanceDB, Actions, ArrayBoundary, CreateReference, CreateReferenceAndSymbol, DefaultValue, Force, InstanceAlarm, InstanceAndSymbol, Interlock, Modify, Monitor, Multiinstance, MultiinstanceAndSymbol, Parameterinstance, ParameterinstanceAndSymbol, Pheripherie, ProDiagSupervision, ReadAndSymbol, ReadWriteAndSymbol, StringLength, Supervision, Transition, TypeAlarm, WriteAndSymbol, Extended, Unknown,
         NoValue, AddressComment, AddressLocationMap, BasicInstructionCall, Bit, DocumentationOnly, FirmwareVersion, GlobalTagCall, InOut, Input,
         LocalTagCall, LocalVariableInitialValue, Lock, Meta, Output, Raw, Return, Stay, SystemConstantOperation, SystemFlagOperation, Time,
-        UnassignableSystemConstantOperation, UnassignableSystemFlagOperation, WriteProtection
+        UnassignableSystemConstantOperation, UnassignableSystemFlagOperation, WriteProtection,
+        CallFbGeneratedInstanceDb, UtGeneratedInstanceDb
     }
 
     /// <summary>Attributes of one XRef row: relation, usage and a detail number; compared by value.</summary>

@@ -77,6 +77,16 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
     {
     }
 
+    /// <summary>A function block used as operand.</summary>
+    public interface IFBBlock : IIdent
+    {
+    }
+
+    /// <summary>A function used as operand.</summary>
+    public interface IFCBlock : IIdent
+    {
+    }
+
     /// <summary>State flags of an ident.</summary>
     [Flags]
     public enum IdentStates : long

@@ -3,16 +3,18 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.Lang.IdentManager.DOLExternal.DependencyStructures;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
+using Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow
 {
     /// <summary>Which idents a query returns.</summary>
-    public enum IdentSearchMode { All, OnlyLocal }
+    public enum IdentSearchMode { All, OnlyLocal, FindAllIdents = All }
 
     /// <summary>The idents of one block.</summary>
-    public interface IIdentManager : IIdentManagerExternal
+    public interface IIdentManager : IIdentManagerExternal, IServiceProvider
     {
         bool IsInitialized { get; }
         bool IsDisposed { get; }
@@ -27,7 +29,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow
     }
 
     /// <summary>The stand-in's ident manager of a block: its idents, and the registrations made.</summary>
-    public class BlockIdentManager : IIdentManager, IExternalContext
+    public class BlockIdentManager : IIdentManager, IExternalContext, IIdentManagerExternalReferenceAccess
     {
         private readonly List<IIdent> m_Idents = new List<IIdent>();
 
@@ -52,6 +54,29 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow
         }
 
         public IIdent Get(int refId) => m_Idents.FirstOrDefault(i => i.RefId == refId);
+
+        /// <summary>The manager's services: it answers for its references to outside objects itself.</summary>
+        public object GetService(Type serviceType) => serviceType.IsInstanceOfType(this) ? this : null;
+
+        /// <summary>The idents that refer to <paramref name="externalObject"/> (a tag, constant, block, data type or instruction proxy).</summary>
+        public IEnumerable<int> GetIdentRefIds_ForExternalObject(ICoreObject externalObject) =>
+            m_Idents.Where(i => Equals(ReferencedObject(i), externalObject)).Select(i => i.RefId).ToList();
+
+        private static ICoreObject ReferencedObject(IIdent ident)
+        {
+            switch (ident)
+            {
+                case ISimpleAccess simpleAccess: return simpleAccess.TagRef;
+                case IStructuredTagAccess tagAccess: return tagAccess.TagRef;
+                case IGlobalConstant globalConstant: return globalConstant.TagRef;
+                case IGlobalAccess globalAccess: return globalAccess.GetBlock();
+                case ICodeBlockOperand codeBlock: return codeBlock.GetBlock();
+                case IAufDBBlock dataBlock: return dataBlock.GetBlock();
+                case IDataTypeBlock dataType: return dataType.GetBlock();
+                case IInstructionInternal instruction: return instruction.GetLinkedLibraryProxy();
+                default: return null;
+            }
+        }
 
         public IIdentManagerCookie Register(IdentManagerRegisterMode mode)
         {

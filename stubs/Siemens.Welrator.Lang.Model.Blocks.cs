@@ -29,6 +29,9 @@ namespace Siemens.Welrator.Lang.Model.Blocks
     /// <summary>The stand-in's block attributes.</summary>
     public class GeneralBlockSourceData : IGeneralBlockSourceData, IGeneralDataBlockSourceData
     {
+        /// <summary>The type of the source object of a block, parent of its ident containers.</summary>
+        public const string FullName = "Siemens.Welrator.Lang.Model.Blocks.GeneralBlockSourceData";
+
         public BlockType BlockType { get; set; }
         public int Number { get; set; }
         public ICoreText Comment { get; set; }
@@ -77,10 +80,58 @@ namespace Siemens.Welrator.Lang.Model.Blocks
     {
         public const string FullName = "Siemens.Welrator.Lang.Model.Blocks.IECPLInstructionProxyData";
 
+        /// <summary>From an instruction proxy to the code block that implements it.</summary>
+        public static readonly RelationId DerivesTo = new RelationId(FullName + ".DerivesTo");
+
         public static class InRelations
         {
             /// <summary>From the program-blocks folder to its instruction proxies.</summary>
             public static readonly RelationId Folder2IECPLInstructionProxyData = new RelationId(FullName + ".Folder2IECPLInstructionProxyData");
         }
+    }
+
+    /// <summary>The base type of blocks with code (the relations of FBs to their instance DBs).</summary>
+    public static class FunctionalObjectData
+    {
+        /// <summary>From an FB to the instance DBs generated from it.</summary>
+        public static readonly RelationId GeneratedByThis = CodeBlockData.GeneratedByThis;
+    }
+
+    /// <summary>The base type of data types (the relations of UDTs to the DBs generated from them).</summary>
+    public static class DataTypeData
+    {
+        /// <summary>From a UDT to the DBs generated from it.</summary>
+        public static readonly RelationId GeneratedByThis = UserTypeData.GeneratedByThis;
+
+        public static class InRelations
+        {
+            /// <summary>From a DB to the UDT it was generated from.</summary>
+            public static readonly RelationId GeneratedFromMaster = DataBlockData.GeneratedFromMaster;
+        }
+    }
+
+    /// <summary>The base of block interfaces: the links of a block (UDT, FB) to its interface versions.</summary>
+    public static class BlockInterfaceBaseData
+    {
+        /// <summary>From a block to the version of its interface.</summary>
+        public static readonly RelationId BlockToVersionElements = new RelationId("Siemens.Welrator.Lang.Model.Blocks.BlockInterfaceBaseData.BlockToVersionElements");
+
+        /// <summary>From a block to the interface of its library type.</summary>
+        public static readonly RelationId CurrentLibraryInterface = new RelationId("Siemens.Welrator.Lang.Model.Blocks.BlockInterfaceBaseData.CurrentLibraryInterface");
+    }
+
+    /// <summary>A version of a block interface, linked to the interface versions that use it and to its block.</summary>
+    public static class InterfaceVersionRootData
+    {
+        public const string FullName = "Siemens.Welrator.Lang.Model.Blocks.InterfaceVersionRootData";
+
+        /// <summary>From an interface version to the interface versions (of other blocks) that use it.</summary>
+        public static readonly RelationId UsedByVersions = new RelationId(FullName + ".UsedByVersions");
+
+        /// <summary>From an interface version to the block it is the interface of.</summary>
+        public static readonly RelationId UsedByBlock = new RelationId(FullName + ".UsedByBlock");
+
+        /// <summary>From an interface version to the library blocks it is the interface of.</summary>
+        public static readonly RelationId UsedByLibraryBlocks = new RelationId(FullName + ".UsedByLibraryBlocks");
     }
 }

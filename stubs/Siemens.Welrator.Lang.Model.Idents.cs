@@ -1,6 +1,7 @@
 // Stand-in for the host engineering framework, not part of this project: Siemens.Welrator.Lang.Model.Idents.
 using System.Collections;
 using System.Collections.Generic;
+using Siemens.Automation.ObjectFrame;
 
 namespace Siemens.Welrator.Lang.Model.Idents
 {
@@ -74,4 +75,61 @@ namespace Siemens.Welrator.Lang.Model.Idents
 
     /// <summary>The section of the block interface a member is declared in.</summary>
     public enum Section { Undefined, Input, Output, InOut, Static, Temp, Constant, Return }
+
+    /// <summary>The container of the idents of a block source; its links name the objects the idents refer to.</summary>
+    public static class IdentContainerData
+    {
+        public const string FullName = "Siemens.Welrator.Lang.Model.Idents.IdentContainerData";
+
+        /// <summary>To the tags that simple accesses refer to.</summary>
+        public static readonly RelationId SimpleAccessDataToTagData = new RelationId(FullName + ".SimpleAccessDataToTagData");
+
+        /// <summary>To the constants of tag tables that the idents refer to.</summary>
+        public static readonly RelationId GlobalConstDataToTagData = new RelationId(FullName + ".GlobalConstDataToTagData");
+
+        /// <summary>To the blocks and data types used as operands.</summary>
+        public static readonly RelationId TypeOperandToProgramObj = new RelationId(FullName + ".TypeOperandToProgramObj");
+
+        /// <summary>To the instruction proxies of called instructions.</summary>
+        public static readonly RelationId InstructionToInstrProxy = new RelationId(FullName + ".InstructionToInstrProxy");
+    }
+
+    /// <summary>The data of one simple access of an ident container; its <see cref="IIdentData"/> names the ident.</summary>
+    public static class SimpleAccData
+    {
+        public const string FullName = "Siemens.Welrator.Lang.Model.Idents.SimpleAccData";
+
+        /// <summary>To the (structured) tag the access refers to.</summary>
+        public static readonly RelationId SimpleAccDataToTagData = new RelationId(FullName + ".SimpleAccDataToTagData");
+    }
+
+    /// <summary>The data of an opened DB of an ident container.</summary>
+    public static class AufDBBlockData
+    {
+        public const string FullName = "Siemens.Welrator.Lang.Model.Idents.AufDBBlockData";
+    }
+
+    /// <summary>The data of a DB dependency of an ident container.</summary>
+    public static class DepDBBlockData
+    {
+        public const string FullName = "Siemens.Welrator.Lang.Model.Idents.DepDBBlockData";
+    }
+
+    /// <summary>The data of a multi-instance UDT of an ident container.</summary>
+    public static class MfbUdtData
+    {
+        public const string FullName = "Siemens.Welrator.Lang.Model.Idents.MfbUdtData";
+    }
+
+    /// <summary>The ident an ident data object stands for, by reference id.</summary>
+    public interface IIdentData
+    {
+        int RefId { get; }
+    }
+
+    public class IdentData : IIdentData
+    {
+        public IdentData(int refId) { RefId = refId; }
+        public int RefId { get; }
+    }
 }

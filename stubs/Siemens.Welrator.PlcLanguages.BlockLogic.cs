@@ -144,6 +144,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>The object's business logic of the PLC languages (its <see cref="IBlock"/> service).</summary>
         public static IIECPLObject GetIECPLObject(this ICoreObject coreObject) => GetBusinessLogicBlock(coreObject) as IIECPLObject;
 
+        /// <summary>True if the object lives in a library element's working context (a library snapshot).</summary>
+        public static bool IsInsideLibaryEnvironment(this ICoreObject coreObject) =>
+            coreObject?.GetWorkingContext()?.WorkingContextEnvironment == Siemens.Automation.Basics.WorkingContextEnvironment.LibraryElement;
+
         /// <summary>What the PLC languages know of the object's target (its <see cref="IPLCInfo"/> service).</summary>
         public static object GetTargetInfo(ICoreObject coreObject) => coreObject?.GetTarget()?.GetService(typeof(IPLCInfo));
     }

@@ -26,6 +26,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Services
     /// <seealso cref="AbstractDlc" />
     /// <seealso cref="IAnalyzerFactory" />
     /// <seealso cref="IStructureAnalyzerFactory" />
+    [Siemens.Automation.ObjectFrame.ExportDlc("Siemens.Welrator.Lang.CrossReference.Services.IECPL_XRefAnalyzerFactory")]
     public class IECPL_XRefAnalyzerFactory : AbstractDlc, IAnalyzerFactory, IStructureAnalyzerFactory, IDisposable
     {
         private readonly IecplXRefCache m_Cache = new IecplXRefCache();
