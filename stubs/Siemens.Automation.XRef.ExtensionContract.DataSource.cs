@@ -124,6 +124,12 @@ namespace Siemens.Automation.XRef.ExtensionContract.DataSource
         IXRefDataCollector Collector { get; }
     }
 
+    public class DataCollectionContext : IDataCollectionContext
+    {
+        public DataCollectionContext(IXRefDataCollector collector) { Collector = collector; }
+        public IXRefDataCollector Collector { get; }
+    }
+
     /// <summary>Turns model changes into XRef data.</summary>
     public interface IModelAnalyzer
     {

@@ -2,6 +2,7 @@
 using System.Runtime.CompilerServices;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow;
+using Siemens.Welrator.Lang.Model.Blocks;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Utilities
 {
@@ -9,8 +10,11 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Utilities
     {
         private static readonly ConditionalWeakTable<ICoreObject, BlockIdentManager> s_Managers = new ConditionalWeakTable<ICoreObject, BlockIdentManager>();
 
-        /// <summary>The ident manager of a block; the stand-in makes an empty one on first use.</summary>
+        /// <summary>The ident manager of a block (also of its source data); the stand-in makes an empty one on first use.</summary>
         public static IIdentManager GetIdentManagerFor(this ICoreObject coreObject) =>
-            coreObject == null ? null : s_Managers.GetValue(coreObject, c => new BlockIdentManager(c));
+            coreObject == null ? null : s_Managers.GetValue(OwnerBlock(coreObject), c => new BlockIdentManager(c));
+
+        private static ICoreObject OwnerBlock(ICoreObject coreObject) =>
+            coreObject.IsTypeOf(GeneralBlockSourceData.FullName) && coreObject.Parent != null ? coreObject.Parent : coreObject;
     }
 }
