@@ -6,10 +6,13 @@ using Siemens.Automation.Basics.Browsing;
 using Siemens.Automation.DomainModel;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.XRef.Data;
+using Siemens.Welrator.Lang.BlockInterface.MemberStructureData;
 using Siemens.Welrator.Lang.CrossReference.Utilities;
+using Siemens.Welrator.Lang.CrossReference.XRefBrowsable;
 using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Welrator.Lang.Model.Idents;
 using Siemens.Welrator.Lang.Model.Libraries;
+using Siemens.Welrator.PlcLanguages.BlockInterface.Browsable;
 using Siemens.Welrator.PlcLanguages.CrossReference.ObjectDescription;
 using Siemens.Welrator.PlcLanguages.Crossreference;
 using Siemens.Welrator.PlcLanguages.Utilities;
@@ -75,7 +78,13 @@ namespace Siemens.Welrator.PlcLanguages.CrossReference
                 case TagMemberAccessBrowsableTypeName:
                     return (XRefObjectType)SPLXRefObjectType.TagMember;
                 case MemberAccessBrowsableTypeName:
-                    return GetXRefObjectType(ServiceProviderHelper.AccessService<ICoreObject>(browsable), true);
+                    return GetXRefObjectType((browsable as XRefBrowsableBase)?.RootObject, true);
+            }
+
+            var member = (browsable as UnifiedBrowsable)?.Member as IMemberStructureDataBase;
+            if (member != null)
+            {
+                return GetXRefObjectType(member.UnifiedMemberView.CoreObjectOfBlock, true);
             }
 
             ICoreObject coreObject = browsable as ICoreObject ?? ServiceProviderHelper.AccessService<ICoreObject>(browsable);
