@@ -33,4 +33,10 @@ namespace Siemens.Automation.Basics.Browsing
         bool IsLink { get; }
         bool SupportsMultiRelationQuery { get; }
     }
+
+    public static class BrowsableExtensions
+    {
+        /// <summary>The service of type T of the browsable, or null.</summary>
+        public static T GetService<T>(this IBrowsable browsable) where T : class => browsable?.GetService(typeof(T)) as T;
+    }
 }

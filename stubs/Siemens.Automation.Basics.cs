@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Resources;
@@ -114,9 +115,24 @@ namespace Siemens.Automation.Basics
 
         public WorkingContext()
         {
+            LoadApplicationAssemblies();
             foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
                 Scan(assembly);
             AppDomain.CurrentDomain.AssemblyLoad += (s, e) => Scan(e.LoadedAssembly);
+        }
+
+        /// <summary>Loads the assemblies beside the application (not the platform's), so that their DLC classes are found too.</summary>
+        private static void LoadApplicationAssemblies()
+        {
+            var loaded = new HashSet<string>(AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetName().Name));
+            foreach (var file in Directory.GetFiles(AppContext.BaseDirectory, "*.dll"))
+            {
+                var name = Path.GetFileNameWithoutExtension(file);
+                if (loaded.Contains(name) || name.StartsWith("System.") || name.StartsWith("Microsoft.") || name.StartsWith("xunit"))
+                    continue;
+                try { Assembly.Load(AssemblyName.GetAssemblyName(file)); }
+                catch (Exception e) when (e is BadImageFormatException || e is FileLoadException) { }
+            }
         }
 
         private void Scan(Assembly assembly)
@@ -181,5 +197,12 @@ namespace Siemens.Automation.Basics
             public DlcMetaInfo(string serviceId) { ServiceId = serviceId; }
             public string ServiceId { get; }
         }
+    }
+
+    /// <summary>Reaches a service of an object: the object itself if it is a T, else what its GetService gives.</summary>
+    public static class ServiceProviderHelper
+    {
+        public static T AccessService<T>(this object provider) where T : class =>
+            provider as T ?? (provider as IServiceProvider)?.GetService(typeof(T)) as T;
     }
 }

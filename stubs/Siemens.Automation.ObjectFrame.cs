@@ -34,6 +34,10 @@ namespace Siemens.Automation.ObjectFrame
         bool IsDeleting { get; }
         T GetAttributeSet<T>() where T : class;
         object GetAttributeSet(Type type);
+        /// <summary>The attribute set of the type, or null if the object has none.</summary>
+        object TryGetAttributeSet(Type type);
+        /// <summary>The controller target (PLC) the object belongs to: itself or its nearest ancestor that is one.</summary>
+        ICoreObject GetTarget();
         ICoreObject GetLinkedObject(string relation);
         IEnumerable<ICoreObject> EnumerateLinkedObjects(string relation);
     }
@@ -110,6 +114,15 @@ namespace Siemens.Automation.ObjectFrame
         public CoreObject With<T>(T attributeSet) where T : class { m_AttributeSets[typeof(T)] = attributeSet; return this; }
         public T GetAttributeSet<T>() where T : class => (T)GetAttributeSet(typeof(T));
         public object GetAttributeSet(Type type) => m_AttributeSets.TryGetValue(type, out var set) ? set : null;
+        public object TryGetAttributeSet(Type type) => GetAttributeSet(type);
+
+        public ICoreObject GetTarget()
+        {
+            for (ICoreObject o = this; o != null; o = o.Parent)
+                if (o.TypeName == Siemens.Automation.DomainModel.ControllerTargetData.FullName)
+                    return o;
+            return null;
+        }
 
         /// <summary>Registers a service that GetService hands out.</summary>
         public CoreObject AddService<T>(T service) where T : class { m_Services[typeof(T)] = service; return this; }

@@ -86,7 +86,7 @@ namespace Siemens.Automation.XRef.Data
         public static readonly XRefObjectType Unspecified = new XRefObjectType(0);
         private readonly short m_Value;
         public XRefObjectType(short value) { m_Value = value; }
-        public static explicit operator XRefObjectType(Enum value) => new XRefObjectType(Convert.ToInt16(value));
+        public static implicit operator XRefObjectType(Enum value) => new XRefObjectType(Convert.ToInt16(value));
         public static explicit operator short(XRefObjectType value) => value.m_Value;
         public static bool operator ==(XRefObjectType a, XRefObjectType b) => a.m_Value == b.m_Value;
         public static bool operator !=(XRefObjectType a, XRefObjectType b) => a.m_Value != b.m_Value;
@@ -151,5 +151,22 @@ namespace Siemens.Automation.XRef.Data
     public class DataCorruptedException : Exception
     {
         public DataCorruptedException(string message) : base(message) { }
+    }
+
+    /// <summary>Names the browsable type a support or resolver class is for.</summary>
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public sealed class BrowsableTypeMappingAttribute : Attribute
+    {
+        public BrowsableTypeMappingAttribute(string typeName) { TypeName = typeName; }
+        public string TypeName { get; }
+    }
+
+    /// <summary>Names the XRef object type (a member of an enum) a support or resolver class is for.</summary>
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public sealed class XRefObjectTypeMappingAttribute : Attribute
+    {
+        public XRefObjectTypeMappingAttribute(string name, Type enumType) { Name = name; EnumType = enumType; }
+        public string Name { get; }
+        public Type EnumType { get; }
     }
 }

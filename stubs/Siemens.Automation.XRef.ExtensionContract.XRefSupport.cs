@@ -1,4 +1,5 @@
 // Stand-in for the host engineering framework, not part of this project: Siemens.Automation.XRef.ExtensionContract.XRefSupport.
+using System;
 using Siemens.Automation.XRef.Data;
 
 namespace Siemens.Automation.XRef.ExtensionContract.XRefSupport
@@ -15,5 +16,15 @@ namespace Siemens.Automation.XRef.ExtensionContract.XRefSupport
     public interface IXRefResultMatching
     {
         bool IsRelationMatching(IXRefHierarchyObject sourceObject, IXRefHierarchyObject referencedObject, ReferenceInfo referenceInfo);
+    }
+
+    public enum XRefOptimization { None, PreventParentResolving, ProvidesFilterData }
+
+    /// <summary>Tells the XRef host which work it may skip for a support or resolver.</summary>
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class XRefOptimizeAttribute : Attribute
+    {
+        public XRefOptimizeAttribute(XRefOptimization optimization) { Optimization = optimization; }
+        public XRefOptimization Optimization { get; }
     }
 }

@@ -3,4 +3,7 @@ namespace Siemens.Welrator.Lang.API.TypeSystem
 {
     /// <summary>Block kinds: the short names of address texts and the long names the block logic reports.</summary>
     public enum BlockClass { Unknown, OB, FB, FC, DB, OrganizationBlock, FunctionBlock, Function, DataBlock }
+
+    /// <summary>Classes of data types.</summary>
+    public enum TypeClass { Elementary, Struct, UserDataType, FunctionBlockType, SimpleFunctionBlockType }
 }

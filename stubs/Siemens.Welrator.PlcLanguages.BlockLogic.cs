@@ -26,6 +26,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     {
         /// <summary>A language service of the block, taken from its services.</summary>
         public static T GetLanguageService<T>(IBlock block) where T : class => (block as IServiceProvider)?.GetService(typeof(T)) as T;
+
+        /// <summary>True for folder objects (type names under FolderData).</summary>
+        public static bool IsFolder(ICoreObject coreObject) => coreObject.TypeName.StartsWith(Siemens.Automation.DomainModel.FolderData.FullName + ".");
     }
 
     public static class StringUtils

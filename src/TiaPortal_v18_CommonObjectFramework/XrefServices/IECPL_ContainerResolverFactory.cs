@@ -8,6 +8,7 @@ using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.DLCs;
 
 namespace Siemens.Welrator.Lang.CrossReference.Services
 {
+    [Siemens.Automation.ObjectFrame.ExportDlc(DlcIds.Iecpl.CrossRef.ContainerResolverFactory)]
     internal class IECPL_ContainerResolverFactory : AbstractDlc, IContainerResolverFactory
     {
         readonly IList<IContainerResolver> m_Resolvers = new List<IContainerResolver>();

@@ -1,3 +1,7 @@
+using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.Lang.Model.Blocks;
+using Siemens.Welrator.PlcLanguages.CrossReference.ObjectDescription;
+
 namespace Siemens.Welrator.PlcLanguages.CrossReference
 {
     /// <summary>
@@ -18,6 +22,30 @@ namespace Siemens.Welrator.PlcLanguages.CrossReference
             Prefix = 4,
             Infix = 5,
             Postfix = 6
+        }
+
+        /// <summary>
+        /// The XRef object type of a block by its block type; <see cref="SPLXRefObjectType.Unspecified"/> for other objects.
+        /// </summary>
+        public static SPLXRefObjectType GetSupportedXRefObjectType(this ICoreObject coreObject)
+        {
+            var blockSource = coreObject?.TryGetAttributeSet(typeof(IGeneralBlockSourceData)) as IGeneralBlockSourceData;
+            switch (blockSource?.BlockType)
+            {
+                case BlockType.OrganizationBlock:
+                    return SPLXRefObjectType.OrganizationBlock;
+                case BlockType.FunctionBlock:
+                    return SPLXRefObjectType.FunctionBlock;
+                case BlockType.Function:
+                    return SPLXRefObjectType.Function;
+                case BlockType.DataBlock:
+                case BlockType.InstanceDataBlock:
+                    return SPLXRefObjectType.DataBlock;
+                case BlockType.UserDataType:
+                    return SPLXRefObjectType.UserDataType;
+                default:
+                    return SPLXRefObjectType.Unspecified;
+            }
         }
     }
 }
