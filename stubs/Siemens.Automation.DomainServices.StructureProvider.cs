@@ -5,17 +5,28 @@ using System.Linq;
 
 namespace Siemens.Automation.DomainServices.StructureProvider
 {
-    /// <summary>One element of a structure (a member of a block or tag).</summary>
-    public interface IStructureItem : IServiceProvider
+    /// <summary>The data type of a structure root.</summary>
+    public interface IStructureDataType
     {
-        string Name { get; }
-        IEnumerable<IStructureItem> Children { get; }
+        bool IsStruct { get; }
     }
 
-    /// <summary>The root of the structure of a block or tag.</summary>
-    public interface IStructureRoot
+    /// <summary>The root of the structure of a tag, DB or data type.</summary>
+    public interface IStructureRoot : IServiceProvider
     {
-        IStructureItem TryFindStructureItem(string path);
+        IStructureDataType DataType { get; }
+        bool TryResolveRelativeNamePath(string namePath, out IStructureItem structureItem);
+        IStructureItem TryFindStructureItem(string namePath);
+    }
+
+    /// <summary>One element of a structure.</summary>
+    public interface IStructureItem : IServiceProvider
+    {
+        IStructureRoot Root { get; }
+        IEnumerable<IStructureItem> Children { get; }
+        string GetNamePath();
+        string GetQuotedNamePath();
+        T GetService<T>() where T : class;
     }
 
     /// <summary>Plain structure item; its services are registered by the model.</summary>
@@ -33,8 +44,12 @@ namespace Siemens.Automation.DomainServices.StructureProvider
 
         public string Name { get; }
         public StructureItem Parent { get; }
+        public virtual IStructureRoot Root => Parent?.Root;
         public IEnumerable<IStructureItem> Children => m_Children;
+        public string GetNamePath() => Parent == null || Parent is StructureRoot ? Name : Parent.GetNamePath() + "." + Name;
+        public string GetQuotedNamePath() => GetNamePath();
         public StructureItem AddService<T>(T service) where T : class { m_Services[typeof(T)] = service; return this; }
+        public T GetService<T>() where T : class => GetService(typeof(T)) as T;
         public object GetService(Type serviceType) =>
             m_Services.TryGetValue(serviceType, out var s) ? s : serviceType.IsInstanceOfType(this) ? this : null;
     }
@@ -44,12 +59,21 @@ namespace Siemens.Automation.DomainServices.StructureProvider
     {
         public StructureRoot() : base(string.Empty) { }
 
-        public IStructureItem TryFindStructureItem(string path)
+        public override IStructureRoot Root => this;
+        public IStructureDataType DataType { get; set; }
+
+        public bool TryResolveRelativeNamePath(string namePath, out IStructureItem structureItem)
+        {
+            structureItem = TryFindStructureItem(namePath);
+            return structureItem != null;
+        }
+
+        public IStructureItem TryFindStructureItem(string namePath)
         {
             IStructureItem item = this;
-            foreach (var name in (path ?? string.Empty).Split('.'))
+            foreach (var name in (namePath ?? string.Empty).Split('.'))
             {
-                item = item.Children.FirstOrDefault(c => c.Name == name);
+                item = item.Children.OfType<StructureItem>().FirstOrDefault(c => c.Name == name);
                 if (item == null)
                     return null;
             }

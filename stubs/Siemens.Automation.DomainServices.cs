@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Siemens.Automation.Basics.Browsing;
 using Siemens.Automation.ObjectFrame;
+using Siemens.Automation.ObjectFrame.BusinessLogic;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 
 namespace Siemens.Automation.DomainServices
@@ -70,5 +71,43 @@ namespace Siemens.Automation.DomainServices
             TagService.Descendants(target)
                 .Where(o => string.Equals(o.GetAttributeSet<ITagAddress>()?.Address, addressDescriptor.Address, System.StringComparison.OrdinalIgnoreCase))
                 .OfType<IBrowsable>().ToList();
+    }
+
+    /// <summary>The business logic of a PLC tag.</summary>
+    public interface IBLTag : IBusinessLogicObject
+    {
+        /// <summary>The data type (a PLC data type for a structured tag).</summary>
+        IBusinessLogicObject DataType { get; }
+        string DataTypeName { get; }
+        string LogicalAddress { get; }
+        string Comment { get; }
+    }
+
+    /// <summary>The stand-in's tag logic; the tag's <see cref="IBusinessLogicConnector"/> gives it under "Siemens.Automation.DomainServices.TagService".</summary>
+    public class BLTag : IBLTag, IBusinessLogicConnector
+    {
+        public const string TagServiceId = "Siemens.Automation.DomainServices.TagService";
+
+        public BLTag(ICoreObject tag, string dataTypeName, string logicalAddress, ICoreObject dataType = null)
+        {
+            CoreObject = tag;
+            DataTypeName = dataTypeName;
+            LogicalAddress = logicalAddress;
+            DataType = dataType == null ? null : new BusinessLogicObject(dataType);
+        }
+
+        public ICoreObject CoreObject { get; }
+        public IBusinessLogicObject DataType { get; }
+        public string DataTypeName { get; }
+        public string LogicalAddress { get; }
+        public string Comment { get; set; } = string.Empty;
+
+        public IBusinessLogicObject GetBusinessLogic(string businessLogicId) => businessLogicId == TagServiceId ? this : null;
+
+        private sealed class BusinessLogicObject : IBusinessLogicObject
+        {
+            public BusinessLogicObject(ICoreObject coreObject) { CoreObject = coreObject; }
+            public ICoreObject CoreObject { get; }
+        }
     }
 }

@@ -19,7 +19,9 @@ namespace Siemens.Welrator.Lang.Model.Idents
         KindStaticSymIdInfoAssignment,
         KindTempSymIdInfoAssignment,
         KindTempSymIdInfoAssignerIndex,
-        KindStaticSymIdInfoPullParam
+        KindStaticSymIdInfoPullParam,
+        Call,
+        InstanceDB
     }
 
     /// <summary>Where an ident is used: access kind, line, name, network, operation, UID and hidden flag.</summary>
@@ -54,7 +56,22 @@ namespace Siemens.Welrator.Lang.Model.Idents
 
         public ArrayOfUInt(uint[] items) { m_Items = items ?? new uint[0]; }
 
+        /// <summary>A path of <paramref name="count"/> zero ids, to be filled.</summary>
+        public ArrayOfUInt(int count) { m_Items = new uint[count]; }
+
+        public int Count => m_Items.Length;
+
+        public uint this[int index]
+        {
+            get => m_Items[index];
+            set => m_Items[index] = value;
+        }
+
         public IEnumerator<uint> GetEnumerator() => ((IEnumerable<uint>)m_Items).GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+        public override string ToString() => string.Join(".", m_Items);
     }
+
+    /// <summary>The section of the block interface a member is declared in.</summary>
+    public enum Section { Undefined, Input, Output, InOut, Static, Temp, Constant, Return }
 }

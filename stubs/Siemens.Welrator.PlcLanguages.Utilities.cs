@@ -70,4 +70,27 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
             action?.Invoke();
         }
     }
+
+
+    /// <summary>Whether a failed load throws.</summary>
+    public enum ThrowOnError
+    {
+        No = 0,
+        Yes = 1,
+        Throw = Yes
+    }
+
+    public static class DlcManagerExtensions
+    {
+        /// <summary>Loads a DLC; a missing one throws when <paramref name="throwOnError"/> says so.</summary>
+        public static T LoadByDlcId<T>(this Siemens.Automation.Basics.IDlcManager dlcManager, string id, ThrowOnError throwOnError) where T : class =>
+            dlcManager.LoadByDlcId<T>(id, throwOnError != ThrowOnError.No);
+    }
+
+    public static class ProjectStateHelper
+    {
+        /// <summary>True if the object lives in a reference project (a read-only opened project).</summary>
+        public static bool IsFromReferenceProject(Siemens.Automation.ObjectFrame.ICoreObject coreObject) =>
+            coreObject?.Context?.EnvironmentType == Siemens.Automation.ObjectFrame.EnvironmentType.ReferenceLib;
+    }
 }
