@@ -1,42 +1,54 @@
 using System;
 using System.Collections.Generic;
 using Siemens.Automation.Basics;
-using Siemens.Automation.Basics.Browsing;
-using Siemens.Automation.DomainModel;
 using Siemens.Automation.DomainServices;
 using Siemens.Automation.Features;
 using Siemens.Automation.ObjectFrame;
-using Siemens.Welrator.Lang.API.TypeSystem;
+using Siemens.Automation.XRef.Data;
 using Siemens.Welrator.Lang.CrossReference.DOLInternal.XRefLocationManager.CompatibilityApi;
+using Siemens.Welrator.Lang.CrossReference.Services;
+using Siemens.Welrator.Lang.CrossReference.Tests;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident;
 using Siemens.Welrator.Lang.Model.Idents;
-using Siemens.Welrator.PlcLanguages.BlockLogic;
-using Siemens.Welrator.PlcLanguages.Utilities;
+using Siemens.Welrator.PlcLanguages.CrossReference;
 
 namespace Siemens.Welrator.Lang.CrossReference.Example
 {
-    /// <summary>Does the engineering system's part around the cross-reference component on one small PLC.</summary>
+    /// <summary>
+    /// Does the engineering system's part around the cross-reference component on one small PLC: PLC_1 with FC1 that reads
+    /// tag "Start" and writes a member of DB1, FB1 with its instance DB, a PLC data type used by a tag.
+    /// </summary>
     internal static class Program
     {
         private static void Main()
         {
-            var context = new WorkingContext();
-            var plc = BuildPlc(context);
-            ShowLocationManager(context);
-            ShowObjectLookup(context, plc);
+            var plc = new DataSourceModel().ConsiderObjects();
+            FillXRefStore(plc);
+            ShowLocationManager(plc.Context);
+            ShowObjectLookup(plc);
         }
 
-        private static CoreObject BuildPlc(WorkingContext context)
+        private static void FillXRefStore(DataSourceModel plc)
         {
-            var plc = new CoreObject("Siemens.Automation.DomainModel.ControllerTarget", "PLC_1", null, context)
-                .With<IControllerTarget>(new ControllerTarget());
-            var tags = new CoreObject("Siemens.Welrator.Lang.Model.Tags.TagTableData", "Default tag table", plc);
-            new CoreObject("Siemens.Welrator.Lang.Model.Tags.TagData", "Start", tags).With<ITagAddress>(new TagAddress("%I0.0"));
-            var blocks = (BlockService)context.DlcManager.Load(DlcIds.Iecpl.BlockLogic.BlockService);
-            blocks.Add(plc, BlockClass.FC, new CoreObject("Siemens.Welrator.Lang.Model.Blocks.CodeBlockData", "FC1", plc));
-            blocks.Add(plc, BlockClass.DB, new CoreObject("Siemens.Welrator.Lang.Model.Blocks.DataBlockData", "DB1", plc));
-            return plc;
+            foreach (var block in new[] { plc.Fc1, plc.Fb1, plc.Db1, plc.Fb1Db })
+                plc.DataSource.FillUsages(block, XrefModelChangeSynchronizeTypes.InitializeAllDependencies);
+            Console.WriteLine("XRef store of " + plc.Plc.Name + ":");
+            foreach (var row in plc.Store.Rows)
+                Console.WriteLine($"  {Side(row.Source)} -> {Side(row.Reference)}  [{row.ReferenceInfo.Relation}/{row.ReferenceInfo.Usage}]");
+        }
+
+        private static string Side(IXRefHierarchyObject side)
+        {
+            string text = side.GetPrimaryObject().Name;
+            if (!side.GetSubObject().IsEmpty)
+                text += " member " + string.Join(".", LocationConverter.BinaryToMemberPath(side.GetSubObject()));
+            if (!side.GetLocation().IsEmpty)
+            {
+                LocationConverter.BinaryToNetIdUId(side.GetLocation(), out int net, out int uid);
+                text += $" NW{net}/UID{uid}";
+            }
+            return text;
         }
 
         private static void ShowLocationManager(WorkingContext context)
@@ -55,12 +67,12 @@ namespace Siemens.Welrator.Lang.CrossReference.Example
                 Console.WriteLine($"  {ident,-32} {string.Join(", ", manager.GetLocations(ident))}");
         }
 
-        private static void ShowObjectLookup(WorkingContext context, CoreObject plc)
+        private static void ShowObjectLookup(DataSourceModel plc)
         {
             Console.WriteLine("Object lookup:");
-            var lookup = (IObjectLookup)context.DlcManager.Load("Siemens.Welrator.Lang.CrossReference.Services.EditableXRef.ObjectLookup");
-            foreach (var text in new[] { "%I0.0", "DB1", "Start", "Nope" })
-                Console.WriteLine($"  {text,-8} -> {(lookup.LookUp(plc, text) as ICoreObject)?.Name ?? "(nothing)"}");
+            var lookup = (IObjectLookup)plc.Context.DlcManager.Load("Siemens.Welrator.Lang.CrossReference.Services.EditableXRef.ObjectLookup");
+            foreach (var text in new[] { "%I0.0", "FB1", "Motor", "Nope" })
+                Console.WriteLine($"  {text,-8} -> {(lookup.LookUp(plc.Plc, text) as ICoreObject)?.Name ?? "(nothing)"}");
         }
 
         private class HostIdent : IdentBase, IIdentDependencyInfo

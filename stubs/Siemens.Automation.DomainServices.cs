@@ -21,27 +21,18 @@ namespace Siemens.Automation.DomainServices
         ICoreObject FindRootTagByName(string name, ICoreObject target, string tagTableName, bool caseSensitive);
     }
 
-    /// <summary>Finds the tags below the target's tag tables by name, as the host's tag service does.</summary>
+    /// <summary>Finds the tags (objects with tag logic) below a target, as the host's tag service does.</summary>
     public class TagService : ITagService
     {
         public ICoreObject FindRootTagByName(string name, ICoreObject target, string tagTableName, bool caseSensitive) =>
-            Descendants(target).FirstOrDefault(o => o.GetAttributeSet<ITagAddress>() != null &&
-                string.Equals(o.Name, name, caseSensitive ? System.StringComparison.Ordinal : System.StringComparison.OrdinalIgnoreCase));
+            Tags(target).FirstOrDefault(o => string.Equals(o.Name, name, caseSensitive ? System.StringComparison.Ordinal : System.StringComparison.OrdinalIgnoreCase));
 
-        internal static IEnumerable<ICoreObject> Descendants(ICoreObject root) =>
-            root.Children.SelectMany(c => new[] { c }.Concat(Descendants(c)));
-    }
+        internal static IEnumerable<ICoreObject> Tags(ICoreObject root) =>
+            root.Children.SelectMany(c => new[] { c }.Concat(Tags(c))).Where(o => TagOf(o) != null);
 
-    /// <summary>The absolute address of a tag (e.g. "%I0.0").</summary>
-    public interface ITagAddress
-    {
-        string Address { get; }
-    }
-
-    public class TagAddress : ITagAddress
-    {
-        public TagAddress(string address) { Address = address; }
-        public string Address { get; }
+        internal static IBLTag TagOf(ICoreObject coreObject) =>
+            coreObject.GetService(typeof(IBusinessLogicConnector)) is IBusinessLogicConnector connector
+                ? connector.GetBusinessLogic(BLTag.TagServiceId) as IBLTag : null;
     }
 
     /// <summary>Parsed address; the stand-in keeps the normalised text.</summary>
@@ -68,8 +59,8 @@ namespace Siemens.Automation.DomainServices
             new AddressDescriptor(address?.ToUpperInvariant());
 
         public IList<IBrowsable> FindTagsByAddressDeep(ICoreObject target, AddressDescriptor addressDescriptor) =>
-            TagService.Descendants(target)
-                .Where(o => string.Equals(o.GetAttributeSet<ITagAddress>()?.Address, addressDescriptor.Address, System.StringComparison.OrdinalIgnoreCase))
+            TagService.Tags(target)
+                .Where(o => string.Equals(TagService.TagOf(o).LogicalAddress, addressDescriptor.Address, System.StringComparison.OrdinalIgnoreCase))
                 .OfType<IBrowsable>().ToList();
     }
 

@@ -182,14 +182,17 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         ICoreObject FindBlockByName(ICoreObject target, BlockClass type, string name);
     }
 
-    /// <summary>Keeps the blocks it is told of, per target, with their kind.</summary>
+    /// <summary>Finds the blocks below a target by their block logic's kind; the short kinds (FB) match the long ones (FunctionBlock).</summary>
     public class BlockService : IBlockService, IBlockLookupLegacy
     {
-        private readonly List<(ICoreObject Target, BlockClass Type, ICoreObject Block)> m_Blocks = new List<(ICoreObject, BlockClass, ICoreObject)>();
-
-        public void Add(ICoreObject target, BlockClass type, ICoreObject block) => m_Blocks.Add((target, type, block));
-
         public ICoreObject FindBlockByName(ICoreObject target, BlockClass type, string name) =>
-            m_Blocks.FirstOrDefault(b => b.Target == target && (type == BlockClass.Unknown || b.Type == type) && b.Block.Name == name).Block;
+            Blocks(target).FirstOrDefault(b => b.Name == name && (type == BlockClass.Unknown || Kind(((IIECPLObject)IecplUtilities.GetBusinessLogicBlock(b)).Blocktype) == Kind(type)));
+
+        private static IEnumerable<ICoreObject> Blocks(ICoreObject root) =>
+            root.Children.SelectMany(c => new[] { c }.Concat(Blocks(c))).Where(o => IecplUtilities.GetBusinessLogicBlock(o) is IIECPLObject);
+
+        private static BlockClass Kind(BlockClass type) =>
+            type == BlockClass.OrganizationBlock ? BlockClass.OB : type == BlockClass.FunctionBlock ? BlockClass.FB
+            : type == BlockClass.Function ? BlockClass.FC : type == BlockClass.DataBlock ? BlockClass.DB : type;
     }
 }

@@ -32,6 +32,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests
         {
             Plc = Create("Siemens.Automation.DomainModel.ControllerTargetData", "PLC_1", null, "S7-1500");
             Plc.Link("Target", Plc);
+            Plc.With<IControllerTarget>(new ControllerTarget());
             ProgramBlocks = Create(FolderData.FullName, "Program blocks", Plc, CoreExtensions.ProgramBlocksFolderSubtype);
             PlcDataTypes = Create(FolderData.FullName, "PLC data types", Plc, "ControllerDataTypeFolder");
             TagTable = Create("Siemens.Automation.DomainModel.TagTableData", "Default tag table", Plc, "TagTable");

@@ -1,16 +1,10 @@
-using System;
-using Siemens.Automation.Basics;
 using Siemens.Automation.Basics.Browsing;
 using Siemens.Automation.Basics.DataBinding;
-using Siemens.Automation.DomainModel;
 using Siemens.Automation.DomainServices;
 using Siemens.Automation.DomainServices.StructureProvider;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.UI.Controls.Grid;
-using Siemens.Welrator.Lang.API.TypeSystem;
 using Siemens.Welrator.Lang.CrossReference.Services.EditableXRef;
-using Siemens.Welrator.PlcLanguages.BlockLogic;
-using Siemens.Welrator.PlcLanguages.Utilities;
 using Xunit;
 
 namespace Siemens.Welrator.Lang.CrossReference.Tests
@@ -20,31 +14,21 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests
         [Fact]
         public void ObjectLookupFindsTagsBlocksAndMembers()
         {
-            var context = new WorkingContext();
-            var target = new CoreObject("Siemens.Automation.DomainModel.ControllerTarget", "PLC_1", null, context)
-                .With<IControllerTarget>(new ControllerTarget());
-            var table = new CoreObject("Siemens.Welrator.Lang.Model.Tags.TagTableData", "Default tag table", target);
-            var absTag = new CoreObject("Siemens.Welrator.Lang.Model.Tags.TagData", "AbsTag", table).With<ITagAddress>(new TagAddress("%I0.0"));
-            var start = new CoreObject("Siemens.Welrator.Lang.Model.Tags.TagData", "Start", table).With<ITagAddress>(new TagAddress("%M0.1"));
-            var data = new CoreObject("Siemens.Welrator.Lang.Model.Blocks.DataBlockData", "Data", target);
-            var motor = new CoreObject("Siemens.Welrator.Lang.Model.Blocks.CodeBlockData", "Motor", target);
+            var model = new DataSourceModel();
             var root = new StructureRoot();
-            var memberBrowsable = new CoreObject("Siemens.Welrator.Lang.StructureProvider.LeafStructureItem", "Member[1]");
-            new StructureItem("Member[1]", root).AddService<IBrowsable>(memberBrowsable);
-            data.AddService<IStructureRoot>(root);
-            var blocks = (BlockService)context.DlcManager.Load(DlcIds.Iecpl.BlockLogic.BlockService);
-            blocks.Add(target, BlockClass.DB, data);
-            blocks.Add(target, BlockClass.FB, motor);
+            var speed = new CoreObject("Siemens.Welrator.Lang.StructureProvider.LeafStructureItem", "speed");
+            new StructureItem("speed", root).AddService<IBrowsable>(speed);
+            model.Db1.AddService<IStructureRoot>(root);
 
-            var lookup = (IObjectLookup)context.DlcManager.Load("Siemens.Welrator.Lang.CrossReference.Services.EditableXRef.ObjectLookup");
+            var lookup = (IObjectLookup)model.Context.DlcManager.Load("Siemens.Welrator.Lang.CrossReference.Services.EditableXRef.ObjectLookup");
 
-            Assert.Same(absTag, lookup.LookUp(target, "%I0.0"));
-            Assert.Same(memberBrowsable, lookup.LookUp(target, "\"Data\".Member[1]"));
-            Assert.Same(motor, lookup.LookUp(target, "Motor"));
-            Assert.Same(motor, lookup.LookUp(target, "Motor", false));
-            Assert.Same(start, lookup.LookUp(target, "Start"));
-            Assert.Null(lookup.LookUp(target, "Nope"));
-            Assert.Null(lookup.LookUp(target, "%Q7.7"));
+            Assert.Same(model.Start, lookup.LookUp(model.Plc, "%I0.0"));
+            Assert.Same(speed, lookup.LookUp(model.Plc, "\"DB1\".speed"));
+            Assert.Same(model.Fb1, lookup.LookUp(model.Plc, "FB1"));
+            Assert.Same(model.Fb1, lookup.LookUp(model.Plc, "FB1", false));
+            Assert.Same(model.Motor, lookup.LookUp(model.Plc, "Motor"));
+            Assert.Null(lookup.LookUp(model.Plc, "Nope"));
+            Assert.Null(lookup.LookUp(model.Plc, "%Q7.7"));
         }
 
         [Fact]
