@@ -5,7 +5,12 @@ namespace Siemens.Automation.Basics.Extensions
 {
     public static class ServiceProviderExtensions
     {
-        /// <summary>The service of type T of the provider, or null.</summary>
-        public static T GetService<T>(this IServiceProvider provider) where T : class => provider?.GetService(typeof(T)) as T;
+        /// <summary>A service of the provider.</summary>
+        public static T GetService<T>(this IServiceProvider serviceProvider) where T : class => serviceProvider?.GetService(typeof(T)) as T;
+    }
+
+    public static class ArrayExtensions
+    {
+        public static bool IsNullOrEmpty<T>(this T[] array) => array == null || array.Length == 0;
     }
 }

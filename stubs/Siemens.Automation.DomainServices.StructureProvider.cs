@@ -1,31 +1,83 @@
 // Stand-in for the host engineering framework, not part of this project: Siemens.Automation.DomainServices.StructureProvider.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Siemens.Automation.DomainServices.StructureProvider
 {
-    /// <summary>One item of the structure of a tag, block or member.</summary>
-    public interface IStructureItem : IServiceProvider
+    /// <summary>The data type of a structure root.</summary>
+    public interface IStructureDataType
     {
-        IEnumerable<IStructureItem> Children { get; }
+        bool IsStruct { get; }
     }
 
-    /// <summary>A structure item with a name, children and services (e.g. the browsable that shows it).</summary>
+    /// <summary>The root of the structure of a tag, DB or data type.</summary>
+    public interface IStructureRoot : IServiceProvider
+    {
+        IStructureDataType DataType { get; }
+        bool TryResolveRelativeNamePath(string namePath, out IStructureItem structureItem);
+        IStructureItem TryFindStructureItem(string namePath);
+    }
+
+    /// <summary>One element of a structure.</summary>
+    public interface IStructureItem : IServiceProvider
+    {
+        IStructureRoot Root { get; }
+        IEnumerable<IStructureItem> Children { get; }
+        string GetNamePath();
+        string GetQuotedNamePath();
+        T GetService<T>() where T : class;
+    }
+
+    /// <summary>Plain structure item; its services are registered by the model.</summary>
     public class StructureItem : IStructureItem
     {
         private readonly List<IStructureItem> m_Children = new List<IStructureItem>();
         private readonly Dictionary<Type, object> m_Services = new Dictionary<Type, object>();
 
-        public StructureItem(string name) { Name = name; }
+        public StructureItem(string name, StructureItem parent = null)
+        {
+            Name = name;
+            Parent = parent;
+            parent?.m_Children.Add(this);
+        }
 
         public string Name { get; }
+        public StructureItem Parent { get; }
+        public virtual IStructureRoot Root => Parent?.Root;
         public IEnumerable<IStructureItem> Children => m_Children;
-
-        public StructureItem Add(IStructureItem child) { m_Children.Add(child); return this; }
+        public string GetNamePath() => Parent == null || Parent is StructureRoot ? Name : Parent.GetNamePath() + "." + Name;
+        public string GetQuotedNamePath() => GetNamePath();
         public StructureItem AddService<T>(T service) where T : class { m_Services[typeof(T)] = service; return this; }
+        public T GetService<T>() where T : class => GetService(typeof(T)) as T;
         public object GetService(Type serviceType) =>
-            m_Services.TryGetValue(serviceType, out var service) ? service : serviceType.IsInstanceOfType(this) ? this : null;
+            m_Services.TryGetValue(serviceType, out var s) ? s : serviceType.IsInstanceOfType(this) ? this : null;
+    }
 
-        public override string ToString() => Name;
+    /// <summary>Finds items by their dotted name path ("Member[1].x").</summary>
+    public class StructureRoot : StructureItem, IStructureRoot
+    {
+        public StructureRoot() : base(string.Empty) { }
+
+        public override IStructureRoot Root => this;
+        public IStructureDataType DataType { get; set; }
+
+        public bool TryResolveRelativeNamePath(string namePath, out IStructureItem structureItem)
+        {
+            structureItem = TryFindStructureItem(namePath);
+            return structureItem != null;
+        }
+
+        public IStructureItem TryFindStructureItem(string namePath)
+        {
+            IStructureItem item = this;
+            foreach (var name in (namePath ?? string.Empty).Split('.'))
+            {
+                item = item.Children.OfType<StructureItem>().FirstOrDefault(c => c.Name == name);
+                if (item == null)
+                    return null;
+            }
+            return item;
+        }
     }
 }

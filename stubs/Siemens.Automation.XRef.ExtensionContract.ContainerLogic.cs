@@ -5,6 +5,7 @@ using System.Linq;
 using Siemens.Automation.Basics;
 using Siemens.Automation.Basics.Browsing;
 using Siemens.Automation.CommonServices;
+using Siemens.Automation.DomainModel;
 using Siemens.Automation.DomainServices.StructureProvider;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.XRef.Data;
@@ -79,14 +80,19 @@ namespace Siemens.Automation.XRef.ExtensionContract.ContainerLogic
         }
     }
 
-    /// <summary>How the host picks the resolver of a browsable: by the [BrowsableTypeMapping] of the resolver class.</summary>
+    /// <summary>
+    /// How the host picks the resolver of a browsable: by the [BrowsableTypeMapping] of the resolver class. A folder's
+    /// browsable type is its type with its subtype ("...FolderData.ProgramBlocksFolder").
+    /// </summary>
     public static class ContainerResolverLookup
     {
         public static IContainerResolver Find(IEnumerable<IContainerResolver> resolvers, IBrowsable browsable)
         {
             var typeName = browsable.GetBrowsableType().TypeName;
+            if (typeName == FolderData.FullName)
+                typeName += "." + ((ICoreObject)browsable).GetCoreAttributes().Subtype;
             return resolvers.FirstOrDefault(r => r.GetType().GetCustomAttributes(typeof(BrowsableTypeMappingAttribute), false)
-                .Cast<BrowsableTypeMappingAttribute>().Any(a => a.TypeName == typeName));
+                .Cast<BrowsableTypeMappingAttribute>().Any(a => a.BrowsableTypes.Contains(typeName)));
         }
     }
 

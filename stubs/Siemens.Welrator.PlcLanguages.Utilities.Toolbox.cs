@@ -1,7 +1,7 @@
 // Stand-in for the host engineering framework, not part of this project: Siemens.Welrator.PlcLanguages.Utilities.Toolbox.
-using System.Collections.Generic;
+using System;
 using System.Linq;
-using Siemens.Automation.DomainModel;
+using Siemens.Automation.Basics.Browsing;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.DLCs;
@@ -13,26 +13,35 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
     {
     }
 
-    /// <summary>Model helpers of the PLC languages.</summary>
-    public static class IecplObjectExtensions
+    /// <summary>Lookups on core objects of the PLC languages.</summary>
+    public static class CoreExtensions
     {
-        public static bool IsCodeBlockData(this ICoreObject coreObject) => coreObject.TypeName == CodeBlockData.FullName;
+        /// <summary>Subtype of the program-blocks folder below a target.</summary>
+        public const string ProgramBlocksFolderSubtype = "ProgramBlocksFolder";
 
-        public static bool IsDataBlockData(this ICoreObject coreObject) => coreObject.TypeName == DataBlockData.FullName;
+        /// <summary>Attribute set that marks a target on which the PLC languages are switched off.</summary>
+        public const string IecplDisabledSubtype = "IecplDisabled";
 
-        /// <summary>The objects linked under the relation, without the deleted ones unless asked for.</summary>
-        public static IEnumerable<ICoreObject> EnumerateLinkedObjects(this ICoreObject coreObject, string relation, bool includeDeleted) =>
-            coreObject.EnumerateLinkedObjects(relation).Where(o => includeDeleted || !o.IsDeleted);
+        /// <summary>True if the PLC languages are switched off on the target (its subtype says so).</summary>
+        public static bool IsIECPLDisabled(this ICoreObject target) => target?.GetCoreAttributes().Subtype == IecplDisabledSubtype;
 
-        /// <summary>The first object linked under the relation whose subtype (last part of the type name) is the given one.</summary>
-        public static ICoreObject FindBySubType(this ICoreObject coreObject, string relation, string subType) =>
-            coreObject.EnumerateLinkedObjects(relation, false).FirstOrDefault(o => o.TypeName.EndsWith("." + subType));
-
-        /// <summary>The program-blocks folder of a controller target.</summary>
+        /// <summary>The program-blocks folder of a target: the child of subtype "ProgramBlocksFolder".</summary>
         public static ICoreObject GetProgramBlocksFolder(this ICoreObject target) =>
-            target.Children.FirstOrDefault(c => c.TypeName == FolderData.FullName + ".ProgramBlocksFolder");
+            target?.Children.FirstOrDefault(c => c.GetCoreAttributes().Subtype == ProgramBlocksFolderSubtype);
 
-        /// <summary>A target without a program-blocks folder has no PLC programming.</summary>
-        public static bool IsIECPLDisabled(this ICoreObject target) => target.GetProgramBlocksFolder() == null;
+        /// <summary>The first object linked by the relation whose subtype is <paramref name="subtype"/>.</summary>
+        public static ICoreObject FindBySubType(this ICoreObject coreObject, RelationId relation, string subtype) =>
+            coreObject?.EnumerateLinkedObjects(relation, false).FirstOrDefault(c => c.GetCoreAttributes().Subtype == subtype);
+
+        /// <summary>True if the object is a failsafe (F-) object; its subtype starts with "F_".</summary>
+        public static bool IsFailsafeObject(this ICoreObject coreObject) =>
+            (coreObject?.GetCoreAttributes().Subtype ?? string.Empty).StartsWith("F_", StringComparison.Ordinal);
+
+        public static bool IsCodeBlockData(this ICoreObject coreObject) => coreObject.IsTypeOf(CodeBlockData.FullName);
+
+        public static bool IsDataBlockData(this ICoreObject coreObject) => coreObject.IsTypeOf(DataBlockData.FullName);
+
+        /// <summary>A service of the browsable.</summary>
+        public static T GetService<T>(this IBrowsable browsable) where T : class => browsable?.GetService(typeof(T)) as T;
     }
 }

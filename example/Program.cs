@@ -1,0 +1,95 @@
+using System;
+using System.Collections.Generic;
+using Siemens.Automation.Basics;
+using Siemens.Automation.DomainServices;
+using Siemens.Automation.Features;
+using Siemens.Automation.ObjectFrame;
+using Siemens.Automation.XRef.Data;
+using Siemens.Welrator.Lang.CrossReference.DOLInternal.XRefLocationManager.CompatibilityApi;
+using Siemens.Welrator.Lang.CrossReference.Services;
+using Siemens.Welrator.Lang.CrossReference.Tests;
+using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
+using Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident;
+using Siemens.Welrator.Lang.Model.Idents;
+using Siemens.Welrator.PlcLanguages.CrossReference;
+
+namespace Siemens.Welrator.Lang.CrossReference.Example
+{
+    /// <summary>
+    /// Does the engineering system's part around the cross-reference component on one small PLC: PLC_1 with FC1 that reads
+    /// tag "Start" and writes a member of DB1, FB1 with its instance DB, a PLC data type used by a tag.
+    /// </summary>
+    internal static class Program
+    {
+        private static void Main()
+        {
+            var plc = new DataSourceModel().ConsiderObjects();
+            FillXRefStore(plc);
+            ShowLocationManager(plc.Context);
+            ShowObjectLookup(plc);
+        }
+
+        private static void FillXRefStore(DataSourceModel plc)
+        {
+            foreach (var block in new[] { plc.Fc1, plc.Fb1, plc.Db1, plc.Fb1Db })
+                plc.DataSource.FillUsages(block, XrefModelChangeSynchronizeTypes.InitializeAllDependencies);
+            Console.WriteLine("XRef store of " + plc.Plc.Name + ":");
+            foreach (var row in plc.Store.Rows)
+                Console.WriteLine($"  {Side(row.Source)} -> {Side(row.Reference)}  [{row.ReferenceInfo.Relation}/{row.ReferenceInfo.Usage}]");
+        }
+
+        private static string Side(IXRefHierarchyObject side)
+        {
+            string text = side.GetPrimaryObject().Name;
+            if (!side.GetSubObject().IsEmpty)
+                text += " member " + string.Join(".", LocationConverter.BinaryToMemberPath(side.GetSubObject()));
+            if (!side.GetLocation().IsEmpty)
+            {
+                LocationConverter.BinaryToNetIdUId(side.GetLocation(), out int net, out int uid);
+                text += $" NW{net}/UID{uid}";
+            }
+            return text;
+        }
+
+        private static void ShowLocationManager(WorkingContext context)
+        {
+            Console.WriteLine("XRef location manager: a reference to REF(\"DB1\".Values[#i])");
+            var factory = (IIdentCompatibleXRefLocationManagerFactory)context.DlcManager.Load(
+                "Siemens.Welrator.Lang.CrossReference.DOL.XRefLocationManager.IdentCompatibilityApi.IdentCompatibleXRefLocationManagerFactory");
+            var manager = factory.GetXRefLocationManager(new FeatureSet("Welrator-Lang-CrossReference-NewXRefHandling"));
+            var index = new Storage("#i");
+            var values = new Storage("\"DB1\".Values") { Index = { index } };
+            var reference = new RefOperand("REF(\"DB1\".Values[#i])") { Deps = { values } };
+            var result = manager.AddLocation(reference, new IIdentXRefLocation(XRefAccessKind.Read, 3, "FC1", 1, 7, 10, false));
+            foreach (var operation in result.ExectutedOperations)
+                Console.WriteLine($"  {operation.OperationKind,-7} {operation.Ident,-24} {operation.Location}");
+            foreach (var ident in new HostIdent[] { reference, values, index })
+                Console.WriteLine($"  {ident,-32} {string.Join(", ", manager.GetLocations(ident))}");
+        }
+
+        private static void ShowObjectLookup(DataSourceModel plc)
+        {
+            Console.WriteLine("Object lookup:");
+            var lookup = (IObjectLookup)plc.Context.DlcManager.Load("Siemens.Welrator.Lang.CrossReference.Services.EditableXRef.ObjectLookup");
+            foreach (var text in new[] { "%I0.0", "FB1", "Motor", "Nope" })
+                Console.WriteLine($"  {text,-8} -> {(lookup.LookUp(plc.Plc, text) as ICoreObject)?.Name ?? "(nothing)"}");
+        }
+
+        private class HostIdent : IdentBase, IIdentDependencyInfo
+        {
+            private static int s_Next;
+            public HostIdent(string name) { Name = name; RefId = ++s_Next; }
+            public string Name { get; }
+            public List<IIdent> Deps { get; } = new List<IIdent>();
+            public List<IIdent> Index { get; } = new List<IIdent>();
+            public IList<IIdent> GetIdentsDependingOnThisIdent() => new List<IIdent>();
+            public IList<IIdent> GetIdentsThisIdentUsesAsDirectDependency() => Deps;
+            public IList<IIdent> GetIdentsThisIdentUsesAsIndexDependency() => Index;
+            public override string ToString() => Name;
+        }
+
+        private sealed class Storage : HostIdent, IWelratorStorage { public Storage(string name) : base(name) { } }
+
+        private sealed class RefOperand : HostIdent, IReferenceOperand { public RefOperand(string name) : base(name) { } }
+    }
+}
