@@ -5,6 +5,7 @@ using Siemens.Automation.DomainServices;
 using Siemens.Automation.Features;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.XRef.Data;
+using Siemens.Automation.XRef.ExtensionContract.ContainerLogic;
 using Siemens.Welrator.Lang.CrossReference.DOLInternal.XRefLocationManager.CompatibilityApi;
 using Siemens.Welrator.Lang.CrossReference.Services;
 using Siemens.Welrator.Lang.CrossReference.Tests;
@@ -12,6 +13,7 @@ using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident;
 using Siemens.Welrator.Lang.Model.Idents;
 using Siemens.Welrator.PlcLanguages.CrossReference;
+using Siemens.Welrator.PlcLanguages.Utilities;
 
 namespace Siemens.Welrator.Lang.CrossReference.Example
 {
@@ -27,6 +29,15 @@ namespace Siemens.Welrator.Lang.CrossReference.Example
             FillXRefStore(plc);
             ShowLocationManager(plc.Context);
             ShowObjectLookup(plc);
+            ShowContainerResolvers(plc);
+        }
+
+        private static void ShowContainerResolvers(DataSourceModel plc)
+        {
+            Console.WriteLine("Elements of " + plc.ProgramBlocks.Name + " (container resolvers):");
+            var resolvers = plc.Context.DlcManager.LoadByDlcId<IContainerResolverFactory>(DlcIds.Iecpl.CrossRef.ContainerResolverFactory).CreateContainerResolvers();
+            foreach (var element in ContainerResolverLookup.Find(resolvers, plc.ProgramBlocks).GetElements(plc.ProgramBlocks))
+                Console.WriteLine("  " + element);
         }
 
         private static void FillXRefStore(DataSourceModel plc)
