@@ -20,10 +20,9 @@ namespace Siemens.Automation.DomainServices.StructureProvider
         IStructureItem TryFindStructureItem(string namePath);
     }
 
-    /// <summary>One element of a structure (a member of a block or tag).</summary>
+    /// <summary>One element of a structure.</summary>
     public interface IStructureItem : IServiceProvider
     {
-        string Name { get; }
         IStructureRoot Root { get; }
         IEnumerable<IStructureItem> Children { get; }
         IAbsoluteAddress AbsoluteAddress { get; }
@@ -82,42 +81,42 @@ namespace Siemens.Automation.DomainServices.StructureProvider
 
         public string Name { get; }
         public StructureItem Parent { get; }
+        public virtual IStructureRoot Root => Parent?.Root;
         public IEnumerable<IStructureItem> Children => m_Children;
-        public IStructureRoot Root => Parent != null ? Parent.Root : this as IStructureRoot;
         public IAbsoluteAddress AbsoluteAddress { get; set; } = StructureProvider.AbsoluteAddress.None;
         public IDataType DataType { get; set; }
+        public string GetNamePath() => Parent == null || Parent is StructureRoot ? Name : Parent.GetNamePath() + "." + Name;
+        public string GetQuotedNamePath() => GetNamePath();
         public StructureItem AddService<T>(T service) where T : class { m_Services[typeof(T)] = service; return this; }
+        public T GetService<T>() where T : class => GetService(typeof(T)) as T;
         public object GetService(Type serviceType) =>
             m_Services.TryGetValue(serviceType, out var s) ? s : serviceType.IsInstanceOfType(this) ? this : null;
-        public T GetService<T>() where T : class => GetService(typeof(T)) as T;
-
-        /// <summary>The names from below the root down to this item, dotted.</summary>
-        public string GetNamePath() => Parent == null ? string.Empty : Parent.Parent == null ? Name : Parent.GetNamePath() + "." + Name;
-
-        /// <summary>The path with the quoted root name first ("Tag".a.b).</summary>
-        public string GetQuotedNamePath() => Parent == null ? "\"" + Name + "\"" : Parent.GetQuotedNamePath() + "." + Name;
     }
 
-    /// <summary>The root of a structure; finds items by their dotted name path ("Member[1].x").</summary>
+    /// <summary>Finds items by their dotted name path ("Member[1].x").</summary>
     public class StructureRoot : StructureItem, IStructureRoot
     {
         public StructureRoot(string name = "") : base(name) { }
 
+        public override IStructureRoot Root => this;
         IStructureDataType IStructureRoot.DataType => DataType as IStructureDataType;
 
-        public IStructureItem TryFindStructureItem(string path)
+        public bool TryResolveRelativeNamePath(string namePath, out IStructureItem structureItem)
+        {
+            structureItem = TryFindStructureItem(namePath);
+            return structureItem != null;
+        }
+
+        public IStructureItem TryFindStructureItem(string namePath)
         {
             IStructureItem item = this;
-            foreach (var name in (path ?? string.Empty).Split('.'))
+            foreach (var name in (namePath ?? string.Empty).Split('.'))
             {
-                item = item.Children.FirstOrDefault(c => c.Name == name);
+                item = item.Children.OfType<StructureItem>().FirstOrDefault(c => c.Name == name);
                 if (item == null)
                     return null;
             }
             return item;
         }
-
-        public bool TryResolveRelativeNamePath(string namePath, out IStructureItem structureItem) =>
-            (structureItem = TryFindStructureItem(namePath)) != null;
     }
 }

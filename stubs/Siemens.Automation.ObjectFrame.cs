@@ -107,6 +107,7 @@ namespace Siemens.Automation.ObjectFrame
         bool IsDeleting { get; }
         T GetAttributeSet<T>() where T : class;
         object GetAttributeSet(Type type);
+        object TryGetAttributeSet(Type type);
         ICoreObject GetLinkedObject(string relation);
         IEnumerable<ICoreObject> EnumerateLinkedObjects(string relation);
     }
@@ -139,7 +140,6 @@ namespace Siemens.Automation.ObjectFrame
 
     public static class CoreAttributesExtensions
     {
-
         /// <summary>The object's <see cref="ICoreAttributes"/>; the stand-in makes them from the name when none are set.</summary>
         public static ICoreAttributes GetCoreAttributes(this ICoreObject coreObject) =>
             coreObject.GetAttributeSet<ICoreAttributes>() ?? new CoreAttributes { Name = coreObject.Name };
@@ -215,6 +215,7 @@ namespace Siemens.Automation.ObjectFrame
         public T GetAttributeSet<T>() where T : class => (T)GetAttributeSet(typeof(T));
         public object GetAttributeSet(Type type) =>
             m_AttributeSets.TryGetValue(type, out var set) ? set : type == typeof(ICoreAttributes) ? new CoreAttributes { Name = Name, IsReadOnly = IsReadOnly } : null;
+        public object TryGetAttributeSet(Type type) => GetAttributeSet(type);
         public object GetAttributeSet(Type type, bool mustExist) =>
             GetAttributeSet(type) ?? (mustExist ? throw new InvalidOperationException(Name + " has no attribute set " + type.Name + ".") : (object)null);
 

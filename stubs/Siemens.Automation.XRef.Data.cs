@@ -223,7 +223,7 @@ namespace Siemens.Automation.XRef.Data
         public string[] BrowsableTypes { get; }
     }
 
-    public enum XRefOptimization { None = 0, ProvidesFilterData = 1 }
+    public enum XRefOptimization { None = 0, ProvidesFilterData = 1, PreventParentResolving = 2 }
 
     /// <summary>Tells the XRef store what a support provides.</summary>
     [AttributeUsage(AttributeTargets.Class)]

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Siemens.Automation.Basics;
+using Siemens.Automation.DomainModel;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.API.TypeSystem;
 
@@ -157,6 +158,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>A language service of the block, taken from its services.</summary>
         public static T GetLanguageService<T>(IBlock block) where T : class => (block as IServiceProvider)?.GetService(typeof(T)) as T;
 
+        /// <summary>Whether the object is a folder (of any subtype).</summary>
+        public static bool IsFolder(ICoreObject coreObject) => coreObject.IsTypeOf(FolderData.FullName);
+
         /// <summary>Whether the XRef database must not follow the (failsafe) block.</summary>
         public static bool SuppressionOfXRefDataBaseSynchronizationForFailsafeBlockNecessary(IBlock block) =>
             (block as Block)?.QuerySuppression() ?? false;
@@ -186,14 +190,17 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         ICoreObject FindBlockByName(ICoreObject target, BlockClass type, string name);
     }
 
-    /// <summary>Keeps the blocks it is told of, per target, with their kind.</summary>
+    /// <summary>Finds the blocks below a target by their block logic's kind; the short kinds (FB) match the long ones (FunctionBlock).</summary>
     public class BlockService : IBlockService, IBlockLookupLegacy
     {
-        private readonly List<(ICoreObject Target, BlockClass Type, ICoreObject Block)> m_Blocks = new List<(ICoreObject, BlockClass, ICoreObject)>();
-
-        public void Add(ICoreObject target, BlockClass type, ICoreObject block) => m_Blocks.Add((target, type, block));
-
         public ICoreObject FindBlockByName(ICoreObject target, BlockClass type, string name) =>
-            m_Blocks.FirstOrDefault(b => b.Target == target && (type == BlockClass.Unknown || b.Type == type) && b.Block.Name == name).Block;
+            Blocks(target).FirstOrDefault(b => b.Name == name && (type == BlockClass.Unknown || Kind(((IIECPLObject)IecplUtilities.GetBusinessLogicBlock(b)).Blocktype) == Kind(type)));
+
+        private static IEnumerable<ICoreObject> Blocks(ICoreObject root) =>
+            root.Children.SelectMany(c => new[] { c }.Concat(Blocks(c))).Where(o => IecplUtilities.GetBusinessLogicBlock(o) is IIECPLObject);
+
+        private static BlockClass Kind(BlockClass type) =>
+            type == BlockClass.OrganizationBlock ? BlockClass.OB : type == BlockClass.FunctionBlock ? BlockClass.FB
+            : type == BlockClass.Function ? BlockClass.FC : type == BlockClass.DataBlock ? BlockClass.DB : type;
     }
 }

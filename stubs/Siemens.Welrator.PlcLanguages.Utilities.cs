@@ -1,5 +1,6 @@
 // Stand-in for the host engineering framework, not part of this project: Siemens.Welrator.PlcLanguages.Utilities.
 using System;
+using System.Collections.Generic;
 
 namespace Siemens.Welrator.PlcLanguages.Utilities
 {
@@ -7,6 +8,58 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
     {
         /// <summary>Creates the value on first use.</summary>
         public static T Get<T>(ref T field, Func<T> create) where T : class => field ?? (field = create());
+    }
+
+    /// <summary>Ids under which the DLC manager loads DLCs.</summary>
+    public static class DlcIds
+    {
+        public static class Iecpl
+        {
+            public static class BlockLogic
+            {
+                public const string BlockService = "Siemens.Welrator.PlcLanguages.BlockLogic.BlockService";
+            }
+
+            public static class CrossRef
+            {
+                public const string XRefDataSource = "Siemens.Welrator.Lang.CrossReference.XRefDataSource";
+                public const string IecplMenuPerformanceTrace = "Siemens.Welrator.Lang.CrossReference.IecplMenuPerformanceTrace";
+                public const string XRefDataBaseSynchronization = "Siemens.Welrator.Lang.CrossReference.XRefDataBaseSynchronization";
+                public const string LocationTextService = "Siemens.Welrator.Lang.CrossReference.LocationTextService";
+                public const string XRefBrowsableProvider = "Siemens.Welrator.Lang.CrossReference.XRefBrowsableProvider";
+                public const string ContainerResolverFactory = "Siemens.Welrator.Lang.CrossReference.ContainerResolverFactory";
+            }
+        }
+
+        public static class Platform
+        {
+            public static class CommonServices
+            {
+                public const string CommandProcessor = "Siemens.Automation.CommonServices.CommandProcessor";
+                public const string GenericBrowser = "Siemens.Automation.CommonServices.GenericBrowser";
+            }
+
+            public static class DomainServices
+            {
+                public const string AddressService = "Siemens.Automation.DomainServices.AddressService";
+                public const string AddressFinder = "Siemens.Automation.DomainServices.AddressFinder";
+            }
+
+            public static class XRef
+            {
+                public const string XRefDataCollector = "Siemens.Automation.XRef.XRefDataCollector";
+            }
+        }
+    }
+
+    public static class CollectionExtensions
+    {
+        /// <summary>Adds the items to the list.</summary>
+        public static void AddRange<T>(this IList<T> list, IEnumerable<T> items)
+        {
+            foreach (var item in items)
+                list.Add(item);
+        }
     }
 
     /// <summary>Disposables that run an action when disposed.</summary>
@@ -30,46 +83,6 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
         }
     }
 
-    /// <summary>Ids under which the DLC manager loads services.</summary>
-    public static class DlcIds
-    {
-        public static class Platform
-        {
-            public static class XRef
-            {
-                public const string XRefDataCollector = "Siemens.Automation.XRef.XRefDataCollector";
-            }
-
-            public static class CommonServices
-            {
-                public const string CommandProcessor = "Siemens.Automation.CommonServices.CommandProcessor";
-                public const string GenericBrowser = "Siemens.Automation.CommonServices.GenericBrowser";
-            }
-
-            public static class DomainServices
-            {
-                public const string AddressService = "Siemens.Automation.DomainServices.AddressService";
-                public const string AddressFinder = "Siemens.Automation.DomainServices.AddressFinder";
-            }
-        }
-
-        public static class Iecpl
-        {
-            public static class CrossRef
-            {
-                public const string XRefDataSource = "Siemens.Welrator.PlcLanguages.CrossRef.XRefDataSource";
-                public const string XRefDataBaseSynchronization = "Siemens.Welrator.PlcLanguages.CrossRef.XRefDataBaseSynchronization";
-                public const string IecplMenuPerformanceTrace = "Siemens.Welrator.PlcLanguages.CrossRef.IecplMenuPerformanceTrace";
-                public const string LocationTextService = "Siemens.Welrator.PlcLanguages.CrossRef.LocationTextService";
-                public const string XRefBrowsableProvider = "Siemens.Welrator.PlcLanguages.CrossRef.XRefBrowsableProvider";
-            }
-
-            public static class BlockLogic
-            {
-                public const string BlockService = "Siemens.Welrator.PlcLanguages.BlockLogic.BlockService";
-            }
-        }
-    }
 
     /// <summary>Whether a failed load throws.</summary>
     public enum ThrowOnError

@@ -30,8 +30,8 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests.LocationManager
         public TagAccess(string name) : base(name) { }
         public Siemens.Automation.ObjectFrame.ICoreObject TagRef => null;
         public uint[] IdPath => new uint[0];
-        public int[][] GetIndexArray() => null;
-        public bool HasStructureInformation() => true;
+        public bool HasStructureInformation() => false;
+        public int[][] GetIndexArray() => new int[0][];
     }
     internal class Addr : Ident, IAddress { public Addr(string name) : base(name) { } }
     internal class Storage : Ident, IWelratorStorage { public Storage(string name) : base(name) { } }
