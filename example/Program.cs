@@ -1,11 +1,15 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Siemens.Automation.Basics;
+using Siemens.Automation.DomainModel;
 using Siemens.Automation.DomainServices;
 using Siemens.Automation.Features;
 using Siemens.Automation.ObjectFrame;
+using Siemens.Automation.ObjectFrame.Notification;
 using Siemens.Automation.XRef.Data;
 using Siemens.Automation.XRef.ExtensionContract.ContainerLogic;
+using Siemens.Automation.XRef.ExtensionContract.DataSource;
 using Siemens.Welrator.Lang.CrossReference.DOLInternal.XRefLocationManager.CompatibilityApi;
 using Siemens.Welrator.Lang.CrossReference.Services;
 using Siemens.Welrator.Lang.CrossReference.Tests;
@@ -19,14 +23,16 @@ namespace Siemens.Welrator.Lang.CrossReference.Example
 {
     /// <summary>
     /// Does the engineering system's part around the cross-reference component on one small PLC: PLC_1 with FC1 that reads
-    /// tag "Start" and writes a member of DB1, FB1 with its instance DB, a PLC data type used by a tag.
+    /// tag "Start" and writes a member of DB1, FB1 with its instance DB, a PLC data type used by a tag. The model analyzers fill the
+    /// XRef store and follow a change of the model.
     /// </summary>
     internal static class Program
     {
         private static void Main()
         {
             var plc = new DataSourceModel().ConsiderObjects();
-            FillXRefStore(plc);
+            var analyzers = FillXRefStore(plc);
+            LinkTagToDataType(plc, analyzers);
             ShowLocationManager(plc.Context);
             ShowObjectLookup(plc);
             ShowContainerResolvers(plc);
@@ -40,14 +46,50 @@ namespace Siemens.Welrator.Lang.CrossReference.Example
                 Console.WriteLine("  " + element);
         }
 
-        private static void FillXRefStore(DataSourceModel plc)
+        /// <summary>Loads the analyzers from the factory the DLC manager finds, and lets each create the data of the model's objects.</summary>
+        private static List<IModelAnalyzer> FillXRefStore(DataSourceModel plc)
         {
-            foreach (var block in new[] { plc.Fc1, plc.Fb1, plc.Db1, plc.Fb1Db })
-                plc.DataSource.FillUsages(block, XrefModelChangeSynchronizeTypes.InitializeAllDependencies);
+            var meta = plc.Context.DlcManager.FindDlcMetaInfos(new DlcLoadFilter { InterfaceIds = new[] { nameof(IAnalyzerFactory) } }).Single();
+            var analyzers = ((IAnalyzerFactory)plc.Context.DlcManager.Load(meta.ServiceId)).CreateAnalyzers().ToList();
+            var objects = new ICoreObject[] { plc.Fc1, plc.Fb1, plc.Db1, plc.Fb1Db, plc.Udt, plc.Start, plc.Motor };
+            foreach (var analyzer in analyzers)
+                analyzer.CreateData(Relevant(analyzer, objects), new DataCollectionContext(plc.Store));
             Console.WriteLine("XRef store of " + plc.Plc.Name + ":");
-            foreach (var row in plc.Store.Rows)
-                Console.WriteLine($"  {Side(row.Source)} -> {Side(row.Reference)}  [{row.ReferenceInfo.Relation}/{row.ReferenceInfo.Usage}]");
+            PrintRows(plc.Store.Rows);
+            return analyzers;
         }
+
+        /// <summary>Links tag "Motor" to its PLC data type and reports the change to the analyzers as the object model does.</summary>
+        private static void LinkTagToDataType(DataSourceModel plc, List<IModelAnalyzer> analyzers)
+        {
+            var before = plc.Store.Rows;
+            plc.Motor.Link(EAMTZTagData.DataTypeRef.Id, plc.Udt);
+            var changes = new ModelChanges().Add(plc.Motor, ObjectChanges.Linked(true, EAMTZTagData.DataTypeRef.Id, plc.Udt));
+            foreach (var analyzer in analyzers)
+                analyzer.AnalyzeModifications(Relevant(analyzer, plc.Motor), changes, new DataCollectionContext(plc.Store));
+            Console.WriteLine($"Rows added when \"{plc.Motor.Name}\" is linked to {plc.Udt.Name}:");
+            PrintRows(plc.Store.Rows.Except(before));
+            Console.WriteLine("Tag addresses (operand range: bits):");
+            foreach (var address in plc.Store.Addresses)
+                Console.WriteLine($"  {((ICoreObject)address.Key).Name}  {string.Join(", ", address.Value)}");
+        }
+
+        /// <summary>The objects of the types an analyzer names (all objects when it names none), as the host hands them.</summary>
+        private static ICoreObject[] Relevant(IModelAnalyzer analyzer, params ICoreObject[] objects)
+        {
+            var types = (analyzer as IModelAnalyzerInfo)?.RelevantTypes;
+            return objects.Where(o => types == null || types.Any(o.IsTypeOf)).ToArray();
+        }
+
+        private static void PrintRows(IEnumerable<XRefRow> rows)
+        {
+            foreach (var row in rows)
+                Console.WriteLine($"  {Side(row.Source)} -> {Side(row.Reference)}  [{row.ReferenceInfo.Relation}/{Usage(row.ReferenceInfo.Usage)}]");
+        }
+
+        /// <summary>The usage's name; the PLC languages' own usages lie beyond the infrastructure's.</summary>
+        private static string Usage(UsageKind usage) =>
+            Enum.IsDefined(typeof(UsageKind), usage) ? usage.ToString() : ((SPLUsageKind)(int)usage).ToString();
 
         private static string Side(IXRefHierarchyObject side)
         {

@@ -1,6 +1,9 @@
 using Siemens.Automation.Basics;
 using Siemens.Automation.DomainModel;
+using Siemens.Automation.Basics.Browsing;
 using Siemens.Automation.DomainServices;
+using Siemens.Automation.DomainServices.StructureProvider;
+using Siemens.Automation.DomainServices.StructureProvider.TypeSystem;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.BusinessLogic;
 using Siemens.Automation.XRef.ExtensionContract.DataSource;
@@ -10,6 +13,7 @@ using Siemens.Welrator.Lang.IdentManager.DOLInternal.Utilities;
 using Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow;
 using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Welrator.Lang.Model.Idents;
+using Siemens.Welrator.Lang.PLInternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.CrossReference;
 using Siemens.Welrator.PlcLanguages.Crossreference;
@@ -22,7 +26,8 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests
     /// <summary>
     /// A small PLC built from the stand-in's objects: PLC_1 with a program-blocks folder holding FC1 (reads tag "Start", writes
     /// "DB1".speed, reads "DB1".values[3] and "Motor".rpm, calls FB1 with its instance DB FB1_DB), FB1 (static "cfg" of type
-    /// MotorData), DB1, FB1_DB and the PLC data type MotorData; a tag table with "Start" (Bool) and "Motor" (MotorData).
+    /// MotorData), DB1, FB1_DB and the PLC data type MotorData; a tag table with "Start" (Bool) and "Motor" (MotorData), each with
+    /// its structure root (address, data type).
     /// </summary>
     internal sealed class DataSourceModel
     {
@@ -51,8 +56,8 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests
             Fb1.Link(CodeBlockData.GeneratedByThis, Fb1Db);
             Fb1Db.Link(DataBlockData.IsGeneratedFrom, Fb1);
 
-            Start = CreateTag("Start", "Bool", "%I0.0", null);
-            Motor = CreateTag("Motor", "\"MotorData\"", "%MB10", Udt);
+            Start = CreateTag("Start", "Bool", "%I0.0", null, new AbsoluteAddress((int)OperandRange.Input, 0, 0), new DataType("Bool", 1));
+            Motor = CreateTag("Motor", "\"MotorData\"", "%MB10", Udt, new AbsoluteAddress((int)OperandRange.Memory, 10), new DataType("MotorData", 32, isStruct: true));
 
             var idents = (BlockIdentManager)IdentManagerUtilities.GetIdentManagerFor(Fc1);
             idents.Add(new SimpleAccessIdent(Start)).At(Location(XRefAccessKind.Read, 1, 2));
@@ -119,10 +124,13 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests
             return block;
         }
 
-        private CoreObject CreateTag(string name, string dataTypeName, string address, ICoreObject dataType)
+        private CoreObject CreateTag(string name, string dataTypeName, string address, ICoreObject dataType, AbsoluteAddress absoluteAddress, DataType structureType)
         {
             var tag = Create(EAMTZTagData.FullName, name, TagTable, "Tag");
             tag.AddService<IBusinessLogicConnector>(new BLTag(tag, dataTypeName, address, dataType));
+            var root = new StructureRoot(name) { AbsoluteAddress = absoluteAddress, DataType = structureType };
+            root.AddService<IBrowsable>(tag);
+            tag.AddService<IStructureItem>(root).AddService<IStructureRoot>(root);
             return tag;
         }
     }
