@@ -28,6 +28,10 @@ namespace Siemens.Automation.Basics
         /// <summary>Looks the key up in the ResourceManager of <paramref name="resourceType"/> when read; a missing key gives empty text.</summary>
         public static MultilingualText CreateResourceBased(string key, Type resourceType) => new MultilingualText(() => Lookup(key, resourceType));
 
+        /// <summary>Looks the key up in the resources of the type named by its assembly and full name.</summary>
+        public static MultilingualText CreateResourceBased(string key, string assemblyFullName, string typeFullName) =>
+            CreateResourceBased(key, Type.GetType(typeFullName + ", " + assemblyFullName));
+
         public static MultilingualText Concat(MultilingualText first, MultilingualText second) =>
             new MultilingualText(() => first?.ToString() + second?.ToString());
 
@@ -46,24 +50,66 @@ namespace Siemens.Automation.Basics
         }
     }
 
+    public static class MultilingualTextExtensions
+    {
+        public static bool IsNotEmpty(this MultilingualText text) => !string.IsNullOrEmpty(text?.ToString());
+    }
+
     /// <summary>A display string; like <see cref="MultilingualText"/>, with one language.</summary>
     public class MultiLanguageString
     {
         private readonly Func<string> m_Text;
-        public MultiLanguageString(string key, Type resourceType) { m_Text = () => MultilingualTextFactory.Lookup(key, resourceType); }
-        private MultiLanguageString(Func<string> text) { m_Text = text; }
+        public MultiLanguageString(string key, Type resourceType)
+        {
+            m_Text = () => MultilingualTextFactory.Lookup(key, resourceType);
+            UniqueId = resourceType?.FullName + ":" + key;
+        }
+        public MultiLanguageString(string text) : this(() => text ?? string.Empty) { }
+        private MultiLanguageString(Func<string> text) { m_Text = text; UniqueId = string.Empty; }
+
+        /// <summary>The resource the text comes from ("type:key"), empty for a plain text.</summary>
+        public string UniqueId { get; }
+        public bool IsValid => !string.IsNullOrEmpty(ToString());
         public override string ToString() => m_Text() ?? string.Empty;
-        public static explicit operator MultiLanguageString(string text) => new MultiLanguageString(() => text ?? string.Empty);
+        public static implicit operator MultiLanguageString(string text) => new MultiLanguageString(() => text ?? string.Empty);
         public static explicit operator MultiLanguageString(MultilingualText text) => text == null ? null : new MultiLanguageString(text.ToString);
+        public static MultiLanguageString operator +(MultiLanguageString a, MultiLanguageString b) =>
+            new MultiLanguageString(() => a?.ToString() + b?.ToString());
     }
 
-    /// <summary>An icon; nothing draws it here.</summary>
-    public class ImageResource
+    /// <summary>An icon, named by the type whose resources hold it and its name; nothing draws it here.</summary>
+    public class ImageResource : IEquatable<ImageResource>
     {
         public ImageResource(string name) { Name = name; }
+        public ImageResource(Type resourceType, string name) { ResourceType = resourceType; Name = name; }
+        /// <summary>An icon given as an image object.</summary>
+        public ImageResource(object image) { Image = image; Name = image?.ToString(); }
+        public Type ResourceType { get; }
         public string Name { get; }
+        public object Image { get; }
+        /// <summary>The parts of a merged icon (base first), empty for a plain one.</summary>
+        public IReadOnlyList<ImageResource> Parts { get; private set; } = new ImageResource[0];
+
+        /// <summary>An icon drawn from the given ones, the first as base.</summary>
+        public static ImageResource Merge(params ImageResource[] parts) =>
+            new ImageResource(string.Join("+", parts.Select(p => p?.Name))) { Parts = parts };
+
+        public bool Equals(ImageResource other) => other != null && ResourceType == other.ResourceType && Name == other.Name && Parts.SequenceEqual(other.Parts);
+        public override bool Equals(object obj) => Equals(obj as ImageResource);
+        public override int GetHashCode() => (Name ?? string.Empty).GetHashCode();
         public override string ToString() => Name;
     }
+
+    /// <summary>The host's common icons.</summary>
+    public static class Icons
+    {
+    }
+
+    /// <summary>Kind of the environment a working context edits.</summary>
+    public enum WorkingContextEnvironment { Project, LibraryElement }
+
+    /// <summary>How a failing load is reported.</summary>
+    public enum ThrowOnError { No, Yes }
 
     /// <summary>What the DLC manager knows of one loadable DLC.</summary>
     public interface IDlcMetaInfo
@@ -88,6 +134,7 @@ namespace Siemens.Automation.Basics
     public interface IWorkingContext
     {
         IDlcManager DlcManager { get; }
+        WorkingContextEnvironment WorkingContextEnvironment { get; }
     }
 
     public interface IWorkingContextProvider
@@ -128,6 +175,11 @@ namespace Siemens.Automation.Basics
             Register(Siemens.Welrator.PlcLanguages.Utilities.DlcIds.Platform.DomainServices.AddressService, addressService);
             Register(Siemens.Welrator.PlcLanguages.Utilities.DlcIds.Platform.DomainServices.AddressFinder, addressService);
             Register(typeof(Siemens.Automation.DomainServices.ITagService).FullName, new Siemens.Automation.DomainServices.TagService());
+            Register(Siemens.Welrator.PlcLanguages.Utilities.DlcIds.Platform.CommonServices.CommandProcessor, new Siemens.Automation.CommonServices.CommandProcessor());
+            Register("Siemens.Automation.CommonServices.IconService", new Siemens.Automation.CommonServices.IconService());
+            Register("PlcLanguages.BlockLogic.CompilerDescriptionService", new Siemens.Welrator.PlcLanguages.BlockLogic.CompilerDescriptionService());
+            Register("Siemens.Welrator.PlcLanguages.TechnologicalService.TechnologicalService", new Siemens.Welrator.PlcLanguages.TechnologicalService.TechnologicalService());
+            Register(typeof(Siemens.Welrator.PlcLanguages.BlockLogic.IBlockLogicExtractionInterface).FullName, new Siemens.Welrator.PlcLanguages.BlockLogic.BlockLogicExtraction());
         }
 
         private void Scan(Assembly assembly)
@@ -143,6 +195,7 @@ namespace Siemens.Automation.Basics
         public IDlcManager DlcManager => this;
         IWorkingContext IDlc.WorkingContext => this;
         public EnvironmentType EnvironmentType { get; set; } = EnvironmentType.Offline;
+        public WorkingContextEnvironment WorkingContextEnvironment { get; set; } = WorkingContextEnvironment.Project;
         public string DefaultLanguage { get; set; } = "en-US";
 
         /// <summary>Registers a host service under an id.</summary>
@@ -192,6 +245,18 @@ namespace Siemens.Automation.Basics
             public DlcMetaInfo(string serviceId) { ServiceId = serviceId; }
             public string ServiceId { get; }
         }
+    }
+
+    public static class DlcManagerExtensions
+    {
+        public static T LoadByDlcId<T>(this IDlcManager dlcManager, string id, ThrowOnError throwOnError) where T : class =>
+            dlcManager.LoadByDlcId<T>(id, throwOnError == ThrowOnError.Yes);
+    }
+
+    public static class ServiceProviderHelper
+    {
+        /// <summary>The service of type T of the object, or the object itself when it is one.</summary>
+        public static T AccessService<T>(object provider) where T : class => ServiceProviderExtensions.AccessService<T>(provider);
     }
 
     public static class ServiceProviderExtensions

@@ -14,4 +14,10 @@ namespace Siemens.Automation.DomainModel
     {
         public object AddressScope { get; set; }
     }
+
+    /// <summary>Model type of a PLC tag.</summary>
+    public class EAMTZTagData
+    {
+        public const string FullName = "Siemens.Automation.DomainModel.EAMTZTagData";
+    }
 }

@@ -10,12 +10,22 @@ namespace Siemens.Automation.DomainServices.StructureProvider
     {
         string Name { get; }
         IEnumerable<IStructureItem> Children { get; }
+        /// <summary>The names from below the root to this item.</summary>
+        string[] GetNamePath();
+    }
+
+    /// <summary>The data type a structure root is of.</summary>
+    public interface IStructureDataType
+    {
+        bool IsStruct { get; }
     }
 
     /// <summary>The root of the structure of a block or tag.</summary>
     public interface IStructureRoot
     {
         IStructureItem TryFindStructureItem(string path);
+        IStructureDataType DataType { get; }
+        bool TryResolveRelativeNamePath(string[] namePath, out IStructureItem item);
     }
 
     /// <summary>Plain structure item; its services are registered by the model.</summary>
@@ -35,6 +45,7 @@ namespace Siemens.Automation.DomainServices.StructureProvider
         public StructureItem Parent { get; }
         public IEnumerable<IStructureItem> Children => m_Children;
         public StructureItem AddService<T>(T service) where T : class { m_Services[typeof(T)] = service; return this; }
+        public string[] GetNamePath() => Parent == null ? new string[0] : Parent.GetNamePath().Concat(new[] { Name }).ToArray();
         public object GetService(Type serviceType) =>
             m_Services.TryGetValue(serviceType, out var s) ? s : serviceType.IsInstanceOfType(this) ? this : null;
     }
@@ -43,6 +54,22 @@ namespace Siemens.Automation.DomainServices.StructureProvider
     public class StructureRoot : StructureItem, IStructureRoot
     {
         public StructureRoot() : base(string.Empty) { }
+
+        /// <summary>Whether the root's data type is a structure (a block or tag of a struct type).</summary>
+        public bool IsStruct { get; set; }
+        public IStructureDataType DataType => new StructureDataType(IsStruct);
+
+        public bool TryResolveRelativeNamePath(string[] namePath, out IStructureItem item)
+        {
+            item = namePath == null || namePath.Length == 0 ? null : TryFindStructureItem(string.Join(".", namePath));
+            return item != null;
+        }
+
+        private sealed class StructureDataType : IStructureDataType
+        {
+            public StructureDataType(bool isStruct) { IsStruct = isStruct; }
+            public bool IsStruct { get; }
+        }
 
         public IStructureItem TryFindStructureItem(string path)
         {

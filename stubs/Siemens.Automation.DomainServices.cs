@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Siemens.Automation.Basics.Browsing;
 using Siemens.Automation.ObjectFrame;
+using Siemens.Automation.ObjectFrame.BusinessLogic;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 
 namespace Siemens.Automation.DomainServices
@@ -70,5 +71,31 @@ namespace Siemens.Automation.DomainServices
             TagService.Descendants(target)
                 .Where(o => string.Equals(o.GetAttributeSet<ITagAddress>()?.Address, addressDescriptor.Address, System.StringComparison.OrdinalIgnoreCase))
                 .OfType<IBrowsable>().ToList();
+    }
+
+    /// <summary>The business logic of a PLC tag (or of a member of a structured tag).</summary>
+    public interface IBLTag : IBusinessLogicObject
+    {
+        string LogicalAddress { get; }
+        string DataTypeName { get; }
+        /// <summary>The data type (a UDT) of a structured tag; null for an elementary one.</summary>
+        IBusinessLogicObject DataType { get; }
+        string Comment { get; }
+    }
+
+    public class BLTag : IBLTag, IBusinessLogicObject
+    {
+        public ICoreObject CoreObject { get; set; }
+        public string LogicalAddress { get; set; }
+        public string DataTypeName { get; set; }
+        public IBusinessLogicObject DataType { get; set; }
+        public string Comment { get; set; }
+    }
+
+    /// <summary>The business logic of a data type (its core object).</summary>
+    public class BLDataType : IBusinessLogicObject
+    {
+        public BLDataType(ICoreObject coreObject) { CoreObject = coreObject; }
+        public ICoreObject CoreObject { get; }
     }
 }

@@ -1,4 +1,5 @@
 // Stand-in for the host engineering framework, not part of this project: Siemens.Automation.ObjectFrame.Extensions.
+using Siemens.Automation.Basics;
 using Siemens.Automation.ObjectFrame;
 
 namespace Siemens.Automation.ObjectFrame.Extensions
@@ -8,5 +9,12 @@ namespace Siemens.Automation.ObjectFrame.Extensions
         /// <summary>A common service of the object's working context, as its DLC manager serves it by type name.</summary>
         public static T GetCommonService<T>(this ICoreObject coreObject) where T : class =>
             coreObject.Context?.WorkingContext?.DlcManager.Load(typeof(T).FullName) as T;
+
+        /// <summary>A common service of the working context, as its DLC manager serves it by type name.</summary>
+        public static T GetCommonService<T>(this IWorkingContext workingContext) where T : class =>
+            workingContext?.DlcManager.Load(typeof(T).FullName) as T;
+
+        /// <summary>The object's name (its core attributes' name).</summary>
+        public static string GetName(this ICoreObject coreObject) => coreObject.GetCoreAttributes().Name;
     }
 }

@@ -32,10 +32,46 @@ namespace Siemens.Automation.ObjectFrame
         IEnumerable<ICoreObject> Children { get; }
         bool IsDeleted { get; }
         bool IsDeleting { get; }
+        /// <summary>True for a reference to an object of another project.</summary>
+        bool IsTRef { get; }
+        bool IsReadOnly { get; }
         T GetAttributeSet<T>() where T : class;
         object GetAttributeSet(Type type);
+        object GetAttributeSet(Type type, bool throwIfMissing);
         ICoreObject GetLinkedObject(string relation);
+        /// <summary>The linked object; with <see cref="GetLinkedObjectsFlags.RecursiveUp"/> the first one found on the object or its parents.</summary>
+        ICoreObject GetLinkedObject(string relation, GetLinkedObjectsFlags flags);
         IEnumerable<ICoreObject> EnumerateLinkedObjects(string relation);
+        IObjectTypeInfo GetObjectType();
+        bool IsTypeOf(Type type);
+        bool IsTypeOf(string typeName);
+        /// <summary>The controller target the object belongs to ("Target" link up the parents, else the topmost parent).</summary>
+        ICoreObject GetTarget();
+        ICoreObject GetParent();
+        IWorkingContext GetWorkingContext();
+        object GetCoreService(Type serviceType);
+    }
+
+    [Flags]
+    public enum GetLinkedObjectsFlags
+    {
+        None = 0, OneOnly = 1, RecursiveUp = 2, UseSubstitute = 4, DoNotLinkTraceDependencies = 8, EndObjectWithCoreReference = 16,
+        EndObjectNotLocked = 32, IgnoreDeleted = 64, IgnoreNotFollowed = 128
+    }
+
+    /// <summary>The model type of an object.</summary>
+    public interface IObjectTypeInfo
+    {
+        string FullName { get; }
+        string Name { get; }
+    }
+
+    public class ObjectTypeInfo : IObjectTypeInfo
+    {
+        public ObjectTypeInfo(string fullName) { FullName = fullName ?? string.Empty; }
+        public string FullName { get; }
+        public string Name => FullName.Substring(FullName.LastIndexOf('.') + 1);
+        public override string ToString() => FullName;
     }
 
     /// <summary>Common attributes of every object.</summary>
@@ -44,13 +80,42 @@ namespace Siemens.Automation.ObjectFrame
         string Name { get; }
         bool IsReadOnly { get; }
         Siemens.Welrator.PlcLanguages.Toolbox.eKnowHowProtectionType Protection { get; }
+        CoreTextAttribute Comment { get; }
     }
 
-    public class CoreAttributes : ICoreAttributes
+    /// <summary>Attributes read by name.</summary>
+    public interface IGenericAttributeSet
+    {
+        object GetAttribute(string name);
+    }
+
+    public class CoreAttributes : ICoreAttributes, IGenericAttributeSet
     {
         public string Name { get; set; }
         public bool IsReadOnly { get; set; }
         public Siemens.Welrator.PlcLanguages.Toolbox.eKnowHowProtectionType Protection { get; set; }
+        public CoreTextAttribute Comment { get; set; }
+        public string Subtype { get; set; }
+        public bool IsFailsafe { get; set; }
+        public object GetAttribute(string name) => GetType().GetProperty(name)?.GetValue(this);
+    }
+
+    /// <summary>A text per language.</summary>
+    public interface ICoreText
+    {
+        string this[string language] { get; }
+    }
+
+    public class CoreTextAttribute : ICoreText
+    {
+        private readonly Dictionary<string, string> m_Texts = new Dictionary<string, string>();
+        public CoreTextAttribute() { }
+        public CoreTextAttribute(string language, string text) { m_Texts[language] = text; }
+        public string this[string language]
+        {
+            get => language != null && m_Texts.TryGetValue(language, out var text) ? text : null;
+            set => m_Texts[language] = value;
+        }
     }
 
     public static class CoreAttributesExtensions
@@ -103,13 +168,32 @@ namespace Siemens.Automation.ObjectFrame
         public ICoreContext Context => m_Context ?? Parent?.Context;
         public bool IsDeleted { get; set; }
         public bool IsDeleting { get; set; }
+        public bool IsTRef { get; set; }
+        public bool IsReadOnly => GetAttributeSet<ICoreAttributes>()?.IsReadOnly ?? false;
         public bool IsLink => false;
         public bool SupportsMultiRelationQuery => false;
 
         /// <summary>Stores an attribute set, keyed by its interface type.</summary>
         public CoreObject With<T>(T attributeSet) where T : class { m_AttributeSets[typeof(T)] = attributeSet; return this; }
         public T GetAttributeSet<T>() where T : class => (T)GetAttributeSet(typeof(T));
-        public object GetAttributeSet(Type type) => m_AttributeSets.TryGetValue(type, out var set) ? set : null;
+        public object GetAttributeSet(Type type) => m_AttributeSets.TryGetValue(type, out var set) ? set
+            : type == typeof(ICoreAttributes) ? new CoreAttributes { Name = Name } : null;
+        public object GetAttributeSet(Type type, bool throwIfMissing) =>
+            GetAttributeSet(type) ?? (throwIfMissing ? throw new InvalidOperationException("No attribute set " + type.Name + ".") : null);
+        public IObjectTypeInfo GetObjectType() => new ObjectTypeInfo(TypeName);
+        public bool IsTypeOf(Type type) => type != null && IsTypeOf(type.FullName);
+        public bool IsTypeOf(string typeName) => TypeName == typeName;
+        public ICoreObject GetParent() => Parent;
+        public IWorkingContext GetWorkingContext() => Context?.WorkingContext;
+        public object GetCoreService(Type serviceType) => GetService(serviceType);
+        public ICoreObject GetTarget()
+        {
+            ICoreObject top = this;
+            for (ICoreObject o = this; o != null; top = o, o = o.Parent)
+                if (o.GetLinkedObject("Target") is ICoreObject target)
+                    return target;
+            return top == this ? null : top;
+        }
 
         /// <summary>Registers a service that GetService hands out.</summary>
         public CoreObject AddService<T>(T service) where T : class { m_Services[typeof(T)] = service; return this; }
@@ -132,6 +216,9 @@ namespace Siemens.Automation.ObjectFrame
         }
         public void Unlink(string relation, ICoreObject target) { if (m_Links.TryGetValue(relation, out var list)) list.Remove(target); }
         public ICoreObject GetLinkedObject(string relation) => EnumerateLinkedObjects(relation).FirstOrDefault();
+        public ICoreObject GetLinkedObject(string relation, GetLinkedObjectsFlags flags) =>
+            relation == "Target" ? GetTarget() : (flags & GetLinkedObjectsFlags.RecursiveUp) != 0
+                ? GetLinkedObject(relation) ?? Parent?.GetLinkedObject(relation, flags) : GetLinkedObject(relation);
         public IEnumerable<ICoreObject> EnumerateLinkedObjects(string relation) =>
             m_Links.TryGetValue(relation, out var list) ? list.ToList() : Enumerable.Empty<ICoreObject>();
 

@@ -2,6 +2,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Siemens.Automation.Basics;
+using Siemens.Automation.Basics.Browsing;
+using Siemens.Automation.CommonServices;
 using Siemens.Automation.ObjectFrame;
 
 namespace Siemens.Automation.XRef.Data
@@ -143,9 +146,54 @@ namespace Siemens.Automation.XRef.Data
         None, Read, Write, RW, Call, UC, CC, Open, Jump, Pointer, Definition, Declaration, Usage, Reference, Instruction, Interface, InstanceDB, Actions, ArrayBoundary, CreateReference, CreateReferenceAndSymbol, DefaultValue, Force, InstanceAlarm, InstanceAndSymbol, Interlock, Modify, Monitor, Multiinstance, MultiinstanceAndSymbol, Parameterinstance, ParameterinstanceAndSymbol, Pheripherie, ProDiagSupervision, ReadAndSymbol, ReadWriteAndSymbol, StringLength, Supervision, Transition, TypeAlarm, WriteAndSymbol, Extended, Unknown
     }
 
+    /// <summary>How the source of an XRef row relates to its reference; None and Unknown both mean no relation.</summary>
+    public enum XRefRelationType
+    {
+        None = 0, Unknown = 0, Plain, Reference, HardConstraint, SoftConstraint
+    }
+
     /// <summary>Attributes of one XRef row.</summary>
     public class ReferenceInfo
     {
+        public ReferenceInfo() { }
+        public ReferenceInfo(XRefRelationType relation, UsageKind usage, int detailInfo = 0)
+        {
+            Relation = relation;
+            Usage = usage;
+            DetailInfo = detailInfo;
+        }
+
+        public XRefRelationType Relation { get; set; }
+        public UsageKind Usage { get; set; }
+        public int DetailInfo { get; set; }
+    }
+
+    /// <summary>State of an XRef object as the XRef view shows it.</summary>
+    public enum XRefObjectState { Default = 0, Exists, ExistsNot, OutOfDate, UpToDate }
+
+    /// <summary>What the XRef view shows of one object.</summary>
+    public interface IDisplayInformation
+    {
+        IBrowsable GetBrowsable();
+        ImageResource GetIcon();
+        string GetName();
+        string GetDeviceName();
+        ILocationNavigator GetLocationProvider();
+        string GetAddress();
+        MultiLanguageString GetObjectType();
+        MultilingualText GetComment();
+        XRefObjectState GetState();
+        bool CanBeDeleted();
+    }
+
+    /// <summary>What the XRef view shows of one usage (the source side of a row).</summary>
+    public interface IDetailedDisplayInformation : IDisplayInformation, IServiceProvider
+    {
+        MultilingualText GetDetailedLocationDescription();
+        ILocationNavigator GetDetailedLocationProvider();
+        MultilingualText GetAccess();
+        MultilingualText GetMoreDetail();
+        XRefObjectState GetState(IXRefHierarchyObject sourceObject, IXRefHierarchyObject referencedObject, ReferenceInfo referenceInfo);
     }
 
     public class DataCorruptedException : Exception

@@ -54,7 +54,17 @@ namespace Siemens.Welrator.Lang.Model.Idents
 
         public ArrayOfUInt(uint[] items) { m_Items = items ?? new uint[0]; }
 
+        public int Count => m_Items.Length;
+        public uint this[int index] => m_Items[index];
+        public uint[] ToArray() => (uint[])m_Items.Clone();
+
         public IEnumerator<uint> GetEnumerator() => ((IEnumerable<uint>)m_Items).GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    /// <summary>Section of a block interface a member is declared in; Undefined for the hidden ones of a protected block.</summary>
+    public enum Section
+    {
+        Undefined = 0, Input, Output, InOut, Static, Temp, Constant, Return, None
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for the host engineering framework, not part of this project: Siemens.Welrator.PlcLanguages.Utilities.
 using System;
+using Siemens.Automation.ObjectFrame;
 
 namespace Siemens.Welrator.PlcLanguages.Utilities
 {
@@ -7,6 +8,12 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
     {
         /// <summary>Creates the value on first use.</summary>
         public static T Get<T>(ref T field, Func<T> create) where T : class => field ?? (field = create());
+    }
+
+    public static class ProjectStateHelper
+    {
+        /// <summary>True for an object of a reference project (opened read-only beside the edited one).</summary>
+        public static bool IsFromReferenceProject(ICoreObject coreObject) => coreObject?.Context?.EnvironmentType == EnvironmentType.ReferenceLib;
     }
 
     /// <summary>Ids under which the DLC manager loads DLCs.</summary>

@@ -94,7 +94,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Services
         {
             if (ident != null)
             {
-                if (ident.HasValidXRefInformation())
+                if (XRefIdentValidationHelper.HasValidXRefInformation(ident))
                 {
                     IBrowsable result = null;
                     if (ident is DependencyDatablock)
@@ -200,7 +200,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Services
 
         private static IBrowsable GetInterfaceAccessBrowsable(IInterfaceAccess interfaceAccessIdent)
         {
-            XRefIndexInformation xrefIndexInformation = XRefIndexInformationHelper.GetXRefIndexInformation((IWelratorStorageExtended)interfaceAccessIdent, 0);
+            XRefIndexInformation xrefIndexInformation = XRefIndexInformationHelper.GetXRefIndexInformation((IWelratorStorageExtended)interfaceAccessIdent, InterfaceAccessType.Simple);
             IBrowsable result = UnifiedMemberAccessXRefBrowsable.CreateXRefBrowsableIfVariableIndexAccess(interfaceAccessIdent.IdentManager.ExternalContext.ContextObject,
                 new ArrayOfUInt(interfaceAccessIdent.IdPath), xrefIndexInformation);
             return result ?? GetMemberBrowsableFromIdent(interfaceAccessIdent);
@@ -208,7 +208,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Services
 
         private static IBrowsable GetGlobalAccessBrowsable(IGlobalAccess globalAccessIdent)
         {
-            XRefIndexInformation xrefIndexInformation = XRefIndexInformationHelper.GetXRefIndexInformation((IWelratorStorageExtended)globalAccessIdent, 1);
+            XRefIndexInformation xrefIndexInformation = XRefIndexInformationHelper.GetXRefIndexInformation((IWelratorStorageExtended)globalAccessIdent, InterfaceAccessType.Global);
             IBrowsable result = 
                 UnifiedMemberAccessXRefBrowsable.CreateXRefBrowsableIfVariableIndexAccess(globalAccessIdent.GetBlock(),
                     new ArrayOfUInt(globalAccessIdent.IdPath), xrefIndexInformation);

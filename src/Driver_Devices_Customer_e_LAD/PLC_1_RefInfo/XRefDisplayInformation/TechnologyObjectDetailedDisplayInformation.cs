@@ -9,7 +9,6 @@ namespace Siemens.Welrator.Lang.CrossReference.DisplayInformation {
   using Siemens.Welrator.Lang.CrossReference.Resources;
   using Siemens.Welrator.Lang.Model.Blocks;
   using Siemens.Welrator.PlcLanguages.BlockLogic;
-  using _LocationNavigator = DisplayInformation._LocationNavigator;
 
   internal class TechnologyObjectDetailedDisplayInformation : TechnologyObjectDisplayInformation, IDetailedDisplayInformation, IDisplayInformation, IServiceProvider, IReferenceInfoProvider {
     private IDlcManager m_DlcManager;

@@ -7,7 +7,6 @@ namespace Siemens.Welrator.Lang.CrossReference.DisplayInformation {
   using Siemens.Automation.XRef.Data;
   using Siemens.Welrator.Lang.CrossReference.Resources;
   using Siemens.Welrator.PlcLanguages.CrossReference;
-  using _LocationNavigator = DisplayInformation._LocationNavigator;
   internal sealed class UdtDetailedDisplayInformation : UdtDisplayInformation, IDetailedDisplayInformation, IDisplayInformation, IServiceProvider, IReferenceInfoProvider {
 
     private ILocationNavigator m_DetailedLocationNavigator;

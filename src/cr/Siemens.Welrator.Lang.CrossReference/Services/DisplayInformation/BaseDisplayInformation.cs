@@ -100,7 +100,7 @@ namespace Siemens.Welrator.Lang.CrossReference.DisplayInformation
                 if (memberPath == null)
                     throw new ArgumentNullException("memberPath");
 
-                uint[] encodedInformation = Siemens.Welrator.Lang.CrossReference.Services.IndexInformation.IndexInformationConverter.ToArray(encodedInformationBinary, memberPath.Length);
+                XRefIndexInformation encodedInformation = Siemens.Welrator.Lang.CrossReference.Services.IndexInformation.IndexInformationConverter.ToArray(encodedInformationBinary, memberPath.Length);
                 indexInformation = new XRefIndexInformation(encodedInformation);
             }
 

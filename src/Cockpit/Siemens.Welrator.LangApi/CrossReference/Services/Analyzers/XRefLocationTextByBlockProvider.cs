@@ -14,6 +14,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic;
 
 namespace Siemens.Welrator.Lang.CrossReference.Services
 {
+    [ExportDlc("Siemens.Welrator.Lang.CrossReference.Services.XRefLocationTextByBlockProvider")]
     [SupportedProgrammingLanguage(ProgrammingLanguage.LAD)]
     [SupportedProgrammingLanguage(ProgrammingLanguage.CFC)]
     internal class XRefLocationTextByBlockProvider : AbstractDlc, IXRefLocationTextByBlockProvider

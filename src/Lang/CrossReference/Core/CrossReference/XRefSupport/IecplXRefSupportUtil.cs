@@ -19,5 +19,21 @@ namespace Siemens.Welrator.PlcLanguages.CrossReference
             Infix = 5,
             Postfix = 6
         }
+
+        /// <summary>
+        /// True if the index information holds array indices.
+        /// </summary>
+        public static bool HasIndexInformation(XRefIndexInformation indexInformation)
+        {
+            return indexInformation != null && indexInformation.HasIndexInformation();
+        }
+
+        /// <summary>
+        /// True if the index information holds a variable index.
+        /// </summary>
+        public static bool HasVariableIndexInformation(XRefIndexInformation indexInformation)
+        {
+            return indexInformation != null && indexInformation.HasVariableIndexInformation();
+        }
     }
 }

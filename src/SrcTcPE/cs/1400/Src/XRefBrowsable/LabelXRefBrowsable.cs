@@ -66,12 +66,12 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefBrowsable
       return "RefId:" + m_RefId;
     }
 
-    public ImageResource GetIcon()
+    public override ImageResource GetIcon()
     {
       if (((ICoreAttributes)RootObject.GetAttributeSet(typeof(ICoreAttributes))).IsReadOnly)
       {
         var iconService = RootObject.GetWorkingContext().DlcManager.Load("Siemens.Automation.CommonServices.IconService") as IIconService;
-        var overlay = new ImageResource(typeof(Basics.Icons), "ICO_PE_Overlay_BlockReadonly");
+        var overlay = new ImageResource(typeof(Automation.Basics.Icons), "ICO_PE_Overlay_BlockReadonly");
         
         if (iconService == null)
         {

@@ -26,7 +26,7 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefBrowsable
 		{
 			get
 			{
-				return m_ReadOnlyOverlay ?? (m_ReadOnlyOverlay = new ImageResource(typeof(Basics.Icons), "ICO_PE_Overlay_BlockReadonly"));
+				return m_ReadOnlyOverlay ?? (m_ReadOnlyOverlay = new ImageResource(typeof(Automation.Basics.Icons), "ICO_PE_Overlay_BlockReadonly"));
 			}
 		}
 		#endregion

@@ -78,7 +78,7 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefBrowsable
     /// <summary>
     /// Get icon
     /// </summary>
-    public ImageResource GetIcon()
+    public override ImageResource GetIcon()
     {
       return new ImageResource(typeof(Siemens.Welrator.Lang.CrossReference.Resources.Resources), "ico_iecpl_tclabel");
     }

@@ -14,6 +14,7 @@ using System;
 
 namespace Siemens.Welrator.Lang.CrossReference.DisplayInformation.LocationTextService
 {
+    [ExportDlc(DlcIds.Iecpl.CrossRef.LocationTextService)]
     internal class LocationTextProviderService : AbstractDlc, ILocationTextService
     {
         private EnumKeyedProviderRepository<IXRefLocationTextByCompileUnitProvider, SupportedProgrammingLanguageAttribute> m_TextByUnitRepository;

@@ -51,5 +51,11 @@ namespace Siemens.Welrator.PlcLanguages.CrossReference
 		{
 			return References.Any(r => r != RefSign.NonArray);
 		}
+
+		/// <summary>True if the last member of the access path carries a reference sign (is dereferenced).</summary>
+		public bool IsLastElementADereference()
+		{
+			return References.Count > 0 && References[References.Count - 1] != RefSign.NonArray;
+		}
 	}
 }

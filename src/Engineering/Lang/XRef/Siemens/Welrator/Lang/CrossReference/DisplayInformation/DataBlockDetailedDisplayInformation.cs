@@ -54,7 +54,8 @@ namespace Siemens.Welrator.Lang.CrossReference.DisplayInformation
 
         public MultilingualText GetDetailedLocationDescription()
         {
-            return m_LocationTextService.GetXRefLocationUIText(this.DataBlock);
+            this.GetNetIdUId(out int netId, out int uId);
+            return m_LocationTextService.GetXRefLocationUIText(this.DataBlock, netId, uId);
         }
 
         public ILocationNavigator GetDetailedLocationProvider()

@@ -50,7 +50,7 @@ namespace Siemens.Welrator.Lang.CrossReference.DisplayInformation
         /// </summary>
         private ImageResource Icon
         {
-            get { return m_Icon ?? (m_Icon = new ImageResource(typeof(Resources.Resources), "ico_iecpl_elementInterface")); }
+            get { return m_Icon ?? (m_Icon = new ImageResource(typeof(Resources), "ico_iecpl_elementInterface")); }
         }
         #endregion class_members
 
