@@ -174,7 +174,7 @@ namespace Siemens.Automation.Basics
             Register(Siemens.Welrator.PlcLanguages.Utilities.DlcIds.Iecpl.BlockLogic.BlockService, new Siemens.Welrator.PlcLanguages.BlockLogic.BlockService());
             Register(Siemens.Welrator.PlcLanguages.Utilities.DlcIds.Platform.DomainServices.AddressService, addressService);
             Register(Siemens.Welrator.PlcLanguages.Utilities.DlcIds.Platform.DomainServices.AddressFinder, addressService);
-            Register(typeof(Siemens.Automation.DomainServices.ITagService).FullName, new Siemens.Automation.DomainServices.TagService());
+            Register(typeof(Siemens.Automation.DomainServices.ITagService).FullName, new Siemens.Automation.DomainServices.RootTagService());
             Register(Siemens.Welrator.PlcLanguages.Utilities.DlcIds.Platform.CommonServices.CommandProcessor, new Siemens.Automation.CommonServices.CommandProcessor());
             Register("Siemens.Automation.CommonServices.IconService", new Siemens.Automation.CommonServices.IconService());
             Register("PlcLanguages.BlockLogic.CompilerDescriptionService", new Siemens.Welrator.PlcLanguages.BlockLogic.CompilerDescriptionService());
@@ -233,11 +233,15 @@ namespace Siemens.Automation.Basics
             return result;
         }
 
+        /// <summary>The DLCs (exported classes and registered services) that implement one of the interfaces named in the filter.</summary>
         public IEnumerable<IDlcMetaInfo> FindDlcMetaInfos(DlcLoadFilter filter)
         {
             var ids = new HashSet<string>(filter?.InterfaceIds ?? new string[0]);
-            return m_Exported.Where(e => e.Value.GetInterfaces().Any(i => ids.Contains(i.Name)))
-                .Select(e => (IDlcMetaInfo)new DlcMetaInfo(e.Key)).ToList();
+            return m_Exported.Select(e => (e.Key, Type: e.Value))
+                .Concat(m_Instances.Select(e => (e.Key, Type: e.Value.GetType())))
+                .Where(e => e.Type.GetInterfaces().Any(i => ids.Contains(i.Name)))
+                .Select(e => e.Key).Distinct()
+                .Select(id => (IDlcMetaInfo)new DlcMetaInfo(id)).ToList();
         }
 
         private sealed class DlcMetaInfo : IDlcMetaInfo

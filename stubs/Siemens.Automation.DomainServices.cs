@@ -22,7 +22,7 @@ namespace Siemens.Automation.DomainServices
     }
 
     /// <summary>Finds the tags below the target's tag tables by name, as the host's tag service does.</summary>
-    public class TagService : ITagService
+    public class RootTagService : ITagService
     {
         public ICoreObject FindRootTagByName(string name, ICoreObject target, string tagTableName, bool caseSensitive) =>
             Descendants(target).FirstOrDefault(o => o.GetAttributeSet<ITagAddress>() != null &&
@@ -68,7 +68,7 @@ namespace Siemens.Automation.DomainServices
             new AddressDescriptor(address?.ToUpperInvariant());
 
         public IList<IBrowsable> FindTagsByAddressDeep(ICoreObject target, AddressDescriptor addressDescriptor) =>
-            TagService.Descendants(target)
+            RootTagService.Descendants(target)
                 .Where(o => string.Equals(o.GetAttributeSet<ITagAddress>()?.Address, addressDescriptor.Address, System.StringComparison.OrdinalIgnoreCase))
                 .OfType<IBrowsable>().ToList();
     }

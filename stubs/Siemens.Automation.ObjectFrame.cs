@@ -232,9 +232,13 @@ namespace Siemens.Automation.ObjectFrame
         public IBrowsableCollection GetRelatedObjects(string[] relationNames, IBrowsingFilter filter, IBrowsingSorter sorter,
             string[] preloadAttributes, BrowsableCollectionBehavior collectionBehavior) => null;
         public IBrowsableTypeInfo[] GetBaseTypes() => null;
-        public ImageResource GetIcon() => null;
+        /// <summary>The icon of the object's type, if the model gives one.</summary>
+        public ImageResource Icon { get; set; }
+        /// <summary>The display name of the object's type (e.g. "FB"), if the model gives one.</summary>
+        public string TypeDisplayName { get; set; }
+        public ImageResource GetIcon() => Icon;
         public MultiLanguageString GetLocalizedAttributeName(string attributeName) => null;
-        public MultiLanguageString GetLocalizedTypeName(bool plural) => null;
+        public MultiLanguageString GetLocalizedTypeName(bool plural) => TypeDisplayName == null ? null : new MultiLanguageString(TypeDisplayName);
         public string GetNameOfNameAttribute() => "Name";
 
         public override string ToString() => Name;

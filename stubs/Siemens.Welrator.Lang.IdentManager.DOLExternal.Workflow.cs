@@ -24,17 +24,17 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow
     }
 
     /// <summary>Idents kept by ref id.</summary>
-    public class IdentManager : IIdentManager, IExternalContext
+    public class BlockIdentManager : IIdentManager, IExternalContext
     {
         private readonly Dictionary<int, IIdent> m_Idents = new Dictionary<int, IIdent>();
         private int m_Registrations;
 
-        public IdentManager(ICoreObject contextObject) { ContextObject = contextObject; }
+        public BlockIdentManager(ICoreObject contextObject) { ContextObject = contextObject; }
 
         public ICoreObject ContextObject { get; }
         public IExternalContext ExternalContext => this;
 
-        public IdentManager Add(int refId, IIdent ident) { m_Idents[refId] = ident; return this; }
+        public BlockIdentManager Add(int refId, IIdent ident) { m_Idents[refId] = ident; return this; }
 
         public IDisposable Register(IdentManagerRegisterMode mode)
         {
@@ -51,8 +51,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow
 
         private sealed class Registration : IDisposable
         {
-            private IdentManager m_Manager;
-            public Registration(IdentManager manager) { m_Manager = manager; }
+            private BlockIdentManager m_Manager;
+            public Registration(BlockIdentManager manager) { m_Manager = manager; }
             public void Dispose()
             {
                 if (m_Manager != null)

@@ -35,10 +35,10 @@ namespace Siemens.Welrator.Lang.PlcLibrary.DOLExternal
     }
 
     /// <summary>Instructions kept by the proxy object that stands for them in the program.</summary>
-    public class PlcLibrary : IPlcLibrary
+    public class InstructionLibrary : IPlcLibrary
     {
         private readonly Dictionary<ICoreObject, IPlcLibInstruction> m_Instructions = new Dictionary<ICoreObject, IPlcLibInstruction>();
-        public PlcLibrary Add(ICoreObject proxy, IPlcLibInstruction instruction) { m_Instructions[proxy] = instruction; return this; }
+        public InstructionLibrary Add(ICoreObject proxy, IPlcLibInstruction instruction) { m_Instructions[proxy] = instruction; return this; }
         public IPlcLibInstruction Find(ICoreObject libraryObject) => libraryObject != null && m_Instructions.TryGetValue(libraryObject, out var i) ? i : null;
     }
 

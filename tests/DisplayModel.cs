@@ -1,0 +1,100 @@
+using Siemens.Automation.Basics;
+using Siemens.Automation.Basics.Browsing;
+using Siemens.Automation.Basics.DataBinding;
+using Siemens.Automation.CommonServices;
+using Siemens.Automation.DomainModel;
+using Siemens.Automation.DomainServices;
+using Siemens.Automation.DomainServices.StructureProvider;
+using Siemens.Automation.DomainServices.TagService.VirtualMemberTags;
+using Siemens.Automation.ObjectFrame;
+using Siemens.Automation.ObjectFrame.BusinessLogic;
+using Siemens.Automation.XRef.Data;
+using Siemens.Welrator.Lang.CrossReference.DisplayInformation;
+using Siemens.Welrator.Lang.CrossReference.Services;
+using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
+using Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow;
+using Siemens.Welrator.Lang.Model.Blocks;
+using Siemens.Welrator.Lang.Model.Constants;
+using Siemens.Welrator.Lang.Model.Idents;
+using Siemens.Welrator.PlcLanguages.BlockLogic;
+using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
+using Siemens.Welrator.PlcLanguages.Utilities;
+
+namespace Siemens.Welrator.Lang.CrossReference.Tests.Display
+{
+    /// <summary>
+    /// PLC_1 as the host builds it for the XRef view: FB "Motor" (FBD, networks 10 and 20 "Start", interface s.a, label M1),
+    /// DB "Data" (member speed at 2.0), UDT "MotorData" (member speed), tags "Start" and "Motor" (of MotorData).
+    /// </summary>
+    internal sealed class DisplayModel
+    {
+        public readonly WorkingContext Context = new WorkingContext();
+        public readonly CoreObject Plc;
+        public readonly CoreObject Motor, Data, Udt, Start, MotorTag;
+
+        public DisplayModel()
+        {
+            Plc = new CoreObject("Siemens.Automation.DomainModel.ControllerTarget", "PLC_1", null, Context);
+            Motor = Block(CodeBlockData.FullName, "Motor", BlockType.FB, 1, ProgrammingLanguage.FBD, "drives");
+            var s = Interface(Motor).Add(new Member(1, "s", "Struct"));
+            s.Add(new Member(2, "a", "Array[0..9] of Int") { TypeData = new TypeData("Array[0..9] of Int", new TypeData("Int")), Section = Section.Input });
+            Motor.AddService<IIdentManager>(new BlockIdentManager(Motor)
+                .Add(7, new Label(7, "M1", new IIdentXRefLocation(XRefAccessKind.Definition, 1, "M1", 3, 0, 21, false))));
+
+            Data = Block(DataBlockData.FullName, "Data", BlockType.DB, 1, ProgrammingLanguage.DB, "values");
+            Data.AddService<IPropertyContainer>(new PropertyContainer().Set("PlcLanguages.BlockLogic.DataBlock.DatablockTypestring", new MultiLanguageString("Global DB")));
+            Interface(Data).Add(new Member(1, "speed", "Int") { Comment = "rpm" })
+                .Set(MemberProperty.Range, "2.0").Set(MemberProperty.DeclarationType, "Int").Set(MemberProperty.EntryAddress, "2.0");
+
+            Udt = Block(UserTypeData.FullName, "MotorData", BlockType.UserDataType, 0, ProgrammingLanguage.UDT, "motor values");
+            Udt.AddService<IPropertyContainer>(new PropertyContainer().Set("Siemens.Automation.DomainServices.StructureProvider.IStructureItem.Name", "MotorData"));
+            var udtStructure = new StructureRoot();
+            Interface(Udt).Add(new Member(1, "speed", "Int")).AddService<IStructureItem>(new StructureItem("speed", udtStructure));
+
+            Start = Tag("Start", new BLTag { LogicalAddress = "%I0.0", DataTypeName = "Bool" });
+            MotorTag = Tag("Motor", new BLTag { LogicalAddress = "%MW0", DataTypeName = "\"MotorData\"", DataType = new BLDataType(Udt) });
+            var tagStructure = new StructureRoot();
+            new StructureItem("speed", tagStructure).AddService<IBrowsable>(
+                new VirtualMemberTagBLObject(new BLTag { LogicalAddress = "%MW2", DataTypeName = "Int", Comment = "rpm" }, new ImageResource("ICO_PE_Tag")));
+            MotorTag.AddService<IStructureRoot>(tagStructure);
+        }
+
+        public CommandProcessor Commands => (CommandProcessor)Context.Load(DlcIds.Platform.CommonServices.CommandProcessor);
+
+        public ILocationTextService LocationTexts => Context.LoadByDlcId<ILocationTextService>(DlcIds.Iecpl.CrossRef.LocationTextService);
+
+        public static Block Logic(ICoreObject block) => (Block)IecplUtilities.GetBusinessLogicBlock(block);
+
+        /// <summary>A block with its source data, block logic (networks 10 and 20 "Start") and type display name.</summary>
+        public CoreObject Block(string typeName, string name, BlockType type, int number, ProgrammingLanguage language, string comment)
+        {
+            var block = new CoreObject(typeName, name, Plc) { TypeDisplayName = type.ToString() };
+            block.With<IGeneralBlockSourceData>(new GeneralBlockSourceData { BlockType = type, Number = number, Comment = new CoreTextAttribute("en-US", comment) });
+            var logic = typeName == CodeBlockData.FullName ? new CodeBlock(block, language) : new Block(block, language);
+            block.AddService<IBlock>(logic.AddNetwork(10).AddNetwork(20, "Start"));
+            return block;
+        }
+
+        public CoreObject Tag(string name, BLTag logic)
+        {
+            var tag = new CoreObject(EAMTZTagData.FullName, name, Plc);
+            logic.CoreObject = tag;
+            tag.AddService<IBusinessLogicConnector>(new BusinessLogicConnector().Add("Siemens.Automation.DomainServices.TagService", logic));
+            return tag;
+        }
+
+        public static MemberRoot Interface(CoreObject root)
+        {
+            var members = new MemberRoot(root);
+            root.AddService<IMemberRoot>(members);
+            return members;
+        }
+
+        public static IXRefHierarchyObject Row(ICoreObject primary, Binary location = null, Binary subObject = null, Binary filter = null) =>
+            new PlainHierarchyObject(XRefObjectType.Unspecified, primary.GetTarget(), primary, subObject, Binary.Empty, location, filter);
+
+        public static Binary NetUid(int netId, int uid) => LocationConverter.ToBinaryNetUid(netId, uid, XRefObjectType.Unspecified);
+
+        public static Binary MemberLocation(params uint[] idPath) => LocationConverter.ToBinaryNetIdUidAndMemberIdPath(0, 0, new ArrayOfUInt(idPath));
+    }
+}
