@@ -1,7 +1,5 @@
 // Stand-in for the host engineering framework, not part of this project: Siemens.Automation.Basics.Browsing.
 using System;
-using System.Collections;
-using System.Collections.Generic;
 using Siemens.Automation.Basics;
 
 namespace Siemens.Automation.Basics.Browsing
@@ -12,24 +10,21 @@ namespace Siemens.Automation.Basics.Browsing
 
     public interface IBrowsingSorter { }
 
-    public interface IBrowsableCollection : IEnumerable<IBrowsable>
-    {
-        int Count { get; }
-    }
+    public interface IBrowsableCollection : System.Collections.Generic.IEnumerable<IBrowsable> { }
 
-    /// <summary>Browsables in the order added.</summary>
+    /// <summary>A list of browsables.</summary>
     public class BrowsableCollection : IBrowsableCollection
     {
-        private readonly List<IBrowsable> m_Items = new List<IBrowsable>();
+        private readonly System.Collections.Generic.List<IBrowsable> m_Items = new System.Collections.Generic.List<IBrowsable>();
         public BrowsableCollection(BrowsableCollectionBehavior behavior) { Behavior = behavior; }
         public BrowsableCollectionBehavior Behavior { get; }
         public int Count => m_Items.Count;
         public void Add(IBrowsable browsable) => m_Items.Add(browsable);
-        public IEnumerator<IBrowsable> GetEnumerator() => m_Items.GetEnumerator();
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+        public System.Collections.Generic.IEnumerator<IBrowsable> GetEnumerator() => m_Items.GetEnumerator();
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
-    /// <summary>A browsable that stands for another one and shows that one's type.</summary>
+    /// <summary>A browsable that stands for another object and shows that object's type.</summary>
     public interface ITextualReference
     {
         IBrowsableTypeInfo GetSubstituteBrowsableType();

@@ -9,10 +9,11 @@ namespace Siemens.Automation.Basics.DataBinding
     {
     }
 
-    /// <summary>A property that the UI binds to.</summary>
-    public interface IPropertyAdapter
+    /// <summary>One property of an object as the UI binds it.</summary>
+    public interface IPropertyAdapter : IServiceProvider
     {
         object PropertyValue { get; set; }
+        void SetValueWithoutCommand(object value);
         TypeConverter TypeConverter { get; }
         object TypeEditor { get; }
         bool ReadOnly { get; }
@@ -22,7 +23,6 @@ namespace Siemens.Automation.Basics.DataBinding
         object PropertyOwner { get; }
         Type PropertyType { get; }
         event EventHandler<PropertyAdapterUpdateEventArgs> PropertyChanged;
-        void SetValueWithoutCommand(object value);
     }
 
     /// <summary>The properties of an object by name.</summary>
@@ -33,11 +33,13 @@ namespace Siemens.Automation.Basics.DataBinding
         event EventHandler ObjectChanged;
     }
 
-    /// <summary>A property that only holds a value.</summary>
+    /// <summary>The stand-in's read-only property with a fixed value.</summary>
     public class ValuePropertyAdapter : IPropertyAdapter
     {
         public ValuePropertyAdapter(string name, object value) { PropertyName = name; PropertyValue = value; }
+        public object GetService(Type serviceType) => null;
         public object PropertyValue { get; set; }
+        public void SetValueWithoutCommand(object value) => PropertyValue = value;
         public TypeConverter TypeConverter => null;
         public object TypeEditor => null;
         public bool ReadOnly => true;
@@ -45,18 +47,17 @@ namespace Siemens.Automation.Basics.DataBinding
         public bool Enable => true;
         public string PropertyName { get; }
         public object PropertyOwner => null;
-        public Type PropertyType => PropertyValue?.GetType() ?? typeof(object);
+        public Type PropertyType => PropertyValue?.GetType();
         public event EventHandler<PropertyAdapterUpdateEventArgs> PropertyChanged { add { } remove { } }
-        public void SetValueWithoutCommand(object value) => PropertyValue = value;
     }
 
-    /// <summary>Properties kept by name.</summary>
+    /// <summary>The stand-in's property container: properties with fixed values.</summary>
     public class PropertyContainer : IPropertyContainer
     {
-        private readonly Dictionary<string, IPropertyAdapter> m_Adapters = new Dictionary<string, IPropertyAdapter>();
-        public PropertyContainer Set(string name, object value) { m_Adapters[name] = new ValuePropertyAdapter(name, value); return this; }
-        public IPropertyAdapter this[string name] => name != null && m_Adapters.TryGetValue(name, out var a) ? a : null;
-        public IList<string> Properties => new List<string>(m_Adapters.Keys);
+        private readonly Dictionary<string, IPropertyAdapter> m_Properties = new Dictionary<string, IPropertyAdapter>();
+        public PropertyContainer Set(string name, object value) { m_Properties[name] = new ValuePropertyAdapter(name, value); return this; }
+        public IPropertyAdapter this[string name] => m_Properties.TryGetValue(name, out var adapter) ? adapter : null;
+        public IList<string> Properties => new List<string>(m_Properties.Keys);
         public event EventHandler ObjectChanged { add { } remove { } }
     }
 }

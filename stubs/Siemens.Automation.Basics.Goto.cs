@@ -2,51 +2,52 @@
 using System;
 using System.Collections;
 using Siemens.Automation.CommonServices;
+using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.PlcLanguages.Utilities;
 
 namespace Siemens.Automation.Basics.Goto
 {
-    /// <summary>What a standard navigator runs: an editor command on objects with arguments.</summary>
+    /// <summary>What a standard navigator runs: a command on objects with arguments.</summary>
     public class StandardLocationNavigatorData
     {
         public string CommandId { get; set; }
-        public IList CommandObjects { get; set; }
+        public ICoreObject[] CommandObjects { get; set; }
         public NameObjectCollection CommandArguments { get; set; }
         public ILocationNavigator ForwardNavigator { get; set; }
-        public MultiLanguageString LocationText { get; set; }
+        public string LocationText { get; set; }
     }
 
-    /// <summary>Navigator that runs a command of the working context's command processor.</summary>
+    /// <summary>The host's navigator that runs a command of the command processor.</summary>
     public sealed class StandardLocationNavigator : ILocationNavigator
     {
         private StandardLocationNavigator(StandardLocationNavigatorData data) { Data = data; }
 
-        public static ILocationNavigator Create(StandardLocationNavigatorData data) => new StandardLocationNavigator(data);
-
         public StandardLocationNavigatorData Data { get; }
         public MultiLanguageString LocationText => Data.LocationText;
-        public event EventHandler Changed { add { } remove { } }
+
+        public static ILocationNavigator Create(StandardLocationNavigatorData data) => new StandardLocationNavigator(data);
 
         public bool CanGoto(IWorkingContext workingContext)
         {
-            var processor = Processor(workingContext);
+            var processor = workingContext?.DlcManager.LoadByDlcId<ICommandProcessor>(DlcIds.Platform.CommonServices.CommandProcessor);
             if (processor == null)
                 return false;
             var update = new CommandUIUpdate();
-            processor.UpdateUI(update, CreateCommand(processor, workingContext));
+            processor.UpdateUI(update, processor.CreateCommand(Data.CommandId));
             return update.Enabled;
         }
 
         public void Goto(IWorkingContext workingContext, IMessageCell message)
         {
-            var processor = Processor(workingContext);
-            if (processor != null)
-                processor.Execute(CreateCommand(processor, workingContext));
-            else
-                Data.ForwardNavigator?.Goto(workingContext, message);
+            var processor = workingContext.DlcManager.LoadByDlcId<ICommandProcessor>(DlcIds.Platform.CommonServices.CommandProcessor);
+            var command = processor.CreateCommand(Data.CommandId);
+            command.CommandObjects = new ArrayList(Data.CommandObjects ?? new ICoreObject[0]);
+            command.Arguments = Data.CommandArguments;
+            command.WorkingContext = workingContext;
+            processor.Execute(command);
         }
 
-        private static ICommandProcessor Processor(IWorkingContext workingContext) =>
-            workingContext?.DlcManager.Load(Siemens.Welrator.PlcLanguages.Utilities.DlcIds.Platform.CommonServices.CommandProcessor) as ICommandProcessor;
+        public event EventHandler Changed { add { } remove { } }
 
         private sealed class CommandUIUpdate : ICommandUIUpdate
         {
@@ -56,15 +57,6 @@ namespace Siemens.Automation.Basics.Goto
             public bool Enabled { get; set; }
             public bool Checked { get; set; }
             public bool RadioChecked { get; set; }
-        }
-
-        private ICommand CreateCommand(ICommandProcessor processor, IWorkingContext workingContext)
-        {
-            var command = processor.CreateCommand(Data.CommandId);
-            command.CommandObjects = Data.CommandObjects;
-            command.Arguments = Data.CommandArguments;
-            command.WorkingContext = workingContext;
-            return command;
         }
     }
 }

@@ -28,12 +28,28 @@ namespace Siemens.Automation.Basics
         /// <summary>Looks the key up in the ResourceManager of <paramref name="resourceType"/> when read; a missing key gives empty text.</summary>
         public static MultilingualText CreateResourceBased(string key, Type resourceType) => new MultilingualText(() => Lookup(key, resourceType));
 
-        /// <summary>Looks the key up in the resources of the type named by its assembly and full name.</summary>
-        public static MultilingualText CreateResourceBased(string key, string assemblyFullName, string typeFullName) =>
-            CreateResourceBased(key, Type.GetType(typeFullName + ", " + assemblyFullName));
-
         public static MultilingualText Concat(MultilingualText first, MultilingualText second) =>
             new MultilingualText(() => first?.ToString() + second?.ToString());
+
+        /// <summary>Looks the key up in the resources named <paramref name="typeFullName"/> of the assembly when read; missing resources give empty text.</summary>
+        public static MultilingualText CreateResourceBased(string key, string assemblyFullName, string typeFullName) =>
+            new MultilingualText(() => Lookup(key, assemblyFullName, typeFullName));
+
+        internal static string Lookup(string key, string assemblyFullName, string typeFullName)
+        {
+            try
+            {
+                var assembly = Assembly.Load(new AssemblyName(assemblyFullName));
+                var type = assembly.GetType(typeFullName);
+                if (type != null && type.GetProperty("ResourceManager", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic) != null)
+                    return Lookup(key, type);
+                return new ResourceManager(typeFullName, assembly).GetString(key) ?? string.Empty;
+            }
+            catch (Exception e) when (e is MissingManifestResourceException || e is System.IO.IOException || e is ArgumentException)
+            {
+                return string.Empty;
+            }
+        }
 
         internal static string Lookup(string key, Type resourceType)
         {
@@ -50,53 +66,36 @@ namespace Siemens.Automation.Basics
         }
     }
 
-    public static class MultilingualTextExtensions
-    {
-        public static bool IsNotEmpty(this MultilingualText text) => !string.IsNullOrEmpty(text?.ToString());
-    }
-
     /// <summary>A display string; like <see cref="MultilingualText"/>, with one language.</summary>
     public class MultiLanguageString
     {
         private readonly Func<string> m_Text;
-        public MultiLanguageString(string key, Type resourceType)
-        {
-            m_Text = () => MultilingualTextFactory.Lookup(key, resourceType);
-            UniqueId = resourceType?.FullName + ":" + key;
-        }
-        public MultiLanguageString(string text) : this(() => text ?? string.Empty) { }
-        private MultiLanguageString(Func<string> text) { m_Text = text; UniqueId = string.Empty; }
-
-        /// <summary>The resource the text comes from ("type:key"), empty for a plain text.</summary>
-        public string UniqueId { get; }
-        public bool IsValid => !string.IsNullOrEmpty(ToString());
+        public MultiLanguageString(string key, Type resourceType) { m_Text = () => MultilingualTextFactory.Lookup(key, resourceType); }
+        public MultiLanguageString(string text) { m_Text = () => text ?? string.Empty; }
+        private MultiLanguageString(Func<string> text) { m_Text = text; }
         public override string ToString() => m_Text() ?? string.Empty;
+
+        /// <summary>True if the text is given.</summary>
+        public bool IsValid => !string.IsNullOrEmpty(ToString());
+
+        /// <summary>The text itself; the stand-in has no resource ids.</summary>
+        public string UniqueId => ToString();
         public static implicit operator MultiLanguageString(string text) => new MultiLanguageString(() => text ?? string.Empty);
+        public static MultiLanguageString operator +(MultiLanguageString first, MultiLanguageString second) =>
+            new MultiLanguageString(() => first?.ToString() + second?.ToString());
         public static explicit operator MultiLanguageString(MultilingualText text) => text == null ? null : new MultiLanguageString(text.ToString);
-        public static MultiLanguageString operator +(MultiLanguageString a, MultiLanguageString b) =>
-            new MultiLanguageString(() => a?.ToString() + b?.ToString());
     }
 
-    /// <summary>An icon, named by the type whose resources hold it and its name; nothing draws it here.</summary>
-    public class ImageResource : IEquatable<ImageResource>
+    /// <summary>An icon; nothing draws it here. Icons with the same name are equal.</summary>
+    public class ImageResource
     {
         public ImageResource(string name) { Name = name; }
-        public ImageResource(Type resourceType, string name) { ResourceType = resourceType; Name = name; }
-        /// <summary>An icon given as an image object.</summary>
-        public ImageResource(object image) { Image = image; Name = image?.ToString(); }
-        public Type ResourceType { get; }
+        public ImageResource(Type resourceType, string name) : this(name) { ResourceType = resourceType; }
+        public ImageResource(object image) : this(image?.ToString()) { }
         public string Name { get; }
-        public object Image { get; }
-        /// <summary>The parts of a merged icon (base first), empty for a plain one.</summary>
-        public IReadOnlyList<ImageResource> Parts { get; private set; } = new ImageResource[0];
-
-        /// <summary>An icon drawn from the given ones, the first as base.</summary>
-        public static ImageResource Merge(params ImageResource[] parts) =>
-            new ImageResource(string.Join("+", parts.Select(p => p?.Name))) { Parts = parts };
-
-        public bool Equals(ImageResource other) => other != null && ResourceType == other.ResourceType && Name == other.Name && Parts.SequenceEqual(other.Parts);
-        public override bool Equals(object obj) => Equals(obj as ImageResource);
-        public override int GetHashCode() => (Name ?? string.Empty).GetHashCode();
+        public Type ResourceType { get; }
+        public override bool Equals(object obj) => obj is ImageResource other && other.Name == Name;
+        public override int GetHashCode() => Name?.GetHashCode() ?? 0;
         public override string ToString() => Name;
     }
 
@@ -105,11 +104,27 @@ namespace Siemens.Automation.Basics
     {
     }
 
-    /// <summary>Kind of the environment a working context edits.</summary>
+    public static class MultilingualTextExtensions
+    {
+        public static bool IsNotEmpty(this MultilingualText text) => !string.IsNullOrEmpty(text?.ToString());
+    }
+
+    /// <summary>Where a working context lives.</summary>
     public enum WorkingContextEnvironment { Project, LibraryElement }
 
-    /// <summary>How a failing load is reported.</summary>
-    public enum ThrowOnError { No, Yes }
+    public static class ServiceProviderHelper
+    {
+        /// <summary>The object itself if it is a <typeparamref name="T"/>, else the service it provides.</summary>
+        public static T AccessService<T>(object serviceProvider) where T : class =>
+            serviceProvider as T ?? (serviceProvider as IServiceProvider)?.GetService(typeof(T)) as T;
+    }
+
+    public static class WorkingContextExtensions
+    {
+        /// <summary>A common service of the working context, loaded under its type's full name.</summary>
+        public static T GetCommonService<T>(this IWorkingContext workingContext) where T : class =>
+            workingContext?.DlcManager.Load(typeof(T).FullName) as T;
+    }
 
     /// <summary>What the DLC manager knows of one loadable DLC.</summary>
     public interface IDlcMetaInfo
@@ -175,11 +190,6 @@ namespace Siemens.Automation.Basics
             Register(Siemens.Welrator.PlcLanguages.Utilities.DlcIds.Platform.DomainServices.AddressService, addressService);
             Register(Siemens.Welrator.PlcLanguages.Utilities.DlcIds.Platform.DomainServices.AddressFinder, addressService);
             Register(typeof(Siemens.Automation.DomainServices.ITagService).FullName, new Siemens.Automation.DomainServices.RootTagService());
-            Register(Siemens.Welrator.PlcLanguages.Utilities.DlcIds.Platform.CommonServices.CommandProcessor, new Siemens.Automation.CommonServices.CommandProcessor());
-            Register("Siemens.Automation.CommonServices.IconService", new Siemens.Automation.CommonServices.IconService());
-            Register("PlcLanguages.BlockLogic.CompilerDescriptionService", new Siemens.Welrator.PlcLanguages.BlockLogic.CompilerDescriptionService());
-            Register("Siemens.Welrator.PlcLanguages.TechnologicalService.TechnologicalService", new Siemens.Welrator.PlcLanguages.TechnologicalService.TechnologicalService());
-            Register(typeof(Siemens.Welrator.PlcLanguages.BlockLogic.IBlockLogicExtractionInterface).FullName, new Siemens.Welrator.PlcLanguages.BlockLogic.BlockLogicExtraction());
         }
 
         private void Scan(Assembly assembly)
@@ -195,8 +205,9 @@ namespace Siemens.Automation.Basics
         public IDlcManager DlcManager => this;
         IWorkingContext IDlc.WorkingContext => this;
         public EnvironmentType EnvironmentType { get; set; } = EnvironmentType.Offline;
-        public WorkingContextEnvironment WorkingContextEnvironment { get; set; } = WorkingContextEnvironment.Project;
+        public Siemens.Automation.ObjectFrame.Meta.IMetaInfo Meta { get; } = new Siemens.Automation.ObjectFrame.Meta.MetaInfo();
         public string DefaultLanguage { get; set; } = "en-US";
+        public WorkingContextEnvironment WorkingContextEnvironment { get; set; } = WorkingContextEnvironment.Project;
 
         /// <summary>Registers a host service under an id.</summary>
         public void Register(string id, object service) => m_Instances[id] = service;
@@ -249,18 +260,6 @@ namespace Siemens.Automation.Basics
             public DlcMetaInfo(string serviceId) { ServiceId = serviceId; }
             public string ServiceId { get; }
         }
-    }
-
-    public static class DlcManagerExtensions
-    {
-        public static T LoadByDlcId<T>(this IDlcManager dlcManager, string id, ThrowOnError throwOnError) where T : class =>
-            dlcManager.LoadByDlcId<T>(id, throwOnError == ThrowOnError.Yes);
-    }
-
-    public static class ServiceProviderHelper
-    {
-        /// <summary>The service of type T of the object, or the object itself when it is one.</summary>
-        public static T AccessService<T>(object provider) where T : class => ServiceProviderExtensions.AccessService<T>(provider);
     }
 
     public static class ServiceProviderExtensions

@@ -6,8 +6,8 @@ namespace Siemens.Automation.CommonServices.GenericBrowser.Extensions
 {
     public static class BrowsableExtensions
     {
-        /// <summary>The properties of the browsable (its IPropertyContainer service).</summary>
+        /// <summary>The properties of a browsable: its <see cref="IPropertyContainer"/> service.</summary>
         public static IPropertyContainer PropertyContainer(this IBrowsable browsable) =>
-            browsable as IPropertyContainer ?? browsable?.GetService(typeof(IPropertyContainer)) as IPropertyContainer;
+            browsable?.GetService(typeof(IPropertyContainer)) as IPropertyContainer;
     }
 }

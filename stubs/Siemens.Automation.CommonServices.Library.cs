@@ -4,15 +4,15 @@ using Siemens.Automation.Basics.DataBinding;
 
 namespace Siemens.Automation.CommonServices.Library
 {
-    /// <summary>An object whose properties are read through adapters.</summary>
-    public interface ILogicObject
-    {
-        IPropertyAdapter GetAdapter(string name);
-    }
-
     /// <summary>A version of a library type.</summary>
     public interface IVersionObject
     {
+    }
+
+    /// <summary>An object with named property adapters.</summary>
+    public interface ILogicObject
+    {
+        IPropertyAdapter GetAdapter(string name);
     }
 
     /// <summary>A library type version with its adapters by name.</summary>

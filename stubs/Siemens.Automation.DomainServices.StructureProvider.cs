@@ -5,27 +5,30 @@ using System.Linq;
 
 namespace Siemens.Automation.DomainServices.StructureProvider
 {
-    /// <summary>One element of a structure (a member of a block or tag).</summary>
-    public interface IStructureItem : IServiceProvider
-    {
-        string Name { get; }
-        IEnumerable<IStructureItem> Children { get; }
-        /// <summary>The names from below the root to this item.</summary>
-        string[] GetNamePath();
-    }
-
-    /// <summary>The data type a structure root is of.</summary>
+    /// <summary>The data type of a structure root.</summary>
     public interface IStructureDataType
     {
         bool IsStruct { get; }
     }
 
-    /// <summary>The root of the structure of a block or tag.</summary>
-    public interface IStructureRoot
+    /// <summary>The root of the structure of a tag, DB or data type.</summary>
+    public interface IStructureRoot : IServiceProvider
     {
-        IStructureItem TryFindStructureItem(string path);
         IStructureDataType DataType { get; }
-        bool TryResolveRelativeNamePath(string[] namePath, out IStructureItem item);
+        bool TryResolveRelativeNamePath(string namePath, out IStructureItem structureItem);
+        IStructureItem TryFindStructureItem(string namePath);
+    }
+
+    /// <summary>One element of a structure (a member of a block or tag).</summary>
+    public interface IStructureItem : IServiceProvider
+    {
+        string Name { get; }
+        IStructureRoot Root { get; }
+        IEnumerable<IStructureItem> Children { get; }
+        /// <summary>The dotted names from below the root to this item ("Member[1].x").</summary>
+        string GetNamePath();
+        string GetQuotedNamePath();
+        T GetService<T>() where T : class;
     }
 
     /// <summary>Plain structure item; its services are registered by the model.</summary>
@@ -43,11 +46,14 @@ namespace Siemens.Automation.DomainServices.StructureProvider
 
         public string Name { get; }
         public StructureItem Parent { get; }
+        public IStructureRoot Root => this as IStructureRoot ?? Parent?.Root;
         public IEnumerable<IStructureItem> Children => m_Children;
         public StructureItem AddService<T>(T service) where T : class { m_Services[typeof(T)] = service; return this; }
-        public string[] GetNamePath() => Parent == null ? new string[0] : Parent.GetNamePath().Concat(new[] { Name }).ToArray();
         public object GetService(Type serviceType) =>
             m_Services.TryGetValue(serviceType, out var s) ? s : serviceType.IsInstanceOfType(this) ? this : null;
+        public T GetService<T>() where T : class => GetService(typeof(T)) as T;
+        public string GetNamePath() => Parent == null ? string.Empty : Parent.Parent == null ? Name : Parent.GetNamePath() + "." + Name;
+        public string GetQuotedNamePath() => string.Join(".", GetNamePath().Split('.').Select(n => "\"" + n + "\""));
     }
 
     /// <summary>Finds items by their dotted name path ("Member[1].x").</summary>
@@ -59,18 +65,6 @@ namespace Siemens.Automation.DomainServices.StructureProvider
         public bool IsStruct { get; set; }
         public IStructureDataType DataType => new StructureDataType(IsStruct);
 
-        public bool TryResolveRelativeNamePath(string[] namePath, out IStructureItem item)
-        {
-            item = namePath == null || namePath.Length == 0 ? null : TryFindStructureItem(string.Join(".", namePath));
-            return item != null;
-        }
-
-        private sealed class StructureDataType : IStructureDataType
-        {
-            public StructureDataType(bool isStruct) { IsStruct = isStruct; }
-            public bool IsStruct { get; }
-        }
-
         public IStructureItem TryFindStructureItem(string path)
         {
             IStructureItem item = this;
@@ -81,6 +75,18 @@ namespace Siemens.Automation.DomainServices.StructureProvider
                     return null;
             }
             return item;
+        }
+
+        public bool TryResolveRelativeNamePath(string namePath, out IStructureItem structureItem)
+        {
+            structureItem = string.IsNullOrEmpty(namePath) ? null : TryFindStructureItem(namePath);
+            return structureItem != null;
+        }
+
+        private sealed class StructureDataType : IStructureDataType
+        {
+            public StructureDataType(bool isStruct) { IsStruct = isStruct; }
+            public bool IsStruct { get; }
         }
     }
 }

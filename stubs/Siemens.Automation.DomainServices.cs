@@ -73,29 +73,41 @@ namespace Siemens.Automation.DomainServices
                 .OfType<IBrowsable>().ToList();
     }
 
-    /// <summary>The business logic of a PLC tag (or of a member of a structured tag).</summary>
+    /// <summary>The business logic of a PLC tag.</summary>
     public interface IBLTag : IBusinessLogicObject
     {
-        string LogicalAddress { get; }
-        string DataTypeName { get; }
-        /// <summary>The data type (a UDT) of a structured tag; null for an elementary one.</summary>
+        /// <summary>The data type (a PLC data type for a structured tag).</summary>
         IBusinessLogicObject DataType { get; }
+        string DataTypeName { get; }
+        string LogicalAddress { get; }
         string Comment { get; }
     }
 
-    public class BLTag : IBLTag, IBusinessLogicObject
+    /// <summary>The stand-in's tag logic; the tag's <see cref="IBusinessLogicConnector"/> gives it under "Siemens.Automation.DomainServices.TagService".</summary>
+    public class BLTag : IBLTag, IBusinessLogicConnector
     {
-        public ICoreObject CoreObject { get; set; }
-        public string LogicalAddress { get; set; }
-        public string DataTypeName { get; set; }
-        public IBusinessLogicObject DataType { get; set; }
-        public string Comment { get; set; }
-    }
+        public const string TagServiceId = "Siemens.Automation.DomainServices.TagService";
 
-    /// <summary>The business logic of a data type (its core object).</summary>
-    public class BLDataType : IBusinessLogicObject
-    {
-        public BLDataType(ICoreObject coreObject) { CoreObject = coreObject; }
+        public BLTag(ICoreObject tag, string dataTypeName, string logicalAddress, ICoreObject dataType = null)
+        {
+            CoreObject = tag;
+            DataTypeName = dataTypeName;
+            LogicalAddress = logicalAddress;
+            DataType = dataType == null ? null : new BusinessLogicObject(dataType);
+        }
+
         public ICoreObject CoreObject { get; }
+        public IBusinessLogicObject DataType { get; }
+        public string DataTypeName { get; }
+        public string LogicalAddress { get; }
+        public string Comment { get; set; } = string.Empty;
+
+        public IBusinessLogicObject GetBusinessLogic(string businessLogicId) => businessLogicId == TagServiceId ? this : null;
+
+        private sealed class BusinessLogicObject : IBusinessLogicObject
+        {
+            public BusinessLogicObject(ICoreObject coreObject) { CoreObject = coreObject; }
+            public ICoreObject CoreObject { get; }
+        }
     }
 }

@@ -3,16 +3,16 @@ using System.Collections.Generic;
 
 namespace Siemens.Automation.ObjectFrame.BusinessLogic
 {
-    /// <summary>The business logic of a core object.</summary>
+    /// <summary>An object of a business logic, bound to its core object.</summary>
     public interface IBusinessLogicObject
     {
         ICoreObject CoreObject { get; }
     }
 
-    /// <summary>Gives the business logic of an object by the id of the service that owns it.</summary>
+    /// <summary>Gives the business logics of an object by id.</summary>
     public interface IBusinessLogicConnector
     {
-        IBusinessLogicObject GetBusinessLogic(string serviceId);
+        IBusinessLogicObject GetBusinessLogic(string businessLogicId);
     }
 
     /// <summary>Business logic objects kept by service id.</summary>

@@ -1,6 +1,8 @@
 // Stand-in for the host engineering framework, not part of this project: Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident.
 using System.Collections.Generic;
+using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
+using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident
 {
@@ -14,7 +16,64 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident
     }
 
     /// <summary>An access to a member of a structured tag.</summary>
-    public interface IStructuredTagAccess : IIdent
+    public interface IStructuredTagAccess : IIdent, IWelratorStorageExtended
     {
+        ICoreObject TagRef => null;
+        uint[] IdPath => new uint[0];
+    }
+
+    /// <summary>Internal view of a storage access: its structure and array indices; an access that does not tell them has none.</summary>
+    public interface IWelratorStorageInternal
+    {
+        bool HasStructureInformation() => false;
+
+        /// <summary>The array indices per part of the access path (null for a part without index; int.MinValue for a variable index).</summary>
+        int[][] GetIndexArray() => null;
+    }
+
+    /// <summary>A storage access with index information.</summary>
+    public interface IWelratorStorageExtended : IWelratorStorageInternal
+    {
+    }
+
+    /// <summary>A data block the block depends on (its dependency, not an access).</summary>
+    public interface IDepDBBlock : IIdent
+    {
+    }
+
+    /// <summary>A called block.</summary>
+    public interface ICodeBlockOperand : IIdent
+    {
+        ICoreObject GetBlock();
+    }
+
+    /// <summary>An opened data block.</summary>
+    public interface IAufDBBlock : IIdent
+    {
+        ICoreObject GetBlock();
+    }
+
+    /// <summary>A data type used as operand.</summary>
+    public interface IDataTypeBlock : IIdent
+    {
+        ICoreObject GetBlock();
+    }
+
+    /// <summary>A constant of a tag table.</summary>
+    public interface IGlobalConstant : IIdent
+    {
+        ICoreObject TagRef { get; }
+    }
+
+    /// <summary>A constant of the block interface.</summary>
+    public interface ILocalConstant : IIdent
+    {
+        IMember GetMember();
+    }
+
+    /// <summary>An instruction call with its library proxy.</summary>
+    public interface IInstructionInternal : IInstruction
+    {
+        ICoreObject GetLinkedLibraryProxy();
     }
 }

@@ -6,58 +6,89 @@ using Siemens.Automation.ObjectFrame;
 
 namespace Siemens.Welrator.Lang.Model.Blocks
 {
-    /// <summary>Model type of a code block (OB, FB, FC).</summary>
-    public class CodeBlockData
-    {
-        public const string FullName = "Siemens.Welrator.Lang.Model.Blocks.CodeBlockData";
-    }
+    /// <summary>Kind of a block in its number range.</summary>
+    public enum BlockType { Undefined, OB, FB, FC, DB, InstanceDataBlock, UserDataType }
 
-    /// <summary>Model type of a data block.</summary>
-    public class DataBlockData
-    {
-        public const string FullName = "Siemens.Welrator.Lang.Model.Blocks.DataBlockData";
-    }
+    /// <summary>Kind of a data block.</summary>
+    public enum DatablockType { GlobalDB, InstanceDB, MasterDB, ArrayDB, MultiInstanceDB }
 
-    /// <summary>Model type of a PLC data type (UDT).</summary>
-    public class UserTypeData
-    {
-        public const string FullName = "Siemens.Welrator.Lang.Model.Blocks.UserTypeData";
-    }
-
-    /// <summary>Model type of a technology object's data block; its resources hold the type's display name.</summary>
-    public class TechnologicalDataBlockData
-    {
-        public const string FullName = "Siemens.Welrator.Lang.Model.Blocks.TechnologicalDataBlockData";
-
-        internal static ResourceManager ResourceManager { get; } = new TextResources(new Dictionary<string, string> { { "$this.Name", "Technology object" } });
-    }
-
-    /// <summary>Model type of the proxy of a library instruction in the program blocks folder.</summary>
-    public class IECPLInstructionProxyData
-    {
-        public const string FullName = "Siemens.Welrator.Lang.Model.Blocks.IECPLInstructionProxyData";
-        public const string TypeId = FullName;
-    }
-
-    /// <summary>Kinds of blocks.</summary>
-    public enum BlockType
-    {
-        Undefined = 0, OB, FB, FC, DB, SFB, SFC, InstanceDataBlock, UserDataType
-    }
-
-    /// <summary>Source attributes of a block.</summary>
+    /// <summary>Source attributes of every block.</summary>
     public interface IGeneralBlockSourceData
     {
         BlockType BlockType { get; }
         int Number { get; }
         ICoreText Comment { get; }
+
+        /// <summary>Bumped when the XRef data of the block must be rebuilt.</summary>
+        int XRefChangeCounter { get; set; }
     }
 
-    public class GeneralBlockSourceData : IGeneralBlockSourceData
+    /// <summary>Source attributes of a data block.</summary>
+    public interface IGeneralDataBlockSourceData
+    {
+        DatablockType Type { get; }
+    }
+
+    /// <summary>The stand-in's block attributes.</summary>
+    public class GeneralBlockSourceData : IGeneralBlockSourceData, IGeneralDataBlockSourceData
     {
         public BlockType BlockType { get; set; }
         public int Number { get; set; }
         public ICoreText Comment { get; set; }
+        public int XRefChangeCounter { get; set; }
+        public DatablockType Type { get; set; }
+    }
+
+    /// <summary>The type of code blocks (OB, FB, FC).</summary>
+    public static class CodeBlockData
+    {
+        public const string FullName = "Siemens.Welrator.Lang.Model.Blocks.CodeBlockData";
+
+        /// <summary>From an FB to the instance DBs generated from it.</summary>
+        public static readonly RelationId GeneratedByThis = new RelationId(FullName + ".GeneratedByThis");
+    }
+
+    /// <summary>The type of data blocks.</summary>
+    public static class DataBlockData
+    {
+        public const string FullName = "Siemens.Welrator.Lang.Model.Blocks.DataBlockData";
+
+        /// <summary>From an instance DB to the block it was generated from.</summary>
+        public static readonly RelationId IsGeneratedFrom = new RelationId(FullName + ".IsGeneratedFrom");
+
+        /// <summary>From a DB to the master it was generated from.</summary>
+        public static readonly RelationId GeneratedFromMaster = new RelationId(FullName + ".GeneratedFromMaster");
+    }
+
+    /// <summary>The type of technology object DBs.</summary>
+    public static class TechnologicalDataBlockData
+    {
+        public const string FullName = "Siemens.Welrator.Lang.Model.Blocks.TechnologicalDataBlockData";
+
+        /// <summary>The type's resources: its display name.</summary>
+        internal static ResourceManager ResourceManager { get; } = new TextResources(new Dictionary<string, string> { { "$this.Name", "Technology object" } });
+    }
+
+    /// <summary>The type of PLC data types.</summary>
+    public static class UserTypeData
+    {
+        public const string FullName = "Siemens.Welrator.Lang.Model.Blocks.UserTypeData";
+
+        /// <summary>From a UDT to the DBs generated from it.</summary>
+        public static readonly RelationId GeneratedByThis = new RelationId(FullName + ".GeneratedByThis");
+    }
+
+    /// <summary>The type of the proxies of library instructions in the program.</summary>
+    public static class IECPLInstructionProxyData
+    {
+        public const string FullName = "Siemens.Welrator.Lang.Model.Blocks.IECPLInstructionProxyData";
+        public const string TypeId = FullName;
+
+        public static class InRelations
+        {
+            /// <summary>From the program-blocks folder to its instruction proxies.</summary>
+            public static readonly RelationId Folder2IECPLInstructionProxyData = new RelationId(FullName + ".Folder2IECPLInstructionProxyData");
+        }
     }
 
     /// <summary>Resources given as texts by key.</summary>

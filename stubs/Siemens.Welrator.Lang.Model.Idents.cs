@@ -54,17 +54,22 @@ namespace Siemens.Welrator.Lang.Model.Idents
 
         public ArrayOfUInt(uint[] items) { m_Items = items ?? new uint[0]; }
 
+        /// <summary>A path of <paramref name="count"/> zero ids, to be filled.</summary>
+        public ArrayOfUInt(int count) { m_Items = new uint[count]; }
+
         public int Count => m_Items.Length;
-        public uint this[int index] => m_Items[index];
-        public uint[] ToArray() => (uint[])m_Items.Clone();
+
+        public uint this[int index]
+        {
+            get => m_Items[index];
+            set => m_Items[index] = value;
+        }
 
         public IEnumerator<uint> GetEnumerator() => ((IEnumerable<uint>)m_Items).GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+        public override string ToString() => string.Join(".", m_Items);
     }
 
-    /// <summary>Section of a block interface a member is declared in; Undefined for the hidden ones of a protected block.</summary>
-    public enum Section
-    {
-        Undefined = 0, Input, Output, InOut, Static, Temp, Constant, Return, None
-    }
+    /// <summary>The section of the block interface a member is declared in.</summary>
+    public enum Section { Undefined, Input, Output, InOut, Static, Temp, Constant, Return }
 }

@@ -1,40 +1,48 @@
 // Stand-in for the host engineering framework, not part of this project: Siemens.Welrator.Lang.PLInternal.TypeSystem.
-using System.Text;
-using Siemens.Automation.DomainModel;
-
 namespace Siemens.Welrator.Lang.PLInternal.TypeSystem
 {
-    /// <summary>Operand areas of absolute addresses.</summary>
-    public enum OperandRange { Input, Output, Memory, DataTable, Local }
+    /// <summary>Elementary type classes of operands.</summary>
+    public enum TypeClass { Undefined, Bool, Byte, Word, DWord, LWord, Int, DInt, Real, LReal }
+
+    /// <summary>Memory areas of absolute operands.</summary>
+    public enum OperandRange { Input, Output, Memory, DataTable, InstanceDataTable }
+
+    /// <summary>Width of an absolute access.</summary>
+    public enum OperandWidth { Bit, Byte, Word, DWord, LWord }
+
+    public static class TypeClassExtensions
+    {
+        /// <summary>The access width of a type class.</summary>
+        public static OperandWidth TypeToWidth(this TypeClass typeClass)
+        {
+            switch (typeClass)
+            {
+                case TypeClass.Bool: return OperandWidth.Bit;
+                case TypeClass.Byte: return OperandWidth.Byte;
+                case TypeClass.Word:
+                case TypeClass.Int: return OperandWidth.Word;
+                case TypeClass.LWord:
+                case TypeClass.LReal: return OperandWidth.LWord;
+                default: return OperandWidth.DWord;
+            }
+        }
+    }
 
     public static class LexicalIdentString
     {
-        /// <summary>
-        /// The text of an absolute address, e.g. "%DB1.DBW2" or "%M0.1"; width in bits (1 = bit access).
-        /// </summary>
-        public static string GetAbsString(int dbNumber, OperandRange range, int width, ushort offset, ushort bit, bool withPercent, Mnemonic mnemonic)
+        /// <summary>The absolute address text, e.g. "%DB1.DBW2" or "%DB1.DBX2.3".</summary>
+        public static string GetAbsString(int blockNumber, OperandRange range, OperandWidth width, ushort offset, ushort bit, bool withPercent, object mnemonics)
         {
-            var text = new StringBuilder(withPercent ? "%" : string.Empty);
-            string size = width == 1 ? "X" : width == 8 ? "B" : width == 16 ? "W" : width == 32 ? "D" : width == 64 ? "L" : "X";
-            string address = offset + (width == 1 ? "." + bit : string.Empty);
-            switch (range)
+            string prefix = withPercent ? "%" : string.Empty;
+            string area = range == OperandRange.DataTable || range == OperandRange.InstanceDataTable ? prefix + "DB" + blockNumber + ".DB" : prefix;
+            switch (width)
             {
-                case OperandRange.DataTable:
-                    return text.Append("DB").Append(dbNumber).Append(".DB").Append(size).Append(address).ToString();
-                case OperandRange.Input:
-                    text.Append(mnemonic == Mnemonic.FC ? "E" : "I");
-                    break;
-                case OperandRange.Output:
-                    text.Append(mnemonic == Mnemonic.FC ? "A" : "Q");
-                    break;
-                case OperandRange.Memory:
-                    text.Append("M");
-                    break;
-                default:
-                    text.Append("L");
-                    break;
+                case OperandWidth.Bit: return area + "X" + offset + "." + bit;
+                case OperandWidth.Byte: return area + "B" + offset;
+                case OperandWidth.Word: return area + "W" + offset;
+                case OperandWidth.LWord: return area + "L" + offset;
+                default: return area + "D" + offset;
             }
-            return text.Append(width == 1 ? string.Empty : size).Append(address).ToString();
         }
     }
 }

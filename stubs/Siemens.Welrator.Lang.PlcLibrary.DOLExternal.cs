@@ -1,7 +1,6 @@
 // Stand-in for the host engineering framework, not part of this project: Siemens.Welrator.Lang.PlcLibrary.DOLExternal.
 using System;
 using System.Collections.Generic;
-using Siemens.Automation.Basics;
 using Siemens.Automation.ObjectFrame;
 
 namespace Siemens.Welrator.Lang.PlcLibrary.DOLExternal
@@ -16,42 +15,46 @@ namespace Siemens.Welrator.Lang.PlcLibrary.DOLExternal
     /// <summary>An instruction of the PLC library.</summary>
     public interface IPlcLibInstruction
     {
-        MultilingualText ToolTip { get; }
+        object ToolTip { get; }
         bool IsSafetyInstruction { get; }
     }
 
-    public class PlcLibInstruction : IPlcLibInstruction, IPlcLibraryInfo
-    {
-        public string DisplayName { get; set; }
-        public Version Version { get; set; }
-        public MultilingualText ToolTip { get; set; } = string.Empty;
-        public bool IsSafetyInstruction { get; set; }
-    }
-
-    /// <summary>The PLC library of a target.</summary>
-    public interface IPlcLibrary
-    {
-        IPlcLibInstruction Find(ICoreObject libraryObject);
-    }
-
-    /// <summary>Instructions kept by the proxy object that stands for them in the program.</summary>
-    public class InstructionLibrary : IPlcLibrary
-    {
-        private readonly Dictionary<ICoreObject, IPlcLibInstruction> m_Instructions = new Dictionary<ICoreObject, IPlcLibInstruction>();
-        public InstructionLibrary Add(ICoreObject proxy, IPlcLibInstruction instruction) { m_Instructions[proxy] = instruction; return this; }
-        public IPlcLibInstruction Find(ICoreObject libraryObject) => libraryObject != null && m_Instructions.TryGetValue(libraryObject, out var i) ? i : null;
-    }
-
-    /// <summary>Looks an instruction up by the object that stands for it.</summary>
+    /// <summary>Looks an instruction up by the proxy object in the program.</summary>
     public class LookupByLibObject
     {
-        public LookupByLibObject(ICoreObject libraryObject) { LibraryObject = libraryObject; }
-        public ICoreObject LibraryObject { get; }
+        public LookupByLibObject(ICoreObject libObject) { LibObject = libObject; }
+        public ICoreObject LibObject { get; }
+    }
+
+    /// <summary>The stand-in's library instruction.</summary>
+    public class PlcLibInstruction : IPlcLibInstruction, IPlcLibraryInfo
+    {
+        public PlcLibInstruction(string displayName, Version version, string toolTip = "", bool isSafetyInstruction = false)
+        {
+            DisplayName = displayName;
+            Version = version;
+            ToolTip = toolTip;
+            IsSafetyInstruction = isSafetyInstruction;
+        }
+
+        public string DisplayName { get; }
+        public Version Version { get; }
+        public object ToolTip { get; }
+        public bool IsSafetyInstruction { get; }
+    }
+
+    /// <summary>The stand-in's PLC library: instructions by their proxy objects.</summary>
+    public class PlcLibrary
+    {
+        public Dictionary<ICoreObject, IPlcLibInstruction> Instructions { get; } = new Dictionary<ICoreObject, IPlcLibInstruction>();
     }
 
     public static class PlcLibUtilities
     {
-        public static IPlcLibInstruction LookupInstruction(IPlcLibrary library, LookupByLibObject lookup, object options) =>
-            library?.Find(lookup?.LibraryObject);
+        /// <summary>The instruction of the library that the proxy stands for, or null.</summary>
+        public static IPlcLibInstruction LookupInstruction(object library, LookupByLibObject lookup, object options) =>
+            library is PlcLibrary plcLibrary && lookup?.LibObject != null && plcLibrary.Instructions.TryGetValue(lookup.LibObject, out var instruction)
+                ? instruction
+                : null;
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for the host engineering framework, not part of this project: Siemens.Welrator.Lang.TagTable.DOLExternal.
 namespace Siemens.Welrator.Lang.TagTable.DOLExternal
 {
-    /// <summary>Declares the namespace, which the project imports.</summary>
+    /// <summary>The namespace holds nothing this project uses; this documents it so that its imports resolve.</summary>
     internal static class NamespaceDoc
     {
     }

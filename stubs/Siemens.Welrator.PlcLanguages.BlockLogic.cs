@@ -3,62 +3,22 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Siemens.Automation.Basics;
-using Siemens.Automation.DomainModel;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.API.TypeSystem;
 using Siemens.Welrator.Lang.Model.Constants;
-using Siemens.Welrator.Lang.PlcLibrary.DOLExternal;
+using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
     /// <summary>The business logic of a block; a block logic that does not tell its details gives the defaults.</summary>
     public interface IBlock
     {
+        ICoreObject CoreObject => null;
         string Name => null;
         ProgrammingLanguage Language => ProgrammingLanguage.Undefined;
-        ICompileUnitCollection CompileUnits => new CompileUnitCollection();
+        ICompileUnits CompileUnits => null;
         IUnitCodeElement UnitCodeElement => null;
-        ICoreObject CoreObject => null;
         bool OnlySymbolicAccess => false;
-    }
-
-    /// <summary>The business logic of a code block (OB, FB, FC).</summary>
-    public interface ICodeBlock : IBlock
-    {
-    }
-
-    /// <summary>A network of a code block.</summary>
-    public interface ICompileUnit
-    {
-        int NetId { get; }
-        ProgrammingLanguage ProgrammingLanguage { get; }
-        MultilingualText Title { get; }
-    }
-
-    /// <summary>The networks of a block in their order.</summary>
-    public interface ICompileUnitCollection
-    {
-        ICompileUnit TryGetCompileUnit(int netId);
-        int IndexOf(ICompileUnit compileUnit);
-    }
-
-    public class CompileUnit : ICompileUnit
-    {
-        public CompileUnit(int netId, ProgrammingLanguage language, string title)
-        {
-            NetId = netId;
-            ProgrammingLanguage = language;
-            Title = title ?? string.Empty;
-        }
-
-        public int NetId { get; }
-        public ProgrammingLanguage ProgrammingLanguage { get; }
-        public MultilingualText Title { get; }
-    }
-
-    public class CompileUnitCollection : List<ICompileUnit>, ICompileUnitCollection
-    {
-        public ICompileUnit TryGetCompileUnit(int netId) => this.FirstOrDefault(u => u.NetId == netId);
     }
 
     /// <summary>The software unit a block belongs to.</summary>
@@ -67,40 +27,126 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         string Name { get; }
     }
 
+    /// <summary>The part of a unit that holds a block.</summary>
     public interface IUnitCodeElement
     {
         IUnit Unit { get; }
     }
 
-    /// <summary>A block's business logic with its networks, unit and language services.</summary>
-    public class Block : IBlock, IServiceProvider
+    /// <summary>The business logic of a code block.</summary>
+    public interface ICodeBlock : IBlock
     {
+    }
+
+    /// <summary>An object of the PLC languages' business logic.</summary>
+    public interface IIECPLObject
+    {
+        ICoreObject CoreObject { get; }
+        BlockClass Blocktype { get; }
+    }
+
+    /// <summary>A network of a block.</summary>
+    public interface ICompileUnit
+    {
+        int NetId { get; }
+        ProgrammingLanguage ProgrammingLanguage { get; }
+        MultilingualText Title { get; }
+    }
+
+    /// <summary>The networks of a block, by network id.</summary>
+    public interface ICompileUnits : IEnumerable<ICompileUnit>
+    {
+        ICompileUnit TryGetCompileUnit(int netId);
+        int IndexOf(ICompileUnit compileUnit);
+    }
+
+    /// <summary>Know-how protection state of a block in the editor.</summary>
+    public interface IIecplObjectProtection
+    {
+        bool IsUnlocked { get; }
+    }
+
+    /// <summary>What the PLC languages know of a controller target.</summary>
+    public interface IPLCInfo
+    {
+        object PlcLibrary { get; }
+    }
+
+    /// <summary>The block logic's extraction interface: what address texts are built with.</summary>
+    public interface IBlockLogicExtractionInterface
+    {
+        /// <summary>The mnemonics (international or German) of the project.</summary>
+        object MNemonicConstants { get; }
+    }
+
+    /// <summary>Describes the compilers: the programming language of a block.</summary>
+    public interface ICompilerDescriptionPlugIn
+    {
+        MultiLanguageString GetProgrammingLanguageString(ICoreObject block);
+    }
+
+    /// <summary>A network of the stand-in's blocks.</summary>
+    public class CompileUnit : ICompileUnit
+    {
+        public CompileUnit(int netId, ProgrammingLanguage programmingLanguage, string title = "")
+        {
+            NetId = netId;
+            ProgrammingLanguage = programmingLanguage;
+            Title = title ?? string.Empty;
+        }
+
+        public int NetId { get; }
+        public ProgrammingLanguage ProgrammingLanguage { get; }
+        public MultilingualText Title { get; }
+    }
+
+    /// <summary>
+    /// The stand-in's block logic: name, block class, language and networks of a block core object. It is the block's
+    /// <see cref="IBlock"/> service; further services (e.g. <see cref="IIecplObjectProtection"/>) can be added.
+    /// </summary>
+    public class Block : ICodeBlock, IIECPLObject, IServiceProvider, ICompileUnits
+    {
+        private readonly List<CompileUnit> m_Units = new List<CompileUnit>();
         private readonly Dictionary<Type, object> m_Services = new Dictionary<Type, object>();
 
-        public Block(ICoreObject coreObject, ProgrammingLanguage language)
+        public Block(ICoreObject coreObject, BlockClass blockClass, ProgrammingLanguage language = ProgrammingLanguage.LAD)
         {
             CoreObject = coreObject;
+            Blocktype = blockClass;
             Language = language;
         }
 
-        public string Name => CoreObject?.Name;
+        public ICoreObject CoreObject { get; }
+        public string Name => CoreObject.GetCoreAttributes().Name;
+        public BlockClass Blocktype { get; }
         public ProgrammingLanguage Language { get; set; }
-        public CompileUnitCollection CompileUnits { get; } = new CompileUnitCollection();
-        ICompileUnitCollection IBlock.CompileUnits => CompileUnits;
+        public ICompileUnits CompileUnits => this;
+        public bool OnlySymbolicAccess { get; set; } = true;
+
+        /// <summary>The software unit the block is in; none for the default unit.</summary>
         public string UnitName { get; set; }
         public IUnitCodeElement UnitCodeElement => string.IsNullOrEmpty(UnitName) ? null : new UnitElement(UnitName);
-        public ICoreObject CoreObject { get; }
-        public bool OnlySymbolicAccess { get; set; }
 
-        /// <summary>Adds a network with its language (the block's by default) and title.</summary>
-        public Block AddNetwork(int netId, string title = null, ProgrammingLanguage? language = null)
-        {
-            CompileUnits.Add(new CompileUnit(netId, language ?? Language, title));
-            return this;
-        }
+        /// <summary>Whether the XRef database must not follow this (failsafe) block.</summary>
+        public bool SuppressXRefSynchronization { get; set; }
 
+        /// <summary>How often the suppression was asked for.</summary>
+        public int SuppressionQueries { get; private set; }
+
+        public Block AddUnit(CompileUnit unit) { m_Units.Add(unit); return this; }
         public Block AddService<T>(T service) where T : class { m_Services[typeof(T)] = service; return this; }
-        public object GetService(Type serviceType) => m_Services.TryGetValue(serviceType, out var s) ? s : serviceType.IsInstanceOfType(this) ? this : null;
+        public object GetService(Type serviceType) => m_Services.TryGetValue(serviceType, out var service) ? service : null;
+
+        public ICompileUnit TryGetCompileUnit(int netId) => m_Units.FirstOrDefault(u => u.NetId == netId);
+        public int IndexOf(ICompileUnit compileUnit) => m_Units.IndexOf(compileUnit as CompileUnit);
+        public IEnumerator<ICompileUnit> GetEnumerator() => m_Units.Cast<ICompileUnit>().GetEnumerator();
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
+
+        internal bool QuerySuppression()
+        {
+            SuppressionQueries++;
+            return SuppressXRefSynchronization;
+        }
 
         private sealed class UnitElement : IUnitCodeElement, IUnit
         {
@@ -110,56 +156,26 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         }
     }
 
-    public class CodeBlock : Block, ICodeBlock
-    {
-        public CodeBlock(ICoreObject coreObject, ProgrammingLanguage language) : base(coreObject, language) { }
-    }
-
-    /// <summary>The PLC's information for the PLC languages.</summary>
-    public interface IPLCInfo
-    {
-        IPlcLibrary PlcLibrary { get; }
-    }
-
+    /// <summary>The stand-in's PLC information of a target (its IPLCInfo service).</summary>
     public class PLCInfo : IPLCInfo
     {
-        public PLCInfo(IPlcLibrary plcLibrary) { PlcLibrary = plcLibrary; }
-        public IPlcLibrary PlcLibrary { get; }
+        public PLCInfo(object plcLibrary) { PlcLibrary = plcLibrary; }
+        public object PlcLibrary { get; }
     }
 
-    /// <summary>Whether the PLC languages are switched off for a target.</summary>
-    public class IecplTargetSettings
+    /// <summary>The stand-in's extraction interface: international mnemonics.</summary>
+    [ExportDlc("Siemens.Welrator.PlcLanguages.BlockLogic.IBlockLogicExtractionInterface")]
+    public class BlockLogicExtraction : IBlockLogicExtractionInterface
     {
-        public bool IsIecplDisabled { get; set; }
+        public object MNemonicConstants { get; set; } = Siemens.Automation.DomainModel.Mnemonic.BOOL;
     }
 
-    /// <summary>Tells the programming language of a block as text ("LAD").</summary>
-    public interface ICompilerDescriptionPlugIn
-    {
-        MultiLanguageString GetProgrammingLanguageString(ICoreObject block);
-    }
-
+    /// <summary>The stand-in's compiler description: the language of the block logic.</summary>
+    [ExportDlc("PlcLanguages.BlockLogic.CompilerDescriptionService")]
     public class CompilerDescriptionService : ICompilerDescriptionPlugIn
     {
         public MultiLanguageString GetProgrammingLanguageString(ICoreObject block) =>
             (IecplUtilities.GetBusinessLogicBlock(block) as IBlock)?.Language.ToString() ?? string.Empty;
-    }
-
-    /// <summary>Settings of the block logic read when texts of addresses are built.</summary>
-    public interface IBlockLogicExtractionInterface
-    {
-        Mnemonic MNemonicConstants { get; }
-    }
-
-    public class BlockLogicExtraction : IBlockLogicExtractionInterface
-    {
-        public Mnemonic MNemonicConstants { get; set; } = Mnemonic.BOOL;
-    }
-
-    /// <summary>Know-how protection state of a block in the editor.</summary>
-    public interface IIecplObjectProtection
-    {
-        bool IsUnlocked { get; }
     }
 
     public static class IecplUtilities
@@ -167,10 +183,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>The block logic registered as the object's <see cref="IBlock"/> service.</summary>
         public static object GetBusinessLogicBlock(ICoreObject coreObject) => coreObject?.GetService(typeof(IBlock));
 
-        /// <summary>The object of the PLC languages behind a core object (for a block its block logic).</summary>
-        public static object GetIECPLObject(this ICoreObject coreObject) => GetBusinessLogicBlock(coreObject);
+        /// <summary>The object's business logic of the PLC languages (its <see cref="IBlock"/> service).</summary>
+        public static IIECPLObject GetIECPLObject(this ICoreObject coreObject) => GetBusinessLogicBlock(coreObject) as IIECPLObject;
 
-        /// <summary>The PLC information of the object's target (its IPLCInfo service).</summary>
+        /// <summary>What the PLC languages know of the object's target (its <see cref="IPLCInfo"/> service).</summary>
         public static object GetTargetInfo(ICoreObject coreObject) => coreObject?.GetTarget()?.GetService(typeof(IPLCInfo));
 
         /// <summary>The block's name, after the name of its unit if it is in one.</summary>
@@ -186,12 +202,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>A language service of the block, taken from its services.</summary>
         public static T GetLanguageService<T>(IBlock block) where T : class => (block as IServiceProvider)?.GetService(typeof(T)) as T;
 
-        /// <summary>True if the PLC languages are switched off for the object's target.</summary>
-        public static bool IsIECPLDisabled(this ICoreObject coreObject)
-        {
-            var target = coreObject?.GetTarget() ?? coreObject;
-            return target == null || (target.GetAttributeSet(typeof(IecplTargetSettings)) as IecplTargetSettings)?.IsIecplDisabled == true;
-        }
+        /// <summary>True if the PLC languages are switched off on the target.</summary>
+        public static bool IsIECPLDisabled(ICoreObject target) => CoreExtensions.IsIECPLDisabled(target);
+
+        /// <summary>Whether the XRef database must not follow the (failsafe) block.</summary>
+        public static bool SuppressionOfXRefDataBaseSynchronizationForFailsafeBlockNecessary(IBlock block) =>
+            (block as Block)?.QuerySuppression() ?? false;
     }
 
     public static class StringUtils

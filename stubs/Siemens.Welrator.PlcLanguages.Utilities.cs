@@ -1,6 +1,5 @@
 // Stand-in for the host engineering framework, not part of this project: Siemens.Welrator.PlcLanguages.Utilities.
 using System;
-using Siemens.Automation.ObjectFrame;
 
 namespace Siemens.Welrator.PlcLanguages.Utilities
 {
@@ -8,12 +7,6 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
     {
         /// <summary>Creates the value on first use.</summary>
         public static T Get<T>(ref T field, Func<T> create) where T : class => field ?? (field = create());
-    }
-
-    public static class ProjectStateHelper
-    {
-        /// <summary>True for an object of a reference project (opened read-only beside the edited one).</summary>
-        public static bool IsFromReferenceProject(ICoreObject coreObject) => coreObject?.Context?.EnvironmentType == EnvironmentType.ReferenceLib;
     }
 
     /// <summary>Ids under which the DLC manager loads DLCs.</summary>
@@ -76,5 +69,27 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
             m_Action = null;
             action?.Invoke();
         }
+    }
+
+    /// <summary>Whether a failed load throws.</summary>
+    public enum ThrowOnError
+    {
+        No = 0,
+        Yes = 1,
+        Throw = Yes
+    }
+
+    public static class DlcManagerExtensions
+    {
+        /// <summary>Loads a DLC; a missing one throws when <paramref name="throwOnError"/> says so.</summary>
+        public static T LoadByDlcId<T>(this Siemens.Automation.Basics.IDlcManager dlcManager, string id, ThrowOnError throwOnError) where T : class =>
+            dlcManager.LoadByDlcId<T>(id, throwOnError != ThrowOnError.No);
+    }
+
+    public static class ProjectStateHelper
+    {
+        /// <summary>True if the object lives in a reference project (a read-only opened project).</summary>
+        public static bool IsFromReferenceProject(Siemens.Automation.ObjectFrame.ICoreObject coreObject) =>
+            coreObject?.Context?.EnvironmentType == Siemens.Automation.ObjectFrame.EnvironmentType.ReferenceLib;
     }
 }

@@ -11,8 +11,10 @@ using Siemens.Automation.ObjectFrame.BusinessLogic;
 using Siemens.Automation.XRef.Data;
 using Siemens.Welrator.Lang.CrossReference.DisplayInformation;
 using Siemens.Welrator.Lang.CrossReference.Services;
+using Siemens.Welrator.Lang.API.TypeSystem;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
-using Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow;
+using Siemens.Welrator.Lang.IdentManager.DOLInternal.Utilities;
+using Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow;
 using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Welrator.Lang.Model.Constants;
 using Siemens.Welrator.Lang.Model.Idents;
@@ -35,27 +37,28 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests.Display
         public DisplayModel()
         {
             Plc = new CoreObject("Siemens.Automation.DomainModel.ControllerTarget", "PLC_1", null, Context);
+            Plc.Link("Target", Plc);
             Motor = Block(CodeBlockData.FullName, "Motor", BlockType.FB, 1, ProgrammingLanguage.FBD, "drives");
-            var s = Interface(Motor).Add(new Member(1, "s", "Struct"));
-            s.Add(new Member(2, "a", "Array[0..9] of Int") { TypeData = new TypeData("Array[0..9] of Int", new TypeData("Int")), Section = Section.Input });
-            Motor.AddService<IIdentManager>(new BlockIdentManager(Motor)
-                .Add(7, new Label(7, "M1", new IIdentXRefLocation(XRefAccessKind.Definition, 1, "M1", 3, 0, 21, false))));
+            var s = Interface(Motor).Add(new Member("s", 1, "Struct"));
+            s.Add(new Member("a", 2, "Array[0..9] of Int", Section.Input) { TypeData = new TypeData("Array[0..9] of Int", new TypeData("Int")) });
+            ((BlockIdentManager)Motor.GetIdentManagerFor()).Add(new LabelIdent("M1") { RefId = 7 }
+                .At(new IIdentXRefLocation(XRefAccessKind.Definition, 1, "M1", 3, 0, 21, false)));
 
             Data = Block(DataBlockData.FullName, "Data", BlockType.DB, 1, ProgrammingLanguage.DB, "values");
             Data.AddService<IPropertyContainer>(new PropertyContainer().Set("PlcLanguages.BlockLogic.DataBlock.DatablockTypestring", new MultiLanguageString("Global DB")));
-            Interface(Data).Add(new Member(1, "speed", "Int") { Comment = "rpm" })
-                .Set(MemberProperty.Range, "2.0").Set(MemberProperty.DeclarationType, "Int").Set(MemberProperty.EntryAddress, "2.0");
+            Interface(Data).Add(new Member("speed", 1, "Int") { Comment = "rpm" }).Properties
+                .Set(MemberUtilities.AsPropertyName(MemberProperty.Range), "2.0").Set(MemberUtilities.AsPropertyName(MemberProperty.DeclarationType), "Int");
 
             Udt = Block(UserTypeData.FullName, "MotorData", BlockType.UserDataType, 0, ProgrammingLanguage.UDT, "motor values");
             Udt.AddService<IPropertyContainer>(new PropertyContainer().Set("Siemens.Automation.DomainServices.StructureProvider.IStructureItem.Name", "MotorData"));
             var udtStructure = new StructureRoot();
-            Interface(Udt).Add(new Member(1, "speed", "Int")).AddService<IStructureItem>(new StructureItem("speed", udtStructure));
+            Interface(Udt).Add(new Member("speed", 1, "Int")).AddService<IStructureItem>(new StructureItem("speed", udtStructure));
 
-            Start = Tag("Start", new BLTag { LogicalAddress = "%I0.0", DataTypeName = "Bool" });
-            MotorTag = Tag("Motor", new BLTag { LogicalAddress = "%MW0", DataTypeName = "\"MotorData\"", DataType = new BLDataType(Udt) });
+            Start = Tag("Start", "Bool", "%I0.0");
+            MotorTag = Tag("Motor", "\"MotorData\"", "%MW0", Udt);
             var tagStructure = new StructureRoot();
             new StructureItem("speed", tagStructure).AddService<IBrowsable>(
-                new VirtualMemberTagBLObject(new BLTag { LogicalAddress = "%MW2", DataTypeName = "Int", Comment = "rpm" }, new ImageResource("ICO_PE_Tag")));
+                new VirtualMemberTagBLObject(new BLTag(null, "Int", "%MW2") { Comment = "rpm" }, new ImageResource("ICO_PE_Tag")));
             MotorTag.AddService<IStructureRoot>(tagStructure);
         }
 
@@ -69,17 +72,16 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests.Display
         public CoreObject Block(string typeName, string name, BlockType type, int number, ProgrammingLanguage language, string comment)
         {
             var block = new CoreObject(typeName, name, Plc) { TypeDisplayName = type.ToString() };
-            block.With<IGeneralBlockSourceData>(new GeneralBlockSourceData { BlockType = type, Number = number, Comment = new CoreTextAttribute("en-US", comment) });
-            var logic = typeName == CodeBlockData.FullName ? new CodeBlock(block, language) : new Block(block, language);
-            block.AddService<IBlock>(logic.AddNetwork(10).AddNetwork(20, "Start"));
+            block.With<IGeneralBlockSourceData>(new GeneralBlockSourceData { BlockType = type, Number = number, Comment = new CoreTextAttribute(comment) });
+            block.AddService<IBlock>(new Block(block, BlockClass.Unknown, language) { OnlySymbolicAccess = false }
+                .AddUnit(new CompileUnit(10, language)).AddUnit(new CompileUnit(20, language, "Start")));
             return block;
         }
 
-        public CoreObject Tag(string name, BLTag logic)
+        public CoreObject Tag(string name, string dataTypeName, string address, ICoreObject dataType = null)
         {
             var tag = new CoreObject(EAMTZTagData.FullName, name, Plc);
-            logic.CoreObject = tag;
-            tag.AddService<IBusinessLogicConnector>(new BusinessLogicConnector().Add("Siemens.Automation.DomainServices.TagService", logic));
+            tag.AddService<IBusinessLogicConnector>(new BLTag(tag, dataTypeName, address, dataType));
             return tag;
         }
 

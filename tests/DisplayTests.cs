@@ -18,6 +18,7 @@ using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Welrator.Lang.Model.Constants;
 using Siemens.Welrator.Lang.Model.Idents;
+using Siemens.Welrator.Lang.IdentManager.DOLInternal.Utilities;
 using Siemens.Welrator.Lang.PlcLibrary.DOLExternal;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.CrossReference;
@@ -26,13 +27,14 @@ using Siemens.Welrator.PlcLanguages.TechnologicalService;
 using Siemens.Welrator.PlcLanguages.Toolbox;
 using Xunit;
 using static Siemens.Welrator.Lang.CrossReference.Tests.Display.DisplayModel;
+using InstructionLibrary = Siemens.Welrator.Lang.PlcLibrary.DOLExternal.PlcLibrary;
 
 namespace Siemens.Welrator.Lang.CrossReference.Tests.Display
 {
     public class DisplayTests
     {
-        private static readonly ReferenceInfo Read = new ReferenceInfo(XRefRelationType.Plain, UsageKind.Read);
-        private static readonly ReferenceInfo Declaration = new ReferenceInfo(XRefRelationType.Plain, UsageKind.Declaration);
+        private static readonly ReferenceInfo Read = new ReferenceInfo(XRefRelationType.Plain, UsageKind.Read, 0);
+        private static readonly ReferenceInfo Declaration = new ReferenceInfo(XRefRelationType.Plain, UsageKind.Declaration, 0);
 
         private static string Shown(IDisplayInformation d) => $"{d.GetName()}|{d.GetAddress()}|{d.GetObjectType()}|{d.GetComment()}|{d.GetState()}";
 
@@ -68,8 +70,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests.Display
             Assert.Equal("PLC_1", label.GetDeviceName());
 
             var proxy = new CoreObject("Siemens.Welrator.Lang.Model.Blocks.IECPLInstructionProxyData", "0f8fad5b-d9cb-469f-a165-70867728950e", m.Plc);
-            m.Plc.AddService<IPLCInfo>(new PLCInfo(new InstructionLibrary().Add(proxy,
-                new PlcLibInstruction { DisplayName = "TON", Version = new Version(1, 0), ToolTip = "Generate on-delay" })));
+            m.Plc.AddService<IPLCInfo>(new PLCInfo(new InstructionLibrary { Instructions = { [proxy] = new PlcLibInstruction("TON", new Version(1, 0), "Generate on-delay") } }));
             var instruction = new InstructionDisplayInformation(wc, Row(proxy));
             Assert.Equal("TON [V1.0]|||Generate on-delay|UpToDate", Shown(instruction));
             Assert.Equal(new ImageResource(typeof(Resources.Resources), "ICO_IECPL_ProgramBlock"), instruction.GetIcon());
@@ -94,8 +95,8 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests.Display
             Assert.Equal("@Motor ▶ NW2 (Start)|Read|", Usage(code));
             Assert.Same(code, code.GetService(typeof(IReferenceInfoProvider)));
             code.GetDetailedLocationProvider().Goto(wc, null);
-            var command = m.Commands.Executed.Single();
-            Assert.Equal("Application.EditObject|Motor|20|5", $"{command.CommandId}|{command.CommandObjects[0]}|{command.Arguments["NetID"]}|{command.Arguments["UID"]}");
+            var command = m.Commands.ExecutedCommands.Single();
+            Assert.Equal("Application.EditObject|Motor|20|5", $"{command.CommandID}|{command.CommandObjects[0]}|{command.Arguments["NetID"]}|{command.Arguments["UID"]}");
 
             var interfaceMember = new CodeBlockInterfaceDetailedDisplayInformation(wc, Row(m.Motor, MemberLocation(1, 2)), Declaration);
             Assert.Equal("@Motor.s.a ▶ Declaration|Declaration|", Usage(interfaceMember));
@@ -148,9 +149,9 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests.Display
             Assert.Equal("@Motor ▶ NW2 (Start)", standard.LocationText.ToString());
             Assert.True(standard.CanGoto(m.Context));
             standard.Goto(m.Context, null);
-            Assert.Equal("20/5", $"{m.Commands.Executed.Single().Arguments["NetID"]}/{m.Commands.Executed.Single().Arguments["UID"]}");
+            Assert.Equal("20/5", $"{m.Commands.ExecutedCommands.Single().Arguments["NetID"]}/{m.Commands.ExecutedCommands.Single().Arguments["UID"]}");
 
-            ((TechnologicalService)m.Context.Load("Siemens.Welrator.PlcLanguages.TechnologicalService.TechnologicalService")).Assign(m.Motor, "test.Technology");
+            ((TechnologicalService)m.Context.Load("Siemens.Welrator.PlcLanguages.TechnologicalService.TechnologicalService")).ServiceIds[m.Motor] = "test.Technology";
             m.Context.Register("test.Technology", new TechnologyNavigators());
             Assert.Equal("Motor/20/5", navigators.GetXRefLocationNavigator(Logic(m.Motor), 20, 5).LocationText.ToString());
         }
@@ -201,7 +202,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests.Display
         public void LocationTextOfACompileUnitProviderForTheNetworkLanguage()
         {
             var m = new DisplayModel();
-            Logic(m.Motor).AddNetwork(30, "Calc", ProgrammingLanguage.SCL);
+            Logic(m.Motor).AddUnit(new CompileUnit(30, ProgrammingLanguage.SCL, "Calc"));
             m.Context.Register("test.SclTexts", new SclTexts());
 
             Assert.Equal("SCL line 5", m.LocationTexts.GetXRefLocationUIText(m.Motor, 30, 5).ToString());
@@ -226,8 +227,8 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests.Display
 
             Assert.Equal(canGoto, navigator.CanGoto(m.Context));
             navigator.Goto(m.Context, null);
-            Assert.Equal(executed, m.Commands.Executed.Count);
-            Assert.Null(m.Commands.Executed.FirstOrDefault()?.Arguments);
+            Assert.Equal(executed, m.Commands.ExecutedCommands.Count);
+            Assert.Null(m.Commands.ExecutedCommands.FirstOrDefault()?.Arguments);
         }
 
         [Fact]
@@ -236,11 +237,10 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests.Display
             var m = new DisplayModel();
             var display = new LabelDisplayInformation(new LabelXRefBrowsable(m.Motor, 7));
             display.GetLocationProvider().Goto(m.Context, null);
-            var arguments = m.Commands.Executed.Single().Arguments;
+            var arguments = m.Commands.ExecutedCommands.Single().Arguments;
             Assert.Equal("3/21", $"{arguments["NetId"]}/{arguments["UID"]}");
 
-            using (m.Motor.GetService<Lang.IdentManager.DOLExternal.Workflow.IIdentManager>().Register(default))
-                ((Label)m.Motor.GetService<Lang.IdentManager.DOLExternal.Workflow.IIdentManager>().Get(7)).IdentState = IdentState.Invalid;
+            ((LabelIdent)m.Motor.GetIdentManagerFor().Get(7)).IdentState = IdentStates.Invalid;
             Assert.Equal(XRefObjectState.ExistsNot, display.GetState());
         }
 
@@ -262,7 +262,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests.Display
         {
             var m = new DisplayModel();
             Assert.Throws<ArgumentException>(() => new CodeBlockDetailedDisplayInformation(m.Context, Row(m.Motor, NetUid(20, 5)),
-                new ReferenceInfo(XRefRelationType.None, UsageKind.Read), m.LocationTexts, new DetailInfoProviderService(m.Context.DlcManager)));
+                new ReferenceInfo(XRefRelationType.None, UsageKind.Read, 0), m.LocationTexts, new DetailInfoProviderService(m.Context.DlcManager)));
             var missing = new InterfaceMemberDetailedDisplayInformation(m.Context, Row(m.Data, MemberLocation(9)), Read);
             Assert.Equal("Unexpected result: recreate the cross-reference database", missing.GetName());
             Assert.Null(missing.GetDetailedLocationProvider());

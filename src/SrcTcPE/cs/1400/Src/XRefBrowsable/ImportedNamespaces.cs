@@ -1,8 +1,4 @@
-// Namespaces of earlier versions of this component that files still import.
-
-namespace Siemens.Welrator.PlcLanguages.CrossReference.Utilities.EAM
-{
-}
+// A namespace of an earlier version of this component that the browsable provider imports; it holds no types of this build.
 
 namespace Siemens.Welrator.PlcLanguages.CrossReference.Fbd
 {

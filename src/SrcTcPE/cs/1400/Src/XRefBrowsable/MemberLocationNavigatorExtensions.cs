@@ -20,12 +20,12 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefBrowsable
 		{
 			string propertyName = MemberUtilities.AsPropertyName(memberProperty);
 			var arguments = new NameObjectCollection();
-			arguments.Add(propertyName, member.GetPropertyContainer()[propertyName]?.PropertyValue);
+			arguments.Add(propertyName, member.GetPropertyContainer()[propertyName]?.PropertyValue ?? member.AccessPath.ToString());
 
 			return StandardLocationNavigator.Create(new StandardLocationNavigatorData
 			{
 				CommandId = "Application.EditObject",
-				CommandObjects = new[] { member.GetService<ICoreObject>() },
+				CommandObjects = new[] { member.MemberView?.Block },
 				CommandArguments = arguments,
 				ForwardNavigator = null,
 				LocationText = string.Join(Separator.Name, member.AccessPath.AccessParts.Select(part => part.Name))
