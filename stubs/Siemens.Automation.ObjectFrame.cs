@@ -172,7 +172,7 @@ namespace Siemens.Automation.ObjectFrame
     }
 
     /// <summary>The stand-in's one object class: type name, attribute sets, named links, parent, services.</summary>
-    public class CoreObject : ICoreObject, IBrowsable, IBrowsableTypeInfo
+    public class CoreObject : ICoreObject, IBrowsable, IBrowsableTypeInfo, Siemens.Automation.DomainModel.StandardElements.IProgramBlocksFolder
     {
         private readonly Dictionary<Type, object> m_AttributeSets = new Dictionary<Type, object>();
         private readonly Dictionary<Type, object> m_Services = new Dictionary<Type, object>();
@@ -258,6 +258,14 @@ namespace Siemens.Automation.ObjectFrame
         }
 
         public IEnumerable<ICoreObject> TryGetLinkedObjects(RelationId relation) => EnumerateLinkedObjects(relation.Name);
+
+        /// <summary>The objects of the relation ("Children" for the children) of the given type; a folder is asked so.</summary>
+        public ICoreObjectCollection GetLinkedObjects(string relation, IObjectTypeInfo objectType, GetLinkedObjectsFlags flags)
+        {
+            var linked = relation == Children ? m_Children : EnumerateLinkedObjects(relation);
+            return new CoreObjectCollection(linked.Where(o => (objectType == null || o.IsTypeOf(objectType.FullName))
+                && ((flags & GetLinkedObjectsFlags.IgnoreDeleted) == 0 || !o.IsDeleted)));
+        }
         public IEnumerable<ICoreObject> EnumerateLinkedObjects(RelationId relation, bool recursive) => EnumerateLinkedObjects(relation.Name);
         public IEnumerable<ICoreObject> EnumerateLinkedObjects(string relation) =>
             m_Links.TryGetValue(relation, out var list) ? list.ToList() : Enumerable.Empty<ICoreObject>();

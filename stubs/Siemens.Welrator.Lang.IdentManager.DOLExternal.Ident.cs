@@ -168,6 +168,12 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
         public bool StructureInformation { get; set; } = true;
         public int[][] GetIndexArray() => Indices;
         public bool HasStructureInformation() => StructureInformation;
+
+        /// <summary>The object whose members the access path starts at.</summary>
+        protected virtual ICoreObject MemberRootObject => null;
+
+        /// <summary>The declaration of the accessed member, found in the member view of the root object.</summary>
+        public IMember GetMember() => (MemberRootObject?.GetService(typeof(IMemberRoot)) as IMemberRoot)?.Find(new MemberID(IdPath));
     }
 
     /// <summary>An access to a member of another block; its index array starts with the block.</summary>
@@ -176,12 +182,14 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
         private readonly ICoreObject m_Block;
         public GlobalAccessIdent(ICoreObject block, uint[] idPath, int[][] indices = null) : base(idPath, indices) { m_Block = block; }
         public ICoreObject GetBlock() => m_Block;
+        protected override ICoreObject MemberRootObject => m_Block;
     }
 
     /// <summary>An access to a member of the own block.</summary>
     public class InterfaceAccessIdent : MemberAccessIdent, IInterfaceAccess
     {
         public InterfaceAccessIdent(uint[] idPath, int[][] indices = null) : base(idPath, indices) { }
+        protected override ICoreObject MemberRootObject => IdentManager?.ExternalContext.ContextObject;
     }
 
     /// <summary>An access to a member of a structured tag.</summary>

@@ -27,7 +27,7 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
 
         /// <summary>The program-blocks folder of a target: the child of subtype "ProgramBlocksFolder".</summary>
         public static IProgramBlocksFolder GetProgramBlocksFolder(this ICoreObject target) =>
-            target?.Children.OfType<IProgramBlocksFolder>().FirstOrDefault(c => c.GetCoreAttributes().Subtype == ProgramBlocksFolderSubtype);
+            target?.Children.FirstOrDefault(c => c.GetCoreAttributes().Subtype == ProgramBlocksFolderSubtype) as IProgramBlocksFolder;
 
         /// <summary>The first object linked by the relation whose subtype is <paramref name="subtype"/>.</summary>
         public static ICoreObject FindBySubType(this ICoreObject coreObject, RelationId relation, string subtype) =>
