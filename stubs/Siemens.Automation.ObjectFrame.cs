@@ -233,8 +233,13 @@ namespace Siemens.Automation.ObjectFrame
                 return this;
             if (serviceType == typeof(IWorkingContextProvider) && Context != null)
                 return new WorkingContextProvider(Context.WorkingContext);
+            if (serviceType == typeof(Siemens.Automation.Basics.DataBinding.IPropertyContainer))
+                return Properties;
             return null;
         }
+
+        /// <summary>The object's properties as the generic browser shows them (those the model sets).</summary>
+        public Siemens.Automation.Basics.DataBinding.PropertyContainer Properties { get; } = new Siemens.Automation.Basics.DataBinding.PropertyContainer();
 
         public void Link(string relation, ICoreObject target)
         {
