@@ -264,8 +264,6 @@ namespace Siemens.Automation.Basics
 
     public static class ServiceProviderExtensions
     {
-        public static T GetService<T>(this IServiceProvider provider) where T : class => provider?.GetService(typeof(T)) as T;
-
         /// <summary>The service of type T, or the object itself when it is one.</summary>
         public static T AccessService<T>(this object provider) where T : class =>
             provider as T ?? (provider as IServiceProvider)?.GetService(typeof(T)) as T;

@@ -3,7 +3,9 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using Siemens.Automation.Basics;
+using Siemens.Automation.Basics.Browsing;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.PlcLanguages.Utilities;
 
@@ -111,6 +113,33 @@ namespace Siemens.Automation.CommonServices
     {
         public ImageResource Merge(ImageResource baseImage, ImageResource overlay) =>
             baseImage == null ? overlay : overlay == null ? baseImage : new ImageResource(baseImage.Name + "+" + overlay.Name);
+    }
+
+    /// <summary>Browses the object tree the way a view shows it.</summary>
+    public interface IGenericBrowser
+    {
+        void InitBrowser(string viewName);
+        void DefineViewScope(string viewScope);
+        IEnumerable<IBrowsable> GetChildren(IBrowsable parent);
+    }
+
+    /// <summary>The stand-in's generic browser: once initialized, it lists the children of an object that are not deleted.</summary>
+    [ExportDlc(DlcIds.Platform.CommonServices.GenericBrowser)]
+    public class GenericBrowserService : IGenericBrowser
+    {
+        public string ViewName { get; private set; }
+        public string ViewScope { get; private set; }
+
+        public void InitBrowser(string viewName) { ViewName = viewName; }
+        public void DefineViewScope(string viewScope) { ViewScope = viewScope; }
+
+        public IEnumerable<IBrowsable> GetChildren(IBrowsable parent)
+        {
+            if (ViewName == null)
+                throw new InvalidOperationException("The generic browser is not initialized.");
+            var coreObject = parent.AccessService<ICoreObject>();
+            return coreObject == null ? Enumerable.Empty<IBrowsable>() : coreObject.Children.Where(c => !c.IsDeleted).OfType<IBrowsable>().ToList();
+        }
     }
 
     /// <summary>Named command arguments; names are compared without case.</summary>

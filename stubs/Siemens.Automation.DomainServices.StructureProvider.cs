@@ -11,6 +11,12 @@ namespace Siemens.Automation.DomainServices.StructureProvider
         bool IsStruct { get; }
     }
 
+    /// <summary>Plain structure data type.</summary>
+    public class StructureDataType : IStructureDataType
+    {
+        public bool IsStruct { get; set; }
+    }
+
     /// <summary>The root of the structure of a tag, DB or data type.</summary>
     public interface IStructureRoot : IServiceProvider
     {
@@ -19,13 +25,11 @@ namespace Siemens.Automation.DomainServices.StructureProvider
         IStructureItem TryFindStructureItem(string namePath);
     }
 
-    /// <summary>One element of a structure (a member of a block or tag).</summary>
+    /// <summary>One element of a structure.</summary>
     public interface IStructureItem : IServiceProvider
     {
-        string Name { get; }
         IStructureRoot Root { get; }
         IEnumerable<IStructureItem> Children { get; }
-        /// <summary>The dotted names from below the root to this item ("Member[1].x").</summary>
         string GetNamePath();
         string GetQuotedNamePath();
         T GetService<T>() where T : class;
@@ -46,14 +50,14 @@ namespace Siemens.Automation.DomainServices.StructureProvider
 
         public string Name { get; }
         public StructureItem Parent { get; }
-        public IStructureRoot Root => this as IStructureRoot ?? Parent?.Root;
+        public virtual IStructureRoot Root => Parent?.Root;
         public IEnumerable<IStructureItem> Children => m_Children;
+        public string GetNamePath() => Parent == null || Parent is StructureRoot ? Name : Parent.GetNamePath() + "." + Name;
+        public string GetQuotedNamePath() => GetNamePath();
         public StructureItem AddService<T>(T service) where T : class { m_Services[typeof(T)] = service; return this; }
+        public T GetService<T>() where T : class => GetService(typeof(T)) as T;
         public object GetService(Type serviceType) =>
             m_Services.TryGetValue(serviceType, out var s) ? s : serviceType.IsInstanceOfType(this) ? this : null;
-        public T GetService<T>() where T : class => GetService(typeof(T)) as T;
-        public string GetNamePath() => Parent == null ? string.Empty : Parent.Parent == null ? Name : Parent.GetNamePath() + "." + Name;
-        public string GetQuotedNamePath() => string.Join(".", GetNamePath().Split('.').Select(n => "\"" + n + "\""));
     }
 
     /// <summary>Finds items by their dotted name path ("Member[1].x").</summary>
@@ -61,32 +65,25 @@ namespace Siemens.Automation.DomainServices.StructureProvider
     {
         public StructureRoot() : base(string.Empty) { }
 
-        /// <summary>Whether the root's data type is a structure (a block or tag of a struct type).</summary>
-        public bool IsStruct { get; set; }
-        public IStructureDataType DataType => new StructureDataType(IsStruct);
+        public override IStructureRoot Root => this;
+        public IStructureDataType DataType { get; set; } = new StructureDataType();
 
-        public IStructureItem TryFindStructureItem(string path)
+        public bool TryResolveRelativeNamePath(string namePath, out IStructureItem structureItem)
+        {
+            structureItem = TryFindStructureItem(namePath);
+            return structureItem != null;
+        }
+
+        public IStructureItem TryFindStructureItem(string namePath)
         {
             IStructureItem item = this;
-            foreach (var name in (path ?? string.Empty).Split('.'))
+            foreach (var name in (namePath ?? string.Empty).Split('.'))
             {
-                item = item.Children.FirstOrDefault(c => c.Name == name);
+                item = item.Children.OfType<StructureItem>().FirstOrDefault(c => c.Name == name);
                 if (item == null)
                     return null;
             }
             return item;
-        }
-
-        public bool TryResolveRelativeNamePath(string namePath, out IStructureItem structureItem)
-        {
-            structureItem = string.IsNullOrEmpty(namePath) ? null : TryFindStructureItem(namePath);
-            return structureItem != null;
-        }
-
-        private sealed class StructureDataType : IStructureDataType
-        {
-            public StructureDataType(bool isStruct) { IsStruct = isStruct; }
-            public bool IsStruct { get; }
         }
     }
 }

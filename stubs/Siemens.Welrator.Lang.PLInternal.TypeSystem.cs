@@ -1,9 +1,8 @@
 // Stand-in for the host engineering framework, not part of this project: Siemens.Welrator.Lang.PLInternal.TypeSystem.
+using Siemens.Welrator.Lang.API.TypeSystem;
+
 namespace Siemens.Welrator.Lang.PLInternal.TypeSystem
 {
-    /// <summary>Elementary type classes of operands.</summary>
-    public enum TypeClass { Undefined, Bool, Byte, Word, DWord, LWord, Int, DInt, Real, LReal }
-
     /// <summary>Memory areas of absolute operands.</summary>
     public enum OperandRange { Input, Output, Memory, DataTable, InstanceDataTable }
 

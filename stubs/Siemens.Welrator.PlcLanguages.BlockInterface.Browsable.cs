@@ -4,6 +4,7 @@ using Siemens.Automation.Basics;
 using Siemens.Automation.Basics.Browsing;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.BlockInterface.MemberStructureData;
+using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 
 namespace Siemens.Welrator.PlcLanguages.BlockInterface.Browsable
 {
@@ -51,7 +52,18 @@ namespace Siemens.Welrator.PlcLanguages.BlockInterface.Browsable
         public IBrowsableTypeInfo GetBrowsableType() => this;
         public IBrowsableCollection GetRelatedObjects(string[] relationNames, IBrowsingFilter filter, IBrowsingSorter sorter,
             string[] preloadAttributes, BrowsableCollectionBehavior collectionBehavior) => null;
-        public object GetService(Type serviceType) => serviceType.IsInstanceOfType(this) ? this : null;
+
+        /// <summary>Itself, or the <see cref="IMember"/> it shows, found in its block's member view.</summary>
+        public object GetService(Type serviceType)
+        {
+            if (serviceType.IsInstanceOfType(this))
+                return this;
+            var member = Member as UnifiedMember;
+            return serviceType == typeof(IMember) && member != null
+                ? member.CoreObjectOfBlock.GetService<IMemberRoot>()?.Find(new MemberID(member.MemberId.IdPath, member.MemberId.Indices))
+                : null;
+        }
+
         public IBrowsableTypeInfo[] GetBaseTypes() => null;
         public ImageResource GetIcon() => null;
         public MultiLanguageString GetLocalizedAttributeName(string attributeName) => null;

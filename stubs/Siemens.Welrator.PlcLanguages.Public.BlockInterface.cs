@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Siemens.Automation.Basics.DataBinding;
 using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.Lang.API.TypeSystem;
 using Siemens.Welrator.Lang.Model.Idents;
 
 namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
@@ -71,12 +72,24 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         public override string ToString() => string.Join(".", AccessParts.Select(p => p.Name));
     }
 
-    /// <summary>The data type of a member.</summary>
+    /// <summary>The data type of a member; an array type has an element type. The class is read from the name unless set.</summary>
     public class TypeData
     {
-        public TypeData(string displayName, TypeData elementType = null) { DisplayName = displayName; ElementType = elementType; }
+        public TypeData(string displayName, TypeData elementType = null)
+        {
+            DisplayName = displayName;
+            ElementType = elementType;
+            Enum.TryParse(displayName, out TypeClass typeClass);
+            TypeClass = typeClass;
+        }
+
         public string DisplayName { get; }
         public TypeData ElementType { get; }
+        public TypeClass TypeClass { get; set; }
+        public bool IsArray => ElementType != null;
+
+        /// <summary>Whether the type is of the class; for an array the class is that of its elements.</summary>
+        public bool IsType(TypeClass typeClass) => IsArray ? ElementType.IsType(typeClass) : TypeClass == typeClass;
         public override string ToString() => DisplayName;
     }
 
@@ -96,7 +109,7 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         Section Section { get; }
         string Comment { get; }
         object Parent { get; }
-        IEnumerable<IMember> Children { get; }
+        IList<IMember> Children { get; }
         bool IsSection { get; }
         IPropertyContainer GetPropertyContainer();
     }
@@ -142,10 +155,10 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
 
         /// <summary>Whether the member is hidden in the interface.</summary>
         public bool IsHidden { get; set; }
-        public bool IsSection => false;
+        public bool IsSection { get; set; }
         public PropertyContainer Properties { get; } = new PropertyContainer();
         public object Parent => (object)ParentMember ?? Root;
-        public IEnumerable<IMember> Children => m_Children;
+        public IList<IMember> Children => m_Children.ToList<IMember>();
         public IMemberView MemberView => Root;
 
         public uint[] IdPath => ParentMember == null ? new[] { Id } : ParentMember.IdPath.Concat(new[] { Id }).ToArray();

@@ -4,6 +4,7 @@ using System.Linq;
 using Siemens.Automation.Basics.Browsing;
 using Siemens.Automation.DomainModel.StandardElements;
 using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.DLCs;
 
 namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
@@ -36,6 +37,10 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
         /// <summary>True if the object is a failsafe (F-) object; its subtype starts with "F_".</summary>
         public static bool IsFailsafeObject(this ICoreObject coreObject) =>
             (coreObject?.GetCoreAttributes().Subtype ?? string.Empty).StartsWith("F_", StringComparison.Ordinal);
+
+        public static bool IsCodeBlockData(this ICoreObject coreObject) => coreObject.IsTypeOf(CodeBlockData.FullName);
+
+        public static bool IsDataBlockData(this ICoreObject coreObject) => coreObject.IsTypeOf(DataBlockData.FullName);
 
         /// <summary>A service of the browsable.</summary>
         public static T GetService<T>(this IBrowsable browsable) where T : class => browsable?.GetService(typeof(T)) as T;

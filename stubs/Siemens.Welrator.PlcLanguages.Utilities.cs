@@ -1,5 +1,6 @@
 // Stand-in for the host engineering framework, not part of this project: Siemens.Welrator.PlcLanguages.Utilities.
 using System;
+using System.Collections.Generic;
 
 namespace Siemens.Welrator.PlcLanguages.Utilities
 {
@@ -26,6 +27,7 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
                 public const string XRefDataBaseSynchronization = "Siemens.Welrator.Lang.CrossReference.XRefDataBaseSynchronization";
                 public const string LocationTextService = "Siemens.Welrator.Lang.CrossReference.LocationTextService";
                 public const string XRefBrowsableProvider = "Siemens.Welrator.Lang.CrossReference.XRefBrowsableProvider";
+                public const string ContainerResolverFactory = "Siemens.Welrator.Lang.CrossReference.ContainerResolverFactory";
             }
         }
 
@@ -47,6 +49,16 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
             {
                 public const string XRefDataCollector = "Siemens.Automation.XRef.XRefDataCollector";
             }
+        }
+    }
+
+    public static class CollectionExtensions
+    {
+        /// <summary>Adds the items to the list.</summary>
+        public static void AddRange<T>(this IList<T> list, IEnumerable<T> items)
+        {
+            foreach (var item in items)
+                list.Add(item);
         }
     }
 

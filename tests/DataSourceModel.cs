@@ -32,6 +32,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests
         {
             Plc = Create("Siemens.Automation.DomainModel.ControllerTargetData", "PLC_1", null, "S7-1500");
             Plc.Link("Target", Plc);
+            Plc.With<IControllerTarget>(new ControllerTarget());
             ProgramBlocks = Create(FolderData.FullName, "Program blocks", Plc, CoreExtensions.ProgramBlocksFolderSubtype);
             PlcDataTypes = Create(FolderData.FullName, "PLC data types", Plc, "ControllerDataTypeFolder");
             TagTable = Create("Siemens.Automation.DomainModel.TagTableData", "Default tag table", Plc, "TagTable");
@@ -97,7 +98,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests
 
         public static MemberRoot Members(ICoreObject block) => (MemberRoot)block.GetService<IMemberRoot>();
 
-        private CoreObject Create(string typeName, string name, CoreObject parent, string subtype)
+        public CoreObject Create(string typeName, string name, CoreObject parent, string subtype)
         {
             var coreObject = new CoreObject(typeName, name, parent, parent == null ? Context : null);
             coreObject.With<ICoreAttributes>(new CoreAttributes { Name = name, Subtype = subtype });
@@ -105,10 +106,11 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests
             return coreObject;
         }
 
-        private CoreObject CreateBlock(string typeName, string name, string subtype, BlockType blockType, int number, BlockClass blockClass,
+        public CoreObject CreateBlock(string typeName, string name, string subtype, BlockType blockType, int number, BlockClass blockClass,
             DatablockType? dataBlockType = null, CoreObject parent = null)
         {
             var block = Create(typeName, name, parent ?? ProgramBlocks, subtype);
+            block.TypeDisplayName = subtype;
             var sourceData = new GeneralBlockSourceData { BlockType = blockType, Number = number, Type = dataBlockType ?? DatablockType.GlobalDB };
             block.With<IGeneralBlockSourceData>(sourceData);
             if (dataBlockType != null)

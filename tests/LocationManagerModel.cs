@@ -10,12 +10,11 @@ using Siemens.Welrator.Lang.Model.Idents;
 namespace Siemens.Welrator.Lang.CrossReference.Tests.LocationManager
 {
     /// <summary>An ident of the host's ident manager with its dependency graph.</summary>
-    internal class Ident : IIdent, IIdentDependencyInfo
+    internal class Ident : IdentBase, IIdentDependencyInfo
     {
         private static int s_NextRefId;
         public Ident(string name) { Name = name; RefId = ++s_NextRefId; }
         public string Name { get; }
-        public int RefId { get; }
         public List<IIdent> Deps { get; } = new List<IIdent>();
         public List<IIdent> Index { get; } = new List<IIdent>();
         public List<IIdent> UsedBy { get; } = new List<IIdent>();
@@ -26,7 +25,14 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests.LocationManager
     }
 
     internal class RefOperand : Ident, IReferenceOperand { public RefOperand(string name) : base(name) { } }
-    internal class TagAccess : Ident, IStructuredTagAccess { public TagAccess(string name) : base(name) { } }
+    internal class TagAccess : Ident, IStructuredTagAccess
+    {
+        public TagAccess(string name) : base(name) { }
+        public Siemens.Automation.ObjectFrame.ICoreObject TagRef => null;
+        public uint[] IdPath => new uint[0];
+        public bool HasStructureInformation() => false;
+        public int[][] GetIndexArray() => new int[0][];
+    }
     internal class Addr : Ident, IAddress { public Addr(string name) : base(name) { } }
     internal class Storage : Ident, IWelratorStorage { public Storage(string name) : base(name) { } }
 

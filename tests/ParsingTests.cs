@@ -4,6 +4,7 @@ using Siemens.Automation.DomainModel;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.XRef.Data;
 using Siemens.Automation.XRef.ExtensionContract.XRefSupport;
+using Siemens.Welrator.Lang.API.TypeSystem;
 using Siemens.Welrator.Lang.CrossReference.Services.EditableXRef.Resolver;
 using Siemens.Welrator.Lang.CrossReference.Services.IndexInformation;
 using Siemens.Welrator.Lang.CrossReference.Services.IndexReference;
@@ -153,13 +154,12 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests
         {
             var block = new CoreObject("Siemens.Welrator.Lang.Model.Blocks.CodeBlockData", "FB1");
             block.With<ICoreAttributes>(new CoreAttributes { Name = "FB1", Protection = protection });
-            return block.AddService<IBlock>(new BlockLogic { IsUnlocked = unlocked });
+            return block.AddService<IBlock>(new Block(block, BlockClass.FB).AddService<IIecplObjectProtection>(new Protection { IsUnlocked = unlocked }));
         }
 
-        private sealed class BlockLogic : IBlock, IServiceProvider, IIecplObjectProtection
+        private sealed class Protection : IIecplObjectProtection
         {
             public bool IsUnlocked { get; set; }
-            public object GetService(Type serviceType) => serviceType.IsInstanceOfType(this) ? this : null;
         }
     }
 }
