@@ -10,6 +10,7 @@ using Siemens.Automation.ObjectFrame.Notification;
 using Siemens.Automation.XRef.Data;
 using Siemens.Automation.XRef.ExtensionContract.ContainerLogic;
 using Siemens.Automation.XRef.ExtensionContract.DataSource;
+using Siemens.Automation.XRef.ExtensionContract.XRefSupport;
 using Siemens.Welrator.Lang.CrossReference.DOLInternal.XRefLocationManager.CompatibilityApi;
 using Siemens.Welrator.Lang.CrossReference.Services;
 using Siemens.Welrator.Lang.CrossReference.Tests;
@@ -54,8 +55,8 @@ namespace Siemens.Welrator.Lang.CrossReference.Example
             var objects = new ICoreObject[] { plc.Fc1, plc.Fb1, plc.Db1, plc.Fb1Db, plc.Udt, plc.Start, plc.Motor };
             foreach (var analyzer in analyzers)
                 analyzer.CreateData(Relevant(analyzer, objects), new DataCollectionContext(plc.Store));
-            Console.WriteLine("XRef store of " + plc.Plc.Name + ":");
-            PrintRows(plc.Store.Rows);
+            Console.WriteLine("XRef list of " + plc.Plc.Name + " (source, location -> reference, address, type, access):");
+            PrintRows(plc, plc.Store.Rows);
             return analyzers;
         }
 
@@ -68,7 +69,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Example
             foreach (var analyzer in analyzers)
                 analyzer.AnalyzeModifications(Relevant(analyzer, plc.Motor), changes, new DataCollectionContext(plc.Store));
             Console.WriteLine($"Rows added when \"{plc.Motor.Name}\" is linked to {plc.Udt.Name}:");
-            PrintRows(plc.Store.Rows.Except(before));
+            PrintRows(plc, plc.Store.Rows.Except(before));
             Console.WriteLine("Tag addresses (operand range: bits):");
             foreach (var address in plc.Store.Addresses)
                 Console.WriteLine($"  {((ICoreObject)address.Key).Name}  {string.Join(", ", address.Value)}");
@@ -81,27 +82,17 @@ namespace Siemens.Welrator.Lang.CrossReference.Example
             return objects.Where(o => types == null || types.Any(o.IsTypeOf)).ToArray();
         }
 
-        private static void PrintRows(IEnumerable<XRefRow> rows)
+        /// <summary>Prints rows as the XRef view shows them: source and location, reference, address, type, access.</summary>
+        private static void PrintRows(DataSourceModel plc, IEnumerable<XRefRow> rows)
         {
+            var meta = plc.Context.FindDlcMetaInfos(new DlcLoadFilter { InterfaceIds = new[] { nameof(IXRefSupportFactory) } }).Single();
+            var supports = (IXRefSupportFactory)plc.Context.Load(meta.ServiceId);
             foreach (var row in rows)
-                Console.WriteLine($"  {Side(row.Source)} -> {Side(row.Reference)}  [{row.ReferenceInfo.Relation}/{Usage(row.ReferenceInfo.Usage)}]");
-        }
-
-        /// <summary>The usage's name; the PLC languages' own usages lie beyond the infrastructure's.</summary>
-        private static string Usage(UsageKind usage) =>
-            Enum.IsDefined(typeof(UsageKind), usage) ? usage.ToString() : ((SPLUsageKind)(int)usage).ToString();
-
-        private static string Side(IXRefHierarchyObject side)
-        {
-            string text = side.GetPrimaryObject().Name;
-            if (!side.GetSubObject().IsEmpty)
-                text += " member " + string.Join(".", LocationConverter.BinaryToMemberPath(side.GetSubObject()));
-            if (!side.GetLocation().IsEmpty)
             {
-                LocationConverter.BinaryToNetIdUId(side.GetLocation(), out int net, out int uid);
-                text += $" NW{net}/UID{uid}";
+                var source = supports.GetHandlingXRefSupport(row.Source.GetXRefObjectType()).GetDisplayInformation(row.Source, row.ReferenceInfo);
+                var reference = supports.GetHandlingXRefSupport(row.Reference.GetXRefObjectType()).GetDisplayInformation(row.Reference);
+                Console.WriteLine($"  {source.GetName(),-6} {source.GetDetailedLocationDescription(),-31} -> {reference.GetName(),-13} {reference.GetAddress(),-6} {reference.GetObjectType(),-18} {source.GetAccess()}");
             }
-            return text;
         }
 
         private static void ShowLocationManager(WorkingContext context)

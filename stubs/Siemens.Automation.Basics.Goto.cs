@@ -27,7 +27,15 @@ namespace Siemens.Automation.Basics.Goto
 
         public static ILocationNavigator Create(StandardLocationNavigatorData data) => new StandardLocationNavigator(data);
 
-        public bool CanGoto(IWorkingContext workingContext) => workingContext != null;
+        public bool CanGoto(IWorkingContext workingContext)
+        {
+            var processor = workingContext?.DlcManager.LoadByDlcId<ICommandProcessor>(DlcIds.Platform.CommonServices.CommandProcessor);
+            if (processor == null)
+                return false;
+            var update = new CommandUIUpdate();
+            processor.UpdateUI(update, processor.CreateCommand(Data.CommandId));
+            return update.Enabled;
+        }
 
         public void Goto(IWorkingContext workingContext, IMessageCell message)
         {
@@ -40,5 +48,15 @@ namespace Siemens.Automation.Basics.Goto
         }
 
         public event EventHandler Changed { add { } remove { } }
+
+        private sealed class CommandUIUpdate : ICommandUIUpdate
+        {
+            public MultiLanguageString Text { get; set; }
+            public System.Drawing.Icon Icon { get; set; }
+            public bool Visible { get; set; }
+            public bool Enabled { get; set; }
+            public bool Checked { get; set; }
+            public bool RadioChecked { get; set; }
+        }
     }
 }

@@ -104,6 +104,11 @@ namespace Siemens.Automation.Basics
     {
     }
 
+    public static class MultilingualTextExtensions
+    {
+        public static bool IsNotEmpty(this MultilingualText text) => !string.IsNullOrEmpty(text?.ToString());
+    }
+
     /// <summary>Where a working context lives.</summary>
     public enum WorkingContextEnvironment { Project, LibraryElement }
 
@@ -184,8 +189,8 @@ namespace Siemens.Automation.Basics
             Register(Siemens.Welrator.PlcLanguages.Utilities.DlcIds.Iecpl.BlockLogic.BlockService, new Siemens.Welrator.PlcLanguages.BlockLogic.BlockService());
             Register(Siemens.Welrator.PlcLanguages.Utilities.DlcIds.Platform.DomainServices.AddressService, addressService);
             Register(Siemens.Welrator.PlcLanguages.Utilities.DlcIds.Platform.DomainServices.AddressFinder, addressService);
-            Register(typeof(Siemens.Automation.DomainServices.ITagService).FullName, new Siemens.Automation.DomainServices.TagService());
             Register("PlcLanguages.IdentManager.GlobalNotificationService", new Siemens.Welrator.Lang.IdentManager.DOLExternal.Notification.GlobalIdentNotificationService());
+            Register(typeof(Siemens.Automation.DomainServices.ITagService).FullName, new Siemens.Automation.DomainServices.RootTagService());
         }
 
         private void Scan(Assembly assembly)
@@ -240,11 +245,15 @@ namespace Siemens.Automation.Basics
             return result;
         }
 
+        /// <summary>The DLCs (exported classes and registered services) that implement one of the interfaces named in the filter.</summary>
         public IEnumerable<IDlcMetaInfo> FindDlcMetaInfos(DlcLoadFilter filter)
         {
             var ids = new HashSet<string>(filter?.InterfaceIds ?? new string[0]);
-            return m_Exported.Where(e => e.Value.GetInterfaces().Any(i => ids.Contains(i.Name)))
-                .Select(e => (IDlcMetaInfo)new DlcMetaInfo(e.Key)).ToList();
+            return m_Exported.Select(e => (e.Key, Type: e.Value))
+                .Concat(m_Instances.Where(e => e.Value != null).Select(e => (e.Key, Type: e.Value.GetType())))
+                .Where(e => e.Type.GetInterfaces().Any(i => ids.Contains(i.Name)))
+                .Select(e => e.Key).Distinct()
+                .Select(id => (IDlcMetaInfo)new DlcMetaInfo(id)).ToList();
         }
 
         private sealed class DlcMetaInfo : IDlcMetaInfo

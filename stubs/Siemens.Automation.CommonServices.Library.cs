@@ -1,4 +1,5 @@
 // Stand-in for the host engineering framework, not part of this project: Siemens.Automation.CommonServices.Library.
+using System.Collections.Generic;
 using Siemens.Automation.Basics.DataBinding;
 
 namespace Siemens.Automation.CommonServices.Library
@@ -12,5 +13,13 @@ namespace Siemens.Automation.CommonServices.Library
     public interface ILogicObject
     {
         IPropertyAdapter GetAdapter(string name);
+    }
+
+    /// <summary>A library type version with its adapters by name.</summary>
+    public class VersionObject : IVersionObject, ILogicObject
+    {
+        private readonly Dictionary<string, IPropertyAdapter> m_Adapters = new Dictionary<string, IPropertyAdapter>();
+        public VersionObject Set(string name, object value) { m_Adapters[name] = new ValuePropertyAdapter(name, value); return this; }
+        public IPropertyAdapter GetAdapter(string name) => name != null && m_Adapters.TryGetValue(name, out var a) ? a : null;
     }
 }

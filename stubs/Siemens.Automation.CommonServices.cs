@@ -101,7 +101,10 @@ namespace Siemens.Automation.CommonServices
             Executed?.Invoke(this, args);
         }
 
-        public void UpdateUI(ICommandUIUpdate update, ICommand command) => update.Enabled = command != null;
+        /// <summary>Ids of commands that are not enabled now.</summary>
+        public HashSet<string> Disabled { get; } = new HashSet<string>();
+
+        public void UpdateUI(ICommandUIUpdate update, ICommand command) => update.Enabled = command != null && !Disabled.Contains(command.CommandID);
     }
 
     /// <summary>The stand-in's icon service: a merged icon is named after both parts.</summary>

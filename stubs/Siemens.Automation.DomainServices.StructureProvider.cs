@@ -12,6 +12,12 @@ namespace Siemens.Automation.DomainServices.StructureProvider
         bool IsStruct { get; }
     }
 
+    /// <summary>Plain structure data type.</summary>
+    public class StructureDataType : IStructureDataType
+    {
+        public bool IsStruct { get; set; }
+    }
+
     /// <summary>The root of the structure of a tag, DB or data type.</summary>
     public interface IStructureRoot : IServiceProvider
     {
@@ -99,7 +105,7 @@ namespace Siemens.Automation.DomainServices.StructureProvider
         public StructureRoot(string name = "") : base(name) { }
 
         public override IStructureRoot Root => this;
-        IStructureDataType IStructureRoot.DataType => DataType as IStructureDataType;
+        IStructureDataType IStructureRoot.DataType => DataType as IStructureDataType ?? new StructureDataType();
 
         public bool TryResolveRelativeNamePath(string namePath, out IStructureItem structureItem)
         {

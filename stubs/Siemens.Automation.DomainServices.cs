@@ -22,7 +22,7 @@ namespace Siemens.Automation.DomainServices
     }
 
     /// <summary>Finds the tags (objects with tag logic) below a target, as the host's tag service does.</summary>
-    public class TagService : ITagService
+    public class RootTagService : ITagService
     {
         public ICoreObject FindRootTagByName(string name, ICoreObject target, string tagTableName, bool caseSensitive) =>
             Tags(target).FirstOrDefault(o => string.Equals(o.Name, name, caseSensitive ? System.StringComparison.Ordinal : System.StringComparison.OrdinalIgnoreCase));
@@ -59,8 +59,8 @@ namespace Siemens.Automation.DomainServices
             new AddressDescriptor(address?.ToUpperInvariant());
 
         public IList<IBrowsable> FindTagsByAddressDeep(ICoreObject target, AddressDescriptor addressDescriptor) =>
-            TagService.Tags(target)
-                .Where(o => string.Equals(TagService.TagOf(o).LogicalAddress, addressDescriptor.Address, System.StringComparison.OrdinalIgnoreCase))
+            RootTagService.Tags(target)
+                .Where(o => string.Equals(RootTagService.TagOf(o).LogicalAddress, addressDescriptor.Address, System.StringComparison.OrdinalIgnoreCase))
                 .OfType<IBrowsable>().ToList();
     }
 

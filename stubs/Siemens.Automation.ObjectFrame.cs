@@ -34,7 +34,9 @@ namespace Siemens.Automation.ObjectFrame
         UseSubstitute = 4,
         DoNotLinkTraceDependencies = 8,
         EndObjectWithCoreReference = 16,
-        EndObjectNotLocked = 32
+        EndObjectNotLocked = 32,
+        IgnoreDeleted = 64,
+        IgnoreNotFollowed = 128
     }
 
     /// <summary>Identifies a relation of the object model by name.</summary>
@@ -55,14 +57,10 @@ namespace Siemens.Automation.ObjectFrame
         ICoreObject[] ToArray();
     }
 
-    public class CoreObjectCollection : ICoreObjectCollection
+    /// <summary>A list of objects that a query gave.</summary>
+    public class CoreObjectCollection : List<ICoreObject>, ICoreObjectCollection
     {
-        private readonly List<ICoreObject> m_Objects;
-        public CoreObjectCollection(IEnumerable<ICoreObject> objects) { m_Objects = objects.ToList(); }
-        public int Count => m_Objects.Count;
-        public ICoreObject[] ToArray() => m_Objects.ToArray();
-        public IEnumerator<ICoreObject> GetEnumerator() => m_Objects.GetEnumerator();
-        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
+        public CoreObjectCollection(IEnumerable<ICoreObject> objects) : base(objects) { }
         public void Dispose() { }
     }
 
@@ -177,7 +175,7 @@ namespace Siemens.Automation.ObjectFrame
     }
 
     /// <summary>The stand-in's one object class: type name, attribute sets, named links, parent, services.</summary>
-    public class CoreObject : ICoreObject, IBrowsable, IBrowsableTypeInfo
+    public class CoreObject : ICoreObject, IBrowsable, IBrowsableTypeInfo, Siemens.Automation.DomainModel.StandardElements.IProgramBlocksFolder
     {
         private readonly Dictionary<Type, object> m_AttributeSets = new Dictionary<Type, object>();
         private readonly Dictionary<Type, object> m_Services = new Dictionary<Type, object>();
@@ -203,7 +201,10 @@ namespace Siemens.Automation.ObjectFrame
         public string TypeName { get; }
         public string Name { get; set; }
         public ICoreObject Parent { get; private set; }
-        public IEnumerable<ICoreObject> Children => m_Children;
+        IEnumerable<ICoreObject> ICoreObject.Children => m_Children;
+
+        /// <summary>The relation from an object to its children.</summary>
+        public const string Children = "Children";
         public ICoreContext Context => m_Context ?? Parent?.Context;
         public bool IsDeleted { get; set; }
         public bool IsDeleting { get; set; }
@@ -236,8 +237,13 @@ namespace Siemens.Automation.ObjectFrame
                 return this;
             if (serviceType == typeof(IWorkingContextProvider) && Context != null)
                 return new WorkingContextProvider(Context.WorkingContext);
+            if (serviceType == typeof(Siemens.Automation.Basics.DataBinding.IPropertyContainer))
+                return Properties;
             return null;
         }
+
+        /// <summary>The object's properties as the generic browser shows them (those the model sets).</summary>
+        public Siemens.Automation.Basics.DataBinding.PropertyContainer Properties { get; } = new Siemens.Automation.Basics.DataBinding.PropertyContainer();
 
         public void Link(string relation, ICoreObject target)
         {
@@ -248,17 +254,28 @@ namespace Siemens.Automation.ObjectFrame
         public void Unlink(string relation, ICoreObject target) { if (m_Links.TryGetValue(relation, out var list)) list.Remove(target); }
         public ICoreObject GetLinkedObject(string relation) => EnumerateLinkedObjects(relation).FirstOrDefault();
 
-        /// <summary>The first object linked by <paramref name="relation"/>; with RecursiveUp also the parents' links.</summary>
+        /// <summary>The relation to the controller target; the parents' target is the object's own.</summary>
+        public const string TargetRelation = "Target";
+
+        /// <summary>The first object linked by <paramref name="relation"/>; with RecursiveUp (and always for the target) also the parents' links.</summary>
         public ICoreObject GetLinkedObject(string relation, GetLinkedObjectsFlags flags)
         {
             var linked = GetLinkedObject(relation);
-            if (linked == null && (flags & GetLinkedObjectsFlags.RecursiveUp) != 0)
+            if (linked == null && ((flags & GetLinkedObjectsFlags.RecursiveUp) != 0 || relation == TargetRelation))
                 linked = Parent?.GetLinkedObject(relation, flags);
             return linked;
         }
 
         public IEnumerable<ICoreObject> TryGetLinkedObjects(RelationId relation) => EnumerateLinkedObjects(relation.Name);
         public ICoreObjectCollection GetLinkedObjects(RelationId relation) => new CoreObjectCollection(EnumerateLinkedObjects(relation.Name));
+
+        /// <summary>The objects of the relation ("Children" for the children) of the given type; a folder is asked so.</summary>
+        public ICoreObjectCollection GetLinkedObjects(string relation, IObjectTypeInfo objectType, GetLinkedObjectsFlags flags)
+        {
+            var linked = relation == Children ? m_Children : EnumerateLinkedObjects(relation);
+            return new CoreObjectCollection(linked.Where(o => (objectType == null || o.IsTypeOf(objectType.FullName))
+                && ((flags & GetLinkedObjectsFlags.IgnoreDeleted) == 0 || !o.IsDeleted)));
+        }
         public IEnumerable<ICoreObject> EnumerateLinkedObjects(RelationId relation, bool recursive) => EnumerateLinkedObjects(relation.Name);
         public IEnumerable<ICoreObject> EnumerateLinkedObjects(string relation) =>
             m_Links.TryGetValue(relation, out var list) ? list.ToList() : Enumerable.Empty<ICoreObject>();
@@ -273,9 +290,13 @@ namespace Siemens.Automation.ObjectFrame
         public IBrowsableCollection GetRelatedObjects(string[] relationNames, IBrowsingFilter filter, IBrowsingSorter sorter,
             string[] preloadAttributes, BrowsableCollectionBehavior collectionBehavior) => null;
         public IBrowsableTypeInfo[] GetBaseTypes() => null;
-        public ImageResource GetIcon() => null;
+        /// <summary>The icon of the object's type, if the model gives one.</summary>
+        public ImageResource Icon { get; set; }
+        /// <summary>The display name of the object's type (e.g. "FB"), if the model gives one.</summary>
+        public string TypeDisplayName { get; set; }
+        public ImageResource GetIcon() => Icon;
         public MultiLanguageString GetLocalizedAttributeName(string attributeName) => null;
-        public MultiLanguageString GetLocalizedTypeName(bool plural) => null;
+        public MultiLanguageString GetLocalizedTypeName(bool plural) => TypeDisplayName == null ? null : new MultiLanguageString(TypeDisplayName);
         public string GetNameOfNameAttribute() => "Name";
 
         public override string ToString() => Name;

@@ -5,25 +5,40 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident;
 using Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow;
 using Siemens.Welrator.Lang.Model.Idents;
+using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 {
-    /// <summary>An ident of the ident manager: one object per operand of a block.</summary>
+    /// <summary>An ident of the ident manager: one object per operand of a block. An ident that does not tell its details gives the defaults.</summary>
     public interface IIdent
     {
-        int RefId { get; }
-        IIdentManager IdentManager { get; }
-        IdentStates IdentState { get; }
-        bool IsDeleted { get; }
-        bool IsValid();
+        int RefId => 0;
+        IIdentManager IdentManager => null;
+        IdentStates IdentState => IdentStates.None;
+        bool IsDeleted => false;
+        bool IsValid() => true;
 
         /// <summary>Where the ident is used in its block.</summary>
-        IEnumerable<IIdentXRefLocation> XRefLocations { get; }
+        IEnumerable<IIdentXRefLocation> XRefLocations => new IIdentXRefLocation[0];
     }
 
     /// <summary>An access to a PLC storage (tag, DB member); may use other idents as array index.</summary>
     public interface IWelratorStorage : IIdent
     {
+        /// <summary>The declaration of the accessed member; none for an access that does not tell it.</summary>
+        IMember GetMember() => null;
+    }
+
+    /// <summary>A constant of a tag table.</summary>
+    public interface IConstant : IIdent
+    {
+        ICoreObject TagRef { get; }
+    }
+
+    /// <summary>A block or data type given as operand (a type).</summary>
+    public interface ITypeOperand : IIdent
+    {
+        ICoreObject GetBlock();
     }
 
     public interface IAlarm : IIdent
@@ -163,6 +178,12 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
         public bool StructureInformation { get; set; } = true;
         public int[][] GetIndexArray() => Indices;
         public bool HasStructureInformation() => StructureInformation;
+
+        /// <summary>The object whose members the access path starts at.</summary>
+        protected virtual ICoreObject MemberRootObject => null;
+
+        /// <summary>The declaration of the accessed member, found in the member view of the root object.</summary>
+        public IMember GetMember() => (MemberRootObject?.GetService(typeof(IMemberRoot)) as IMemberRoot)?.Find(new MemberID(IdPath));
     }
 
     /// <summary>An access to a member of another block; its index array starts with the block.</summary>
@@ -171,12 +192,14 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
         private readonly ICoreObject m_Block;
         public GlobalAccessIdent(ICoreObject block, uint[] idPath, int[][] indices = null) : base(idPath, indices) { m_Block = block; }
         public ICoreObject GetBlock() => m_Block;
+        protected override ICoreObject MemberRootObject => m_Block;
     }
 
     /// <summary>An access to a member of the own block.</summary>
     public class InterfaceAccessIdent : MemberAccessIdent, IInterfaceAccess
     {
         public InterfaceAccessIdent(uint[] idPath, int[][] indices = null) : base(idPath, indices) { }
+        protected override ICoreObject MemberRootObject => IdentManager?.ExternalContext.ContextObject;
     }
 
     /// <summary>An access to a member of a structured tag.</summary>

@@ -18,21 +18,26 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident
     /// <summary>An access to a member of a structured tag.</summary>
     public interface IStructuredTagAccess : IIdent, IWelratorStorageExtended
     {
-        ICoreObject TagRef { get; }
-        uint[] IdPath { get; }
+        ICoreObject TagRef => null;
+        uint[] IdPath => new uint[0];
     }
 
-    /// <summary>Internal view of a storage access: its structure and array indices.</summary>
+    /// <summary>Internal view of a storage access: its structure and array indices; an access that does not tell them has none.</summary>
     public interface IWelratorStorageInternal
     {
-        bool HasStructureInformation();
+        bool HasStructureInformation() => false;
 
         /// <summary>The array indices per part of the access path (null for a part without index; int.MinValue for a variable index).</summary>
-        int[][] GetIndexArray();
+        int[][] GetIndexArray() => null;
     }
 
     /// <summary>A storage access with index information.</summary>
     public interface IWelratorStorageExtended : IWelratorStorageInternal
+    {
+    }
+
+    /// <summary>A data block the block depends on (its dependency, not an access).</summary>
+    public interface IDepDBBlock : IIdent
     {
     }
 

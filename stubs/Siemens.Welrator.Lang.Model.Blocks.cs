@@ -1,4 +1,7 @@
 // Stand-in for the host engineering framework, not part of this project: Siemens.Welrator.Lang.Model.Blocks.
+using System.Collections.Generic;
+using System.Globalization;
+using System.Resources;
 using Siemens.Automation.ObjectFrame;
 
 namespace Siemens.Welrator.Lang.Model.Blocks
@@ -64,6 +67,9 @@ namespace Siemens.Welrator.Lang.Model.Blocks
     public static class TechnologicalDataBlockData
     {
         public const string FullName = "Siemens.Welrator.Lang.Model.Blocks.TechnologicalDataBlockData";
+
+        /// <summary>The type's resources: its display name.</summary>
+        internal static ResourceManager ResourceManager { get; } = new TextResources(new Dictionary<string, string> { { "$this.Name", "Technology object" } });
     }
 
     /// <summary>The type of PLC data types.</summary>
@@ -79,6 +85,7 @@ namespace Siemens.Welrator.Lang.Model.Blocks
     public static class IECPLInstructionProxyData
     {
         public const string FullName = "Siemens.Welrator.Lang.Model.Blocks.IECPLInstructionProxyData";
+        public const string TypeId = FullName;
 
         /// <summary>From an instruction proxy to the code block that implements it.</summary>
         public static readonly RelationId DerivesTo = new RelationId(FullName + ".DerivesTo");
@@ -133,5 +140,14 @@ namespace Siemens.Welrator.Lang.Model.Blocks
 
         /// <summary>From an interface version to the library blocks it is the interface of.</summary>
         public static readonly RelationId UsedByLibraryBlocks = new RelationId(FullName + ".UsedByLibraryBlocks");
+    }
+
+    /// <summary>Resources given as texts by key.</summary>
+    internal sealed class TextResources : ResourceManager
+    {
+        private readonly Dictionary<string, string> m_Texts;
+        public TextResources(Dictionary<string, string> texts) { m_Texts = texts; }
+        public override string GetString(string name, CultureInfo culture) => m_Texts.TryGetValue(name, out var text) ? text : null;
+        public override string GetString(string name) => GetString(name, null);
     }
 }

@@ -6,16 +6,32 @@ using Siemens.Automation.Basics;
 using Siemens.Automation.DomainModel;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.API.TypeSystem;
+using Siemens.Welrator.Lang.Model.Constants;
+using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
-    /// <summary>The business logic of a block.</summary>
+    /// <summary>The business logic of a block; a block logic that does not tell its details gives the defaults.</summary>
     public interface IBlock
     {
-        ICoreObject CoreObject { get; }
+        ICoreObject CoreObject => null;
+        string Name => null;
+        ProgrammingLanguage Language => ProgrammingLanguage.Undefined;
+        ICompileUnits CompileUnits => null;
+        IUnitCodeElement UnitCodeElement => null;
+        bool OnlySymbolicAccess => false;
+    }
+
+    /// <summary>The software unit a block belongs to.</summary>
+    public interface IUnit
+    {
         string Name { get; }
-        ICompileUnits CompileUnits { get; }
-        bool OnlySymbolicAccess { get; }
+    }
+
+    /// <summary>The part of a unit that holds a block.</summary>
+    public interface IUnitCodeElement
+    {
+        IUnit Unit { get; }
     }
 
     /// <summary>The business logic of a code block.</summary>
@@ -33,8 +49,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     /// <summary>A network of a block.</summary>
     public interface ICompileUnit
     {
-        string ProgrammingLanguage { get; }
-        string Title { get; }
+        int NetId { get; }
+        ProgrammingLanguage ProgrammingLanguage { get; }
+        MultilingualText Title { get; }
     }
 
     /// <summary>The networks of a block, by network id.</summary>
@@ -72,16 +89,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     /// <summary>A network of the stand-in's blocks.</summary>
     public class CompileUnit : ICompileUnit
     {
-        public CompileUnit(int netId, string programmingLanguage, string title = "")
+        public CompileUnit(int netId, ProgrammingLanguage programmingLanguage, string title = "")
         {
             NetId = netId;
             ProgrammingLanguage = programmingLanguage;
-            Title = title;
+            Title = title ?? string.Empty;
         }
 
         public int NetId { get; }
-        public string ProgrammingLanguage { get; }
-        public string Title { get; }
+        public ProgrammingLanguage ProgrammingLanguage { get; }
+        public MultilingualText Title { get; }
     }
 
     /// <summary>
@@ -93,7 +110,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         private readonly List<CompileUnit> m_Units = new List<CompileUnit>();
         private readonly Dictionary<Type, object> m_Services = new Dictionary<Type, object>();
 
-        public Block(ICoreObject coreObject, BlockClass blockClass, string language = "LAD")
+        public Block(ICoreObject coreObject, BlockClass blockClass, ProgrammingLanguage language = ProgrammingLanguage.LAD)
         {
             CoreObject = coreObject;
             Blocktype = blockClass;
@@ -103,9 +120,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         public ICoreObject CoreObject { get; }
         public string Name => CoreObject.GetCoreAttributes().Name;
         public BlockClass Blocktype { get; }
-        public string Language { get; set; }
+        public ProgrammingLanguage Language { get; set; }
         public ICompileUnits CompileUnits => this;
         public bool OnlySymbolicAccess { get; set; } = true;
+
+        /// <summary>The software unit the block is in; none for the default unit.</summary>
+        public string UnitName { get; set; }
+        public IUnitCodeElement UnitCodeElement => string.IsNullOrEmpty(UnitName) ? null : new UnitElement(UnitName);
 
         /// <summary>Whether the XRef database must not follow this (failsafe) block.</summary>
         public bool SuppressXRefSynchronization { get; set; }
@@ -127,6 +148,27 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             SuppressionQueries++;
             return SuppressXRefSynchronization;
         }
+
+        private sealed class UnitElement : IUnitCodeElement, IUnit
+        {
+            public UnitElement(string name) { Name = name; }
+            public string Name { get; }
+            public IUnit Unit => this;
+        }
+    }
+
+    /// <summary>The stand-in's PLC information of a target (its IPLCInfo service).</summary>
+    public class PLCInfo : IPLCInfo
+    {
+        public PLCInfo(object plcLibrary) { PlcLibrary = plcLibrary; }
+        public object PlcLibrary { get; }
+    }
+
+    /// <summary>The stand-in's extraction interface: international mnemonics.</summary>
+    [ExportDlc("Siemens.Welrator.PlcLanguages.BlockLogic.IBlockLogicExtractionInterface")]
+    public class BlockLogicExtraction : IBlockLogicExtractionInterface
+    {
+        public object MNemonicConstants { get; set; } = Siemens.Automation.DomainModel.Mnemonic.BOOL;
     }
 
     /// <summary>The stand-in's compiler description: the language of the block logic.</summary>
@@ -134,7 +176,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     public class CompilerDescriptionService : ICompilerDescriptionPlugIn
     {
         public MultiLanguageString GetProgrammingLanguageString(ICoreObject block) =>
-            (IecplUtilities.GetBusinessLogicBlock(block) as Block)?.Language ?? string.Empty;
+            (IecplUtilities.GetBusinessLogicBlock(block) as IBlock)?.Language.ToString() ?? string.Empty;
     }
 
     public static class IecplUtilities
@@ -151,12 +193,22 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
         /// <summary>What the PLC languages know of the object's target (its <see cref="IPLCInfo"/> service).</summary>
         public static object GetTargetInfo(ICoreObject coreObject) => coreObject?.GetTarget()?.GetService(typeof(IPLCInfo));
+
+        /// <summary>The block's name, after the name of its unit if it is in one.</summary>
+        public static string GetNameWithUnit(IBlock block)
+        {
+            string unit = block.UnitCodeElement?.Unit.Name;
+            return string.IsNullOrEmpty(unit) ? block.Name : unit + " / " + block.Name;
+        }
     }
 
     public static class InternalUtilities
     {
         /// <summary>A language service of the block, taken from its services.</summary>
         public static T GetLanguageService<T>(IBlock block) where T : class => (block as IServiceProvider)?.GetService(typeof(T)) as T;
+
+        /// <summary>True if the PLC languages are switched off on the target.</summary>
+        public static bool IsIECPLDisabled(ICoreObject target) => CoreExtensions.IsIECPLDisabled(target);
 
         /// <summary>Whether the object is a folder (of any subtype).</summary>
         public static bool IsFolder(ICoreObject coreObject) => coreObject.IsTypeOf(FolderData.FullName);

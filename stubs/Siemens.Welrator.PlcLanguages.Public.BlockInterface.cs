@@ -100,7 +100,7 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
     }
 
     /// <summary>A member of a block interface, a data type or a tag.</summary>
-    public interface IMember : IServiceProvider
+    public interface IMember : Siemens.Welrator.Lang.IdentManager.DOLInternal.Cast.IMember
     {
         MemberID MemberID { get; }
         IMemberView MemberView { get; }
@@ -111,7 +111,6 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         object Parent { get; }
         IList<IMember> Children { get; }
         bool IsSection { get; }
-        T GetService<T>() where T : class;
         IPropertyContainer GetPropertyContainer();
     }
 

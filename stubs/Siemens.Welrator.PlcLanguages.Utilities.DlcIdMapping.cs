@@ -1,8 +1,8 @@
 // Stand-in for the host engineering framework, not part of this project: Siemens.Welrator.PlcLanguages.Utilities.DlcIdMapping.
 namespace Siemens.Welrator.PlcLanguages.Utilities.DlcIdMapping
 {
-    /// <summary>Declares the namespace, which the project imports.</summary>
-    internal static class NamespaceDoc
+    /// <summary>The DLC base of the DLCs that are found by their id mapping; attached like any DLC.</summary>
+    public abstract class AbstractDlc : Siemens.Welrator.PlcLanguages.Utilities.Toolbox.DLCs.AbstractDlc
     {
     }
 }

@@ -2,6 +2,7 @@
 using System;
 using System.Linq;
 using Siemens.Automation.Basics.Browsing;
+using Siemens.Automation.DomainModel.StandardElements;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.DLCs;
@@ -26,8 +27,8 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
         public static bool IsIECPLDisabled(this ICoreObject target) => target?.GetCoreAttributes().Subtype == IecplDisabledSubtype;
 
         /// <summary>The program-blocks folder of a target: the child of subtype "ProgramBlocksFolder".</summary>
-        public static ICoreObject GetProgramBlocksFolder(this ICoreObject target) =>
-            target?.Children.FirstOrDefault(c => c.GetCoreAttributes().Subtype == ProgramBlocksFolderSubtype);
+        public static IProgramBlocksFolder GetProgramBlocksFolder(this ICoreObject target) =>
+            target?.Children.FirstOrDefault(c => c.GetCoreAttributes().Subtype == ProgramBlocksFolderSubtype) as IProgramBlocksFolder;
 
         /// <summary>The first object linked by the relation whose subtype is <paramref name="subtype"/>.</summary>
         public static ICoreObject FindBySubType(this ICoreObject coreObject, RelationId relation, string subtype) =>

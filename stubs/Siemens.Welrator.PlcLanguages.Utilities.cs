@@ -83,7 +83,6 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
         }
     }
 
-
     /// <summary>Whether a failed load throws.</summary>
     public enum ThrowOnError
     {

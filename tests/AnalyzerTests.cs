@@ -36,7 +36,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests
             { SPLXRefObjectType.Function, "Function" }, { SPLXRefObjectType.FunctionBlock, "FunctionBlock" },
             { SPLXRefObjectType.DataBlock, "DataBlock" }, { SPLXRefObjectType.UserDataType, "UserDataType" }, { SPLXRefObjectType.Tag, "Tag" },
             { SPLXRefObjectType.CodeBlockMember, "CodeBlockMember" }, { SPLXRefObjectType.DataBlockMember, "DataBlockMember" },
-            { SPLXRefObjectType.TagMember, "TagMember" }, { SPLXRefObjectType.UdtInstance, "UdtInstance" },
+            { SPLXRefObjectType.TagMember, "TagMember" },
             { SPLXRefObjectType.BlockInstruction, "BlockInstruction" }
         };
 
@@ -193,7 +193,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests
             Assert.Equal(new[]
             {
                 "DataBlock FB1_DB -> FunctionBlock FB1 Usage/CallFbGeneratedInstanceDb",
-                "UdtInstance Motor -> UserDataType MotorData Reference/" + (UsageKind)SPLUsageKind.SpecificType,
+                "Tag Motor -> UserDataType MotorData Reference/" + (UsageKind)SPLUsageKind.SpecificType,
                 "FunctionBlock FB1 -> BlockInstruction GEN_PROXY WriteAccess/Extended",
                 "CodeBlockMember FB1 -> UserDataType MotorData TypeReference/Definition",
                 "FunctionBlock FB1 -> UserDataType MotorData Plain/Definition",
@@ -250,7 +250,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests
             Assert.Equal(new[]
             {
                 "DataBlock FB1_DB -> FunctionBlock FB1 Usage/CallFbGeneratedInstanceDb",
-                "UdtInstance Motor -> UserDataType MotorData Reference/" + (UsageKind)SPLUsageKind.SpecificType,
+                "Tag Motor -> UserDataType MotorData Reference/" + (UsageKind)SPLUsageKind.SpecificType,
             }, Rows().OrderBy(r => r));
         }
 

@@ -115,6 +115,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests
             DatablockType? dataBlockType = null, CoreObject parent = null)
         {
             var block = Create(typeName, name, parent ?? ProgramBlocks, subtype);
+            block.TypeDisplayName = subtype;
             var sourceData = new GeneralBlockSourceData { BlockType = blockType, Number = number, Type = dataBlockType ?? DatablockType.GlobalDB };
             block.With<IGeneralBlockSourceData>(sourceData);
             if (dataBlockType != null)

@@ -40,7 +40,6 @@ namespace Siemens.Welrator.PlcLanguages.CrossReference.ObjectDescription
         IecplUserDataType = UserDataType,
         SPLDataType = UserDataType,
         UserDataTypeInstance = 31,
-        UdtInstance = 32,
         IecplUserDataTypeVersion = 33,
 
         CodeBlockMember = 40,
@@ -60,6 +59,7 @@ namespace Siemens.Welrator.PlcLanguages.CrossReference.ObjectDescription
         IecplPlcTag = Tag,
         SPLTag = Tag,
         SPLGlobalTag = Tag,
+        UdtInstance = Tag,
         SPLStructTag = 51,
         TagMember = 52,
         IecplPlcTagMember = TagMember,

@@ -66,7 +66,7 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefBrowsable
       return "RefId:" + m_RefId;
     }
 
-    public ImageResource GetIcon()
+    public override ImageResource GetIcon()
     {
       if (((ICoreAttributes)RootObject.GetAttributeSet(typeof(ICoreAttributes))).IsReadOnly)
       {

@@ -1,3 +1,6 @@
+using System.Linq;
+
+using Siemens.Automation.Basics;
 using Siemens.Automation.Basics.Goto;
 using Siemens.Automation.CommonServices;
 using Siemens.Automation.ObjectFrame;
@@ -6,31 +9,26 @@ using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 namespace Siemens.Welrator.Lang.CrossReference.XRefBrowsable
 {
 	/// <summary>
-	/// Navigation to members of block interfaces.
+	/// Navigators to members of block interfaces and data types.
 	/// </summary>
 	internal static class MemberLocationNavigatorExtensions
 	{
 		/// <summary>
-		/// A navigator that opens the member's block at the member, showing the given property.
+		/// Navigator that opens the member's block at the member, which the editor finds by the given member property.
 		/// </summary>
-		public static ILocationNavigator CreateLocationNavigator(this IMember member, MemberProperty property)
+		public static ILocationNavigator CreateLocationNavigator(this IMember member, MemberProperty memberProperty)
 		{
-			if (member == null)
-			{
-				return null;
-			}
-
+			string propertyName = MemberUtilities.AsPropertyName(memberProperty);
 			var arguments = new NameObjectCollection();
-			arguments.Add("MemberPath", member.AccessPath.ToString());
-			arguments.Add("MemberProperty", property.ToString());
-			ICoreObject block = member.MemberView?.Block;
+			arguments.Add(propertyName, member.GetPropertyContainer()[propertyName]?.PropertyValue ?? member.AccessPath.ToString());
+
 			return StandardLocationNavigator.Create(new StandardLocationNavigatorData
 			{
 				CommandId = "Application.EditObject",
-				CommandObjects = block == null ? new ICoreObject[0] : new[] { block },
+				CommandObjects = new[] { member.MemberView?.Block },
 				CommandArguments = arguments,
 				ForwardNavigator = null,
-				LocationText = member.AccessPath.ToString()
+				LocationText = string.Join(Separator.Name, member.AccessPath.AccessParts.Select(part => part.Name))
 			});
 		}
 	}

@@ -1,11 +1,13 @@
 namespace Siemens.Welrator.PlcLanguages.CrossReference
 {
     /// <summary>
-    /// Kind of the detail information of a reference: the highest byte of the encoded detail information.
+    /// Kind of the detail information of a reference: the top byte of the encoded detail information.
     /// </summary>
     public enum DetailType
     {
-        /// <summary>No detail.</summary>
         None = 0,
+        Operator = 1,
+        Edge = 2,
+        Parameter = 3
     }
 }

@@ -4,13 +4,10 @@ using Siemens.Welrator.PlcLanguages.BlockLogic;
 namespace Siemens.Welrator.PlcLanguages.CrossReference
 {
     /// <summary>
-    /// Gives the "more detail" text of a reference for one detail type.
+    /// Text of the detail information of a reference, for one detail type.
     /// </summary>
     public interface IXRefDetailsInfoProvider
     {
-        /// <summary>
-        /// The text of the encoded detail information of the reference at the unit of the network.
-        /// </summary>
         MultilingualText GetDetailInfoUIText(ICompileUnit compileUnit, int encodedDetailInfo, int uid);
     }
 }

@@ -3,7 +3,7 @@ using System;
 namespace Siemens.Welrator.PlcLanguages.CrossReference
 {
     /// <summary>
-    /// Names the detail type a details info provider handles.
+    /// Names a detail type that a detail information provider serves.
     /// </summary>
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class SupportedDetailTypeAttribute : EnumerableIdentityAttribute

@@ -4,13 +4,10 @@ using Siemens.Welrator.PlcLanguages.BlockLogic;
 namespace Siemens.Welrator.PlcLanguages.Crossreference
 {
     /// <summary>
-    /// Gives navigators to locations in blocks of a technology.
+    /// Navigator to a reference location that a technology service gives for its blocks.
     /// </summary>
     public interface IXRefLocationNavigator
     {
-        /// <summary>
-        /// The navigator to the location (network, unit) in the block.
-        /// </summary>
-        ILocationNavigator GetLocationNavigator(IBlock block, int netid, int uid);
+        ILocationNavigator GetLocationNavigator(IBlock sourceBlockBl, int netid, int uid);
     }
 }

@@ -54,9 +54,8 @@ namespace Siemens.Welrator.Lang.CrossReference.DisplayInformation
 
         public MultilingualText GetDetailedLocationDescription()
         {
-            int netId, uid;
-            this.GetNetIdUId(out netId, out uid);
-            return m_LocationTextService.GetXRefLocationUIText(this.DataBlock, netId, uid);
+            this.GetNetIdUId(out int netId, out int uId);
+            return m_LocationTextService.GetXRefLocationUIText(this.DataBlock, netId, uId);
         }
 
         public ILocationNavigator GetDetailedLocationProvider()
