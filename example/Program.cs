@@ -2,8 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Siemens.Automation.Basics;
+using Siemens.Automation.Basics.Browsing;
 using Siemens.Automation.DomainModel;
 using Siemens.Automation.DomainServices;
+using Siemens.Automation.DomainServices.StructureProvider;
+using Siemens.Automation.DomainServices.TagService.VirtualMemberTags;
 using Siemens.Automation.Features;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.Notification;
@@ -16,8 +19,11 @@ using Siemens.Welrator.Lang.CrossReference.Services;
 using Siemens.Welrator.Lang.CrossReference.Tests;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident;
+using Siemens.Welrator.Lang.Model.Constants;
 using Siemens.Welrator.Lang.Model.Idents;
+using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.CrossReference;
+using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Utilities;
 
 namespace Siemens.Welrator.Lang.CrossReference.Example
@@ -32,11 +38,24 @@ namespace Siemens.Welrator.Lang.CrossReference.Example
         private static void Main()
         {
             var plc = new DataSourceModel().ConsiderObjects();
+            ShowNetworks(plc);
             var analyzers = FillXRefStore(plc);
             LinkTagToDataType(plc, analyzers);
             ShowLocationManager(plc.Context);
             ShowObjectLookup(plc);
             ShowContainerResolvers(plc);
+        }
+
+        /// <summary>FC1 is an FBD block with networks 1 and 2 "Motor"; the tag Motor shows its member rpm.</summary>
+        private static void ShowNetworks(DataSourceModel plc)
+        {
+            var fc1 = (Block)IecplUtilities.GetBusinessLogicBlock(plc.Fc1);
+            fc1.Language = ProgrammingLanguage.FBD;
+            fc1.AddUnit(new CompileUnit(1, ProgrammingLanguage.FBD)).AddUnit(new CompileUnit(2, ProgrammingLanguage.FBD, "Motor"));
+            var motor = new StructureRoot();
+            new StructureItem("rpm", motor).AddService<IBrowsable>(new VirtualMemberTagBLObject(new BLTag(null, "Int", "%MW12"), new ImageResource("ICO_PE_Tag")));
+            plc.Motor.AddService<IStructureRoot>(motor);
+            DataSourceModel.Members(plc.Udt).AllMembers().First(m => m.Id == DataSourceModel.RpmId).AddService<IStructureItem>(new StructureItem("rpm", new StructureRoot()));
         }
 
         private static void ShowContainerResolvers(DataSourceModel plc)
