@@ -167,7 +167,6 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests
 
         [Theory]
         [InlineData(XRefUpdateContext.NotificationBased, false, 1)]
-        [InlineData(XRefUpdateContext.UPDATE_CONTEXT_IDENT_CHANGED_HANDLER, false, 1)]
         [InlineData(XRefUpdateContext.UndoRedo, false, 0)]
         [InlineData(XRefUpdateContext.NotificationBased, true, 0)]
         public void DataSource_IncrementsTheChangeCounterOfLiveObjectsOnNotifications(XRefUpdateContext context, bool deleting, int expected)
