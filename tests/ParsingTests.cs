@@ -5,12 +5,14 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.XRef.Data;
 using Siemens.Automation.XRef.ExtensionContract.XRefSupport;
 using Siemens.Welrator.Lang.API.TypeSystem;
+using Siemens.Welrator.Lang.CrossReference.Services;
 using Siemens.Welrator.Lang.CrossReference.Services.EditableXRef.Resolver;
 using Siemens.Welrator.Lang.CrossReference.Services.IndexInformation;
 using Siemens.Welrator.Lang.CrossReference.Services.IndexReference;
 using Siemens.Welrator.Lang.CrossReference.Services.ResultMatching;
 using Siemens.Welrator.Lang.CrossReference.Utilities;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion.Framework.Scanner;
+using Siemens.Welrator.Lang.Model.Idents;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.CrossReference.ObjectDescription;
 using Siemens.Welrator.PlcLanguages.Toolbox;
@@ -112,6 +114,56 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests
             Assert.False(IndexInformationConverter.ToArray(new Binary(new byte[] { 0, 0 }), 1).HasIndexInformation());
             Assert.Throws<DataCorruptedException>(() => IndexInformationConverter.ToArray(new Binary(new byte[] { 1, 5 }), 1));
         }
+
+        [Fact]
+        public void LocationConverterBuildsAndReadsLocationKeys()
+        {
+            var withPath = LocationConverter.ToBinaryNetIdUidAndMemberIdPath(3, 4, new ArrayOfUInt(new uint[] { 7, 9 }));
+            Assert.Equal("03-00-00-00-04-00-00-00-02-07-00-00-00-09-00-00-00-00-00", withPath.ToString());
+            Assert.True(LocationConverter.HasIdPathEncoded(withPath));
+
+            var index = IndexReferenceConverter.ToBinary(new[] { null, new[] { 2 } }, new List<RefSign>());
+            var located = new PlainHierarchyObject(default, null, null, Binary.Empty, Binary.Empty,
+                LocationConverter.ToBinaryNetIdUidMemberIdPathAndIndexInformation(3, 4, new ArrayOfUInt(new uint[] { 7, 9 }), index), Binary.Empty);
+            Assert.Equal(index, LocationConverter.GetEncodedIndexInformationBinary(located, out uint[] memberPath));
+            Assert.Equal(new uint[] { 7, 9 }, memberPath);
+
+            var netUid = LocationConverter.ToBinaryNetUid(3, 4, XRefObjectType.Unspecified);
+            Assert.Equal(10, netUid.Length);
+            Assert.False(LocationConverter.HasIdPathEncoded(netUid));
+            LocationConverter.BinaryToNetIdUId(netUid, out int netId, out int uid);
+            Assert.Equal((3, 4), (netId, uid));
+            Assert.Equal("2A-00-00-00", LocationConverter.ToBinaryRefId(42).ToString());
+        }
+
+        [Fact]
+        public void ArrayIndexMatchingComparesFilters()
+        {
+            IXRefArrayIndexMatching matching = new XRefArrayIndexMatching();
+            var search = Member(new[] { null, new[] { 4 } });
+            Assert.Equal(FilterMatch.FilteredEqual, matching.IsIndexFilterMatching(search, Member(new[] { null, new[] { V } })));
+            Assert.Equal(FilterMatch.Equal, matching.IsIndexFilterMatching(search, Member(new[] { null, new[] { 4 } })));
+            Assert.Equal(FilterMatch.NotEqual, matching.IsIndexFilterMatching(search, Member(new int[0][])));
+        }
+
+        [Theory]
+        [InlineData(1, 1, FilterMatch.Equal)]
+        [InlineData(V, 1, FilterMatch.NotEqual)]
+        [InlineData(1, V, FilterMatch.FilteredEqual)]
+        public void ArrayIndexMatchingOfOneIndex(int search, int candidate, FilterMatch expected)
+        {
+            Assert.Equal(expected, new XRefArrayIndexMatching().GetIndexMatch(new[] { new[] { search } }, new[] { new[] { candidate } }));
+        }
+
+        [Fact]
+        public void ArrayIndexMatchingKeepsANotEqualOfAnEarlierMember()
+        {
+            Assert.Equal(FilterMatch.NotEqual, new XRefArrayIndexMatching().GetIndexMatch(new[] { new[] { V }, new[] { 3 } }, new[] { new[] { 1 }, new[] { V } }));
+        }
+
+        private static IXRefHierarchyObject Member(int[][] indices) =>
+            new PlainHierarchyObject(default, null, null, LocationConverter.ToBinaryMemberIdPath(new ArrayOfUInt(new uint[] { 7, 9 })), Binary.Empty,
+                Binary.Empty, IndexReferenceConverter.ToBinary(indices, new List<RefSign>()));
 
         [Fact]
         public void XRefStringBuilderBuildsAccessPathTexts()
