@@ -172,13 +172,18 @@ namespace Siemens.Automation.Basics
     {
         private readonly Dictionary<string, object> m_Instances = new Dictionary<string, object>();
         private readonly Dictionary<string, Func<object>> m_Factories = new Dictionary<string, Func<object>>();
-        private readonly Dictionary<string, Type> m_Exported = new Dictionary<string, Type>();
+        private static readonly Dictionary<string, Type> s_Exported = new Dictionary<string, Type>();
+
+        /// <summary>The exported DLC classes are read once per assembly, for every working context.</summary>
+        static WorkingContext()
+        {
+            AppDomain.CurrentDomain.AssemblyLoad += (s, e) => Scan(e.LoadedAssembly);
+            foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
+                Scan(assembly);
+        }
 
         public WorkingContext()
         {
-            foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
-                Scan(assembly);
-            AppDomain.CurrentDomain.AssemblyLoad += (s, e) => Scan(e.LoadedAssembly);
             RegisterHostServices();
         }
 
@@ -193,14 +198,21 @@ namespace Siemens.Automation.Basics
             Register(typeof(Siemens.Automation.DomainServices.ITagService).FullName, new Siemens.Automation.DomainServices.RootTagService());
         }
 
-        private void Scan(Assembly assembly)
+        private static bool TryGetExported(string id, out Type type)
+        {
+            lock (s_Exported)
+                return s_Exported.TryGetValue(id, out type);
+        }
+
+        private static void Scan(Assembly assembly)
         {
             Type[] types;
             try { types = assembly.GetTypes(); }
             catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
             foreach (var type in types)
                 foreach (ExportDlcAttribute export in type.GetCustomAttributes(typeof(ExportDlcAttribute), false))
-                    m_Exported[export.Id] = type;
+                    lock (s_Exported)
+                        s_Exported[export.Id] = type;
         }
 
         public IDlcManager DlcManager => this;
@@ -222,7 +234,7 @@ namespace Siemens.Automation.Basics
                 return instance;
             if (m_Factories.TryGetValue(id, out var factory))
                 instance = factory();
-            else if (m_Exported.TryGetValue(id, out var type))
+            else if (TryGetExported(id, out var type))
                 instance = Activator.CreateInstance(type, true);
             else
                 return null;
@@ -249,7 +261,10 @@ namespace Siemens.Automation.Basics
         public IEnumerable<IDlcMetaInfo> FindDlcMetaInfos(DlcLoadFilter filter)
         {
             var ids = new HashSet<string>(filter?.InterfaceIds ?? new string[0]);
-            return m_Exported.Select(e => (e.Key, Type: e.Value))
+            List<KeyValuePair<string, Type>> exported;
+            lock (s_Exported)
+                exported = s_Exported.ToList();
+            return exported.Select(e => (e.Key, Type: e.Value))
                 .Concat(m_Instances.Where(e => e.Value != null).Select(e => (e.Key, Type: e.Value.GetType())))
                 .Where(e => e.Type.GetInterfaces().Any(i => ids.Contains(i.Name)))
                 .Select(e => e.Key).Distinct()

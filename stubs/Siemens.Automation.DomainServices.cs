@@ -28,7 +28,7 @@ namespace Siemens.Automation.DomainServices
             Tags(target).FirstOrDefault(o => string.Equals(o.Name, name, caseSensitive ? System.StringComparison.Ordinal : System.StringComparison.OrdinalIgnoreCase));
 
         internal static IEnumerable<ICoreObject> Tags(ICoreObject root) =>
-            root.Children.SelectMany(c => new[] { c }.Concat(Tags(c))).Where(o => TagOf(o) != null);
+            root.Descendants().Where(o => TagOf(o) != null);
 
         internal static IBLTag TagOf(ICoreObject coreObject) =>
             coreObject.GetService(typeof(IBusinessLogicConnector)) is IBusinessLogicConnector connector

@@ -145,6 +145,10 @@ namespace Siemens.Automation.ObjectFrame
 
     public static class CoreObjectFrameExtensions
     {
+        /// <summary>The children of the object, their children and so on.</summary>
+        public static IEnumerable<ICoreObject> Descendants(this ICoreObject coreObject) =>
+            coreObject.Children.SelectMany(c => new[] { c }.Concat(c.Descendants()));
+
         /// <summary>The controller target the object belongs to: its own or its parents' "Target" link.</summary>
         public static ICoreObject GetTarget(this ICoreObject coreObject) =>
             coreObject?.GetLinkedObject("Target", GetLinkedObjectsFlags.RecursiveUp | GetLinkedObjectsFlags.OneOnly);

@@ -249,7 +249,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             Blocks(target).FirstOrDefault(b => b.Name == name && (type == BlockClass.Unknown || Kind(((IIECPLObject)IecplUtilities.GetBusinessLogicBlock(b)).Blocktype) == Kind(type)));
 
         private static IEnumerable<ICoreObject> Blocks(ICoreObject root) =>
-            root.Children.SelectMany(c => new[] { c }.Concat(Blocks(c))).Where(o => IecplUtilities.GetBusinessLogicBlock(o) is IIECPLObject);
+            root.Descendants().Where(o => IecplUtilities.GetBusinessLogicBlock(o) is IIECPLObject);
 
         private static BlockClass Kind(BlockClass type) =>
             type == BlockClass.OrganizationBlock ? BlockClass.OB : type == BlockClass.FunctionBlock ? BlockClass.FB
