@@ -160,7 +160,8 @@ namespace Siemens.Automation.Basics
     /// <summary>Implemented by DLCs that the manager attaches to a working context.</summary>
     public interface IAttachableDlc
     {
-        void Attach(IWorkingContext workingContext);
+        /// <summary>Attaches the DLC; false when it could not attach, and the manager refuses it.</summary>
+        bool Attach(IWorkingContext workingContext);
         void PostAttach();
     }
 
@@ -171,15 +172,19 @@ namespace Siemens.Automation.Basics
     public class WorkingContext : IWorkingContext, IDlcManager, ICoreContext
     {
         private readonly Dictionary<string, object> m_Instances = new Dictionary<string, object>();
-        private readonly Dictionary<string, Func<object>> m_Factories = new Dictionary<string, Func<object>>();
         private static readonly Dictionary<string, Type> s_Exported = new Dictionary<string, Type>();
 
-        /// <summary>The exported DLC classes are read once per assembly, for every working context.</summary>
+        /// <summary>
+        /// The exported DLC classes are read once per assembly, for every working context; the host loads its plug-in
+        /// assemblies, those beside the program, first.
+        /// </summary>
         static WorkingContext()
         {
             AppDomain.CurrentDomain.AssemblyLoad += (s, e) => Scan(e.LoadedAssembly);
             foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
                 Scan(assembly);
+            foreach (var file in System.IO.Directory.GetFiles(AppContext.BaseDirectory, "Siemens.*.dll"))
+                Assembly.Load(AssemblyName.GetAssemblyName(file));
         }
 
         public WorkingContext()
@@ -225,23 +230,22 @@ namespace Siemens.Automation.Basics
         /// <summary>Registers a host service under an id.</summary>
         public void Register(string id, object service) => m_Instances[id] = service;
 
-        /// <summary>Registers a host service created on first load.</summary>
-        public void Register(string id, Func<object> factory) => m_Factories[id] = factory;
-
         public object Load(string id)
         {
             if (m_Instances.TryGetValue(id, out var instance))
                 return instance;
-            if (m_Factories.TryGetValue(id, out var factory))
-                instance = factory();
-            else if (TryGetExported(id, out var type))
+            if (TryGetExported(id, out var type))
                 instance = Activator.CreateInstance(type, true);
             else
                 return null;
             m_Instances[id] = instance;
             if (instance is IAttachableDlc dlc)
             {
-                dlc.Attach(this);
+                if (!dlc.Attach(this))
+                {
+                    m_Instances.Remove(id);
+                    return null;
+                }
                 dlc.PostAttach();
             }
             return instance;

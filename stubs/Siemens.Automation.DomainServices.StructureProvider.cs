@@ -35,7 +35,6 @@ namespace Siemens.Automation.DomainServices.StructureProvider
         IDataType DataType { get; }
         string GetNamePath();
         string GetQuotedNamePath();
-        T GetService<T>() where T : class;
     }
 
     /// <summary>A generic address: values by category ("OperandRange", "Address", "BitAddress").</summary>

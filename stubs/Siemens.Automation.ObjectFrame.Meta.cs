@@ -37,6 +37,7 @@ namespace Siemens.Automation.ObjectFrame.Meta
         {
             { "Siemens.Automation.DomainModel.EAMTZTagData", "Siemens.Automation.DomainModel.TagData" },
             { "Siemens.Automation.DomainModel.WelratorConstantTagData", "Siemens.Automation.DomainModel.TagData" },
+            { "Siemens.Welrator.Lang.Model.Blocks.TechnologicalDataBlockData", "Siemens.Welrator.Lang.Model.Blocks.DataBlockData" },
         };
 
         /// <summary>True if <paramref name="typeName"/> is <paramref name="expectedTypeName"/> or derives from it.</summary>

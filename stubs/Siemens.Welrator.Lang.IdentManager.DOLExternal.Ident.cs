@@ -93,12 +93,12 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
     }
 
     /// <summary>A function block used as operand.</summary>
-    public interface IFBBlock : IIdent
+    public interface IFBBlock : ICodeBlockOperand
     {
     }
 
     /// <summary>A function used as operand.</summary>
-    public interface IFCBlock : IIdent
+    public interface IFCBlock : ICodeBlockOperand
     {
     }
 
@@ -209,11 +209,11 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
         public ICoreObject TagRef { get; }
     }
 
-    /// <summary>A called block.</summary>
-    public class CodeBlockOperandIdent : IdentBase, ICodeBlockOperand
+    /// <summary>A called function block.</summary>
+    public class FBBlockIdent : IdentBase, IFBBlock
     {
         private readonly ICoreObject m_Block;
-        public CodeBlockOperandIdent(ICoreObject block) { m_Block = block; }
+        public FBBlockIdent(ICoreObject block) { m_Block = block; }
         public ICoreObject GetBlock() => m_Block;
     }
 

@@ -6,6 +6,5 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Cast
     /// <summary>A member as the ident manager's casts hand it out: a service provider of the member's objects.</summary>
     public interface IMember : IServiceProvider
     {
-        T GetService<T>() where T : class;
     }
 }

@@ -15,11 +15,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident
         IList<IIdent> GetIdentsThisIdentUsesAsIndexDependency();
     }
 
-    /// <summary>An access to a member of a structured tag.</summary>
-    public interface IStructuredTagAccess : IIdent, IWelratorStorageExtended
+    /// <summary>An access to a member of a structured tag: a simple access with a member path.</summary>
+    public interface IStructuredTagAccess : ISimpleAccess, IWelratorStorageExtended
     {
-        ICoreObject TagRef => null;
-        uint[] IdPath => new uint[0];
+        uint[] IdPath { get; }
     }
 
     /// <summary>Internal view of a storage access: its structure and array indices; an access that does not tell them has none.</summary>

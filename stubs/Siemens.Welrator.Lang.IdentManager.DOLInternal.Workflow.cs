@@ -67,7 +67,6 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow
             switch (ident)
             {
                 case ISimpleAccess simpleAccess: return simpleAccess.TagRef;
-                case IStructuredTagAccess tagAccess: return tagAccess.TagRef;
                 case IGlobalConstant globalConstant: return globalConstant.TagRef;
                 case IGlobalAccess globalAccess: return globalAccess.GetBlock();
                 case ICodeBlockOperand codeBlock: return codeBlock.GetBlock();

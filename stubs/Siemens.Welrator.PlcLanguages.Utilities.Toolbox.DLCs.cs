@@ -9,10 +9,10 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox.DLCs
     {
         public IWorkingContext WorkingContext { get; private set; }
 
-        void IAttachableDlc.Attach(IWorkingContext workingContext)
+        bool IAttachableDlc.Attach(IWorkingContext workingContext)
         {
             WorkingContext = workingContext;
-            OnAttach();
+            return OnAttach();
         }
 
         void IAttachableDlc.PostAttach() => OnPostAttach();

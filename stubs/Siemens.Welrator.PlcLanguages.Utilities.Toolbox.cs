@@ -42,7 +42,7 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
 
         public static bool IsDataBlockData(this ICoreObject coreObject) => coreObject.IsTypeOf(DataBlockData.FullName);
 
-        /// <summary>A service of the browsable.</summary>
-        public static T GetService<T>(this IBrowsable browsable) where T : class => browsable?.GetService(typeof(T)) as T;
+        /// <summary>A service of the provider; none for none.</summary>
+        public static T GetService<T>(this IServiceProvider serviceProvider) where T : class => serviceProvider?.GetService(typeof(T)) as T;
     }
 }

@@ -64,7 +64,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests
             idents.Add(new GlobalAccessIdent(Db1, new[] { SpeedId })).At(Location(XRefAccessKind.Write, 1, 3));
             idents.Add(new GlobalAccessIdent(Db1, new[] { ValuesId }, new[] { null, new[] { 3 } })).At(Location(XRefAccessKind.Read, 1, 4));
             idents.Add(new StructuredTagAccessIdent(Motor, new[] { RpmId })).At(Location(XRefAccessKind.Read, 2, 5));
-            idents.Add(new CodeBlockOperandIdent(Fb1)).At(Location(XRefAccessKind.Call, 2, 6));
+            idents.Add(new FBBlockIdent(Fb1)).At(Location(XRefAccessKind.Call, 2, 6));
             idents.Add(new AufDBBlockIdent(Fb1Db)).At(Location(XRefAccessKind.InstanceDB, 2, 7));
         }
 

@@ -153,7 +153,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Services
                 return;
             }
 
-            var dataBlockTarget = new XrefSourceObjectDescription((XRefObjectType)SPLXRefObjectType.DataBlock, target, dataBlock);
+            var dataBlockTarget = new XrefSourceObjectDescription((XRefObjectType)(dataBlock.IsTypeOf(TechnologicalDataBlockData.FullName) ? SPLXRefObjectType.TechnologicalDataBlock : SPLXRefObjectType.DataBlock), target, dataBlock);
             var xrefObjectTarget = new XrefObjectDescription(IecplXRefSupportUtil.GetSupportedXRefObjectType(refBlock as IBrowsable, null), target, refBlock);
 
             IecplXRefSupportUtil.LoadXRefDataSourceService(target)

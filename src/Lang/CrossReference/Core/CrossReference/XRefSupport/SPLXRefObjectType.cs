@@ -2,7 +2,7 @@ namespace Siemens.Welrator.PlcLanguages.CrossReference.ObjectDescription
 {
     /// <summary>
     /// The XRef object types of the PLC languages. Where a support is mapped under one name and its hierarchy objects
-    /// carry another, both names have one value.
+    /// carry another, or a row is written under one name and deleted or shown under another, the names have one value.
     /// </summary>
     public enum SPLXRefObjectType : short
     {
@@ -52,33 +52,33 @@ namespace Siemens.Welrator.PlcLanguages.CrossReference.ObjectDescription
         iecpl_s7_db_member = DataBlockMember,
         UserDataTypeMember = 42,
         IecplUserDataTypeMember = UserDataTypeMember,
-        Interface = 43,
+        Interface = CodeBlockMember,
         BlockParameter = 44,
 
         Tag = 50,
         IecplPlcTag = Tag,
         SPLTag = Tag,
-        SPLGlobalTag = Tag,
+        SPLGlobalTag = DataBlockMember,
         UdtInstance = Tag,
-        SPLStructTag = 51,
+        SPLStructTag = StructVariableReference,
         TagMember = 52,
         IecplPlcTagMember = TagMember,
         ConstantTag = 53,
         IecplPlcConstant = ConstantTag,
         SPLGlobalConstant = ConstantTag,
-        SPLLocalConstant = 54,
-        SharedTagsOrUdtOrConstant = 55,
+        SPLLocalConstant = Interface,
 
         Label = 60,
         IecplLabel = Label,
         iecpl_s7_label = Label,
         SPLLabel = Label,
-        LabelAccess = 61,
+        LabelAccess = Label,
+        SharedTagsOrUdtOrConstant = Label,
 
         BlockInstruction = 70,
         IecplInstruction = BlockInstruction,
         BasicInstructionCall = BlockInstruction,
-        SPLFunctionCall = 71,
+        SPLFunctionCall = BlockInstruction,
 
         // Reference types the rebuild writes for tag, constant and tag member accesses: they carry the types of the supports that show them.
         VariableReferenceAccess = ConstantTag,

@@ -32,9 +32,10 @@ namespace Siemens.Welrator.PlcLanguages.CrossReference
 		/// <summary>Reference signs: empty, or one per member.</summary>
 		public IList<RefSign> References { get; }
 
+		/// <summary>A copy of the indices: callers may change it.</summary>
 		public int[][] GetIndices()
 		{
-			return m_Indices;
+			return (int[][])m_Indices.Clone();
 		}
 
 		public bool HasIndexInformation()
