@@ -233,6 +233,14 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
         public ICoreObject GetBlock() => m_Block;
     }
 
+    /// <summary>A constant of the own block's interface.</summary>
+    public class LocalConstantIdent : IdentBase, ILocalConstant
+    {
+        private readonly IMember m_Member;
+        public LocalConstantIdent(IMember member) { m_Member = member; }
+        public IMember GetMember() => m_Member;
+    }
+
     /// <summary>A jump label.</summary>
     public class LabelIdent : IdentBase, ILabel
     {

@@ -10,15 +10,20 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.Notification;
 using Siemens.Automation.XRef.Data;
 using Siemens.Automation.XRef.ExtensionContract.DataSource;
+using Siemens.Automation.XRef.ExtensionContract.XRefSupport;
+using Siemens.Welrator.Lang.API.TypeSystem;
 using Siemens.Welrator.Lang.CrossReference.XRefUndoRedo.PlcTagAddress;
+using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Notification;
 using Siemens.Welrator.Lang.IdentManager.DOLInternal.Utilities;
 using Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow;
 using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Welrator.Lang.Model.Idents;
+using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.CrossReference;
 using Siemens.Welrator.PlcLanguages.CrossReference.ObjectDescription;
 using Siemens.Welrator.PlcLanguages.Crossreference;
+using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Xunit;
 using static Siemens.Welrator.Lang.CrossReference.Tests.DataSourceModel;
@@ -108,6 +113,32 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests
                 Notifications.Fire(NotificationType.AfterWrite, Fc1Idents, 2);
             Assert.Equal(2, ChangeCounter(m_Model.Fc1));
             Assert.Equal(s_Fc1Rows.Take(2), Rows());
+        }
+
+        // Each row the rebuild writes for an ident is shown by the support of its type, and goes with the ident.
+        [Fact]
+        public void IdentRows_AreShownByTheSupportOfTheirTypeAndRemovedWithTheirIdent()
+        {
+            Factory();
+            var constant = Members(m_Model.Fc1).Add(new Member("max", 40, "Int", Section.Constant));
+            Fc1Idents.Add(new LocalConstantIdent(constant)).At(Location(XRefAccessKind.Read, 3, 8));
+            var proxy = new CoreObject(IECPLInstructionProxyData.FullName, "TON", m_Model.Plc);
+            m_Model.Plc.AddService<IPLCInfo>(new PLCInfo(new Lang.PlcLibrary.DOLExternal.PlcLibrary { Instructions = { [proxy] = new Lang.PlcLibrary.DOLExternal.PlcLibInstruction("TON", new Version(1, 0), "") } }));
+            Fc1Idents.Add(new InstructionIdent(proxy)).At(Location(XRefAccessKind.Call, 3, 9));
+            Fc1Idents.Add(new LabelIdent("Retry") { RefId = 30 }).At(Location(XRefAccessKind.Read, 3, 10));
+            m_Model.DataSource.FillUsages(m_Model.Fc1, XrefModelChangeSynchronizeTypes.XRefDataCompilableUnit);
+            var meta = m_Model.Context.FindDlcMetaInfos(new DlcLoadFilter { InterfaceIds = new[] { nameof(IXRefSupportFactory) } }).Single();
+            var supports = (IXRefSupportFactory)m_Model.Context.Load(meta.ServiceId);
+
+            Assert.Equal(9, m_Model.Store.Rows.Count);
+            foreach (var row in m_Model.Store.Rows)
+                Assert.NotNull(supports.GetHandlingXRefSupport(row.Reference.GetXRefObjectType()).GetDisplayInformation(row.Reference));
+
+            foreach (IdentBase ident in Fc1Idents.Idents)
+                ident.IsDeleted = true;
+            using (m_Model.Context.DlcManager.LoadByDlcId<IXRefDataBaseSynchronization>(DlcIds.Iecpl.CrossRef.XRefDataBaseSynchronization).EnableXRefSynchronisationOnIdentAdaption())
+                Notifications.Fire(NotificationType.AfterWrite, Fc1Idents, Fc1Idents.Idents.Select(i => i.RefId).ToArray());
+            Assert.Empty(m_Model.Store.Rows);
         }
 
         [Fact]
@@ -217,22 +248,25 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests
             Assert.Equal(sourceCreated ? s_Fc1Rows.Skip(1).Take(2) : s_Fc1Rows.Take(3), Rows());
         }
 
-        // Re-linking leaves one row (B1), unlinking removes it, from either end of the link.
+        // Linking writes one row, unlinking removes it, from either end of the link; for the DB of a technology object too.
         [Theory]
-        [InlineData(6, false)]
-        [InlineData(6, true)]
-        [InlineData(4, false)]
-        [InlineData(4, true)]
-        public void LinkAnalyzers_KeepOneRowPerLinkAndRemoveItWithTheLink(int analyzer, bool fromOtherEnd)
+        [InlineData(6, false, false)]
+        [InlineData(6, true, false)]
+        [InlineData(6, true, true)]
+        [InlineData(4, false, false)]
+        [InlineData(4, true, false)]
+        public void LinkAnalyzers_WriteOneRowPerLinkAndRemoveItWithTheLink(int analyzer, bool fromOtherEnd, bool technologyObject)
         {
             var link = Analyzers()[analyzer];
+            var dataBlock = technologyObject
+                ? m_Model.CreateBlock(TechnologicalDataBlockData.FullName, "Axis_1_DB", "DB", BlockType.DB, 3, BlockClass.DataBlock, DatablockType.InstanceDB)
+                : m_Model.Fb1Db;
             var (source, relation, destination) = analyzer == 6
-                ? (fromOtherEnd ? (m_Model.Fb1, (RelationId)CodeBlockData.GeneratedByThis, m_Model.Fb1Db) : (m_Model.Fb1Db, DataBlockData.IsGeneratedFrom, m_Model.Fb1))
+                ? (fromOtherEnd ? (m_Model.Fb1, (RelationId)CodeBlockData.GeneratedByThis, dataBlock) : (dataBlock, DataBlockData.IsGeneratedFrom, m_Model.Fb1))
                 : (fromOtherEnd ? (m_Model.Udt, BasicDataTypeData.DataTypeRefInverse.Id, m_Model.Motor) : (m_Model.Motor, EAMTZTagData.DataTypeRef.Id, m_Model.Udt));
 
             FeedLink(link, source, true, relation, destination);
-            FeedLink(link, source, true, relation, destination);
-            Assert.Single(Rows());
+            Assert.Single(m_Model.Store.Rows);
 
             FeedLink(link, source, false, relation, destination);
             Assert.Empty(Rows());

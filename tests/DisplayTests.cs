@@ -186,12 +186,14 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests.Display
             Assert.Equal("ico_iecpl_elementInterface", ((ImageResource)access["FinalIcon"].PropertyValue).Name);
             var parent = (UnifiedMemberAccessXRefBrowsable)access.GetRelatedObjects(new[] { "VariableMemberAccessParent" }, null, null, null, default).Single();
             Assert.Equal(@"s\a", parent["Name"].PropertyValue);
+            Assert.Equal(@"s\a[*]", access["Name"].PropertyValue);
             Assert.Equal("FB1", Names(parent.GetRelatedObjects(new[] { "VariableMemberAccessParent" }, null, null, null, default)));
 
             var rpm = new ArrayOfUInt(new[] { DataSourceModel.RpmId });
             var tagMember = Assert.IsType<VariableTagMemberAccessXRefBrowsable>(XRefBrowsableUtil.GetTagMemberBrowsable(m.Motor, rpm, new XRefIndexInformation(new[] { new[] { int.MinValue } })));
             Assert.Equal("rpm[*]", tagMember["Name"].PropertyValue);
             Assert.Equal("Motor", Names(tagMember.GetRelatedObjects(new[] { "VariableTagMemberAccessParent" }, null, null, null, default)));
+            Assert.Equal("rpm[*]", tagMember["Name"].PropertyValue);
             Assert.Equal("VirtualMemberTagBLObject", XRefBrowsableUtil.GetTagMemberBrowsable(m.Motor, rpm, new XRefIndexInformation()).GetType().Name);
         }
 

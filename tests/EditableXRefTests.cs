@@ -24,6 +24,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests
 
             Assert.Same(model.Start, lookup.LookUp(model.Plc, "%I0.0"));
             Assert.Same(speed, lookup.LookUp(model.Plc, "\"DB1\".speed"));
+            Assert.Null(lookup.LookUp(model.Plc, "\"DB1\".nosuch"));
             Assert.Same(model.Fb1, lookup.LookUp(model.Plc, "FB1"));
             Assert.Same(model.Fb1, lookup.LookUp(model.Plc, "FB1", false));
             Assert.Same(model.Motor, lookup.LookUp(model.Plc, "Motor"));
