@@ -1,8 +1,0 @@
-// Stand-in for the host engineering framework, not part of this project: Siemens.Automation.CommonServices.LibraryService.Organization.
-namespace Siemens.Automation.CommonServices.LibraryService.Organization
-{
-    /// <summary>The namespace holds nothing this project uses; this documents it so that its imports resolve.</summary>
-    internal static class NamespaceDoc
-    {
-    }
-}

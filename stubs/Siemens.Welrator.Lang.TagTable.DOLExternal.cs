@@ -1,8 +1,0 @@
-// Stand-in for the host engineering framework, not part of this project: Siemens.Welrator.Lang.TagTable.DOLExternal.
-namespace Siemens.Welrator.Lang.TagTable.DOLExternal
-{
-    /// <summary>The namespace holds nothing this project uses; this documents it so that its imports resolve.</summary>
-    internal static class NamespaceDoc
-    {
-    }
-}

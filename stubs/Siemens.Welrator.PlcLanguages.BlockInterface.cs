@@ -1,8 +1,0 @@
-// Stand-in for the host engineering framework, not part of this project: Siemens.Welrator.PlcLanguages.BlockInterface.
-namespace Siemens.Welrator.PlcLanguages.BlockInterface
-{
-    /// <summary>The namespace holds nothing this project uses; this documents it so that its imports resolve.</summary>
-    internal static class NamespaceDoc
-    {
-    }
-}
