@@ -1,7 +1,7 @@
 namespace Siemens.Welrator.Lang.CrossReference.DOLInternal.XRefLocationManager
 {
     /// <summary>
-    /// Access kind of an xref location; same members and values as the ident manager's access kind.
+    /// Access kind of an xref location; the members and values of the ident manager's access kind, but for its Call and InstanceDB.
     /// </summary>
     public enum XRefAccessKind
     {

@@ -200,7 +200,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Services
 
         private static IBrowsable GetInterfaceAccessBrowsable(IInterfaceAccess interfaceAccessIdent)
         {
-            XRefIndexInformation xrefIndexInformation = XRefIndexInformationHelper.GetXRefIndexInformation((IWelratorStorageExtended)interfaceAccessIdent, InterfaceAccessType.Simple);
+            XRefIndexInformation xrefIndexInformation = XRefIndexInformationHelper.GetXRefIndexInformation((IWelratorStorageExtended)interfaceAccessIdent, 0);
             IBrowsable result = UnifiedMemberAccessXRefBrowsable.CreateXRefBrowsableIfVariableIndexAccess(interfaceAccessIdent.IdentManager.ExternalContext.ContextObject,
                 new ArrayOfUInt(interfaceAccessIdent.IdPath), xrefIndexInformation);
             return result ?? GetMemberBrowsableFromIdent(interfaceAccessIdent);

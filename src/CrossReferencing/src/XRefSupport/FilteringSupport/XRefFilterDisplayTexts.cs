@@ -1,4 +1,3 @@
-using System.Globalization;
 using System.Resources;
 
 namespace Siemens.Welrator.Lang.CrossReference.Resources
@@ -24,10 +23,5 @@ namespace Siemens.Welrator.Lang.CrossReference.Resources
                 return s_ResourceManager;
             }
         }
-
-        /// <summary>
-        /// The culture of the texts; null for the current UI culture.
-        /// </summary>
-        internal static CultureInfo Culture { get; set; }
     }
 }

@@ -49,7 +49,7 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefBrowsable
 		/// Collects all valid member access elements.
 		/// </summary>
 		[NotNull]
-		internal static IEnumerable<XRefStringBuilder.AccessPart> GetAccessParts(ArrayOfUInt idPath, XRefIndexInformation xRefIndexInformation, IReadOnlyList<AccessPathPart> memberPath)
+		internal static IEnumerable<XRefStringBuilder.AccessPart> GetAccessParts(ArrayOfUInt idPath, XRefIndexInformation xRefIndexInformation, AccessPath memberPath)
 		{
 			var informationIndices = xRefIndexInformation.GetIndices();
 			var skippedBaseElements = 0;

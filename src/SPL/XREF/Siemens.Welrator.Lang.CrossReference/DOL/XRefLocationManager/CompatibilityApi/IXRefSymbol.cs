@@ -13,11 +13,6 @@ namespace Siemens.Welrator.Lang.CrossReference.DOLInternal.XRefLocationManager
         int Id { get; }
 
         /// <summary>
-        /// Symbols using this symbol as their dependency or index
-        /// </summary>
-        IEnumerable<IXRefSymbol> UsedBy { get; }
-
-        /// <summary>
         /// Symbols this symbol uses as dependency; they get its transformed locations
         /// </summary>
         IEnumerable<IXRefSymbol> UsesAsDependency { get; }
