@@ -17,6 +17,7 @@ using Siemens.Automation.XRef.ExtensionContract.XRefSupport;
 using Siemens.Welrator.Lang.CrossReference.DOLInternal.XRefLocationManager.CompatibilityApi;
 using Siemens.Welrator.Lang.CrossReference.Services;
 using Siemens.Welrator.Lang.CrossReference.Tests;
+using Siemens.Welrator.Lang.CrossReference.Tests.LocationManager;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident;
 using Siemens.Welrator.Lang.Model.Constants;
@@ -126,7 +127,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Example
             var result = manager.AddLocation(reference, new IIdentXRefLocation(XRefAccessKind.Read, 3, "FC1", 1, 7, 10, false));
             foreach (var operation in result.ExectutedOperations)
                 Console.WriteLine($"  {operation.OperationKind,-7} {operation.Ident,-24} {operation.Location}");
-            foreach (var ident in new HostIdent[] { reference, values, index })
+            foreach (var ident in new Ident[] { reference, values, index })
                 Console.WriteLine($"  {ident,-32} {string.Join(", ", manager.GetLocations(ident))}");
         }
 
@@ -137,22 +138,5 @@ namespace Siemens.Welrator.Lang.CrossReference.Example
             foreach (var text in new[] { "%I0.0", "FB1", "Motor", "Nope" })
                 Console.WriteLine($"  {text,-8} -> {(lookup.LookUp(plc.Plc, text) as ICoreObject)?.Name ?? "(nothing)"}");
         }
-
-        private class HostIdent : IdentBase, IIdentDependencyInfo
-        {
-            private static int s_Next;
-            public HostIdent(string name) { Name = name; RefId = ++s_Next; }
-            public string Name { get; }
-            public List<IIdent> Deps { get; } = new List<IIdent>();
-            public List<IIdent> Index { get; } = new List<IIdent>();
-            public IList<IIdent> GetIdentsDependingOnThisIdent() => new List<IIdent>();
-            public IList<IIdent> GetIdentsThisIdentUsesAsDirectDependency() => Deps;
-            public IList<IIdent> GetIdentsThisIdentUsesAsIndexDependency() => Index;
-            public override string ToString() => Name;
-        }
-
-        private sealed class Storage : HostIdent, IWelratorStorage { public Storage(string name) : base(name) { } }
-
-        private sealed class RefOperand : HostIdent, IReferenceOperand { public RefOperand(string name) : base(name) { } }
     }
 }

@@ -36,20 +36,6 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests
         private const string GlobalNotificationService = "PlcLanguages.IdentManager.GlobalNotificationService";
         private readonly DataSourceModel m_Model = new DataSourceModel().ConsiderObjects();
 
-        private static readonly Dictionary<XRefObjectType, string> s_TypeNames = new Dictionary<XRefObjectType, string>
-        {
-            { SPLXRefObjectType.Function, "Function" }, { SPLXRefObjectType.FunctionBlock, "FunctionBlock" },
-            { SPLXRefObjectType.DataBlock, "DataBlock" }, { SPLXRefObjectType.UserDataType, "UserDataType" }, { SPLXRefObjectType.Tag, "Tag" },
-            { SPLXRefObjectType.CodeBlockMember, "CodeBlockMember" }, { SPLXRefObjectType.DataBlockMember, "DataBlockMember" },
-            { SPLXRefObjectType.TagMember, "TagMember" },
-            { SPLXRefObjectType.BlockInstruction, "BlockInstruction" }
-        };
-
-        private static string Side(IXRefHierarchyObject h) => s_TypeNames[h.GetXRefObjectType()] + " " + h.GetPrimaryObject();
-
-        private string[] Rows() => m_Model.Store.Rows
-            .Select(r => Side(r.Source) + " -> " + Side(r.Reference) + " " + r.ReferenceInfo.Relation + "/" + r.ReferenceInfo.Usage).ToArray();
-
         private static readonly string[] s_Fc1Rows =
         {
             "Function FC1 -> Tag Start Plain/Read",
@@ -103,16 +89,16 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests
             // Without the ident changed handler: the write bumps the change counter, the next read writes the links.
             Notifications.Fire(NotificationType.AfterWrite, Fc1Idents, 1);
             Assert.Equal(1, ChangeCounter(m_Model.Fc1));
-            Assert.Empty(Rows());
+            Assert.Empty(m_Model.Rows());
             Notifications.Fire(NotificationType.AfterRead, Fc1Idents, 1);
-            Assert.Equal(new[] { "Function FC1 -> Tag Start Plain/Read" }, Rows());
+            Assert.Equal(new[] { "Function FC1 -> Tag Start Plain/Read" }, m_Model.Rows());
 
             // With it: the write itself writes them.
             var synchronization = m_Model.Context.DlcManager.LoadByDlcId<IXRefDataBaseSynchronization>(DlcIds.Iecpl.CrossRef.XRefDataBaseSynchronization);
             using (synchronization.EnableXRefSynchronisationOnIdentAdaption())
                 Notifications.Fire(NotificationType.AfterWrite, Fc1Idents, 2);
             Assert.Equal(2, ChangeCounter(m_Model.Fc1));
-            Assert.Equal(s_Fc1Rows.Take(2), Rows());
+            Assert.Equal(s_Fc1Rows.Take(2), m_Model.Rows());
         }
 
         // Each row the rebuild writes for an ident is shown by the support of its type, and goes with the ident.
@@ -164,7 +150,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests
             Notifications.Fire(NotificationType.AfterWrite, Fc1Idents, 1);
             Notifications.Fire(NotificationType.AfterRead, Fc1Idents, 1);
 
-            Assert.Equal((counter, rows), (ChangeCounter(m_Model.Fc1), Rows().Length));
+            Assert.Equal((counter, rows), (ChangeCounter(m_Model.Fc1), m_Model.Rows().Length));
         }
 
         // Job 28: a replayed change counter (undo/redo) rebuilds the block; created blocks are filled, deleted objects removed.
@@ -182,8 +168,8 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests
                 Feed(analyzers[2], m_Model.Fc1, changes);
             Feed(analyzers[3], m_Model.Fc1, changes);
 
-            Assert.Equal(rows, Rows().Length);
-            Assert.Equal(beforeRead, Rows().SequenceEqual(s_Fc1Rows));
+            Assert.Equal(rows, m_Model.Rows().Length);
+            Assert.Equal(beforeRead, m_Model.Rows().SequenceEqual(s_Fc1Rows));
         }
 
         [Fact]
@@ -192,17 +178,17 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests
             var analyzers = Analyzers();
 
             Feed(analyzers[0], m_Model.Fc1, ObjectChanges.Created());
-            Assert.Empty(Rows());
+            Assert.Empty(m_Model.Rows());
             Feed(analyzers[1], m_Model.Fc1, ObjectChanges.Created());
-            Assert.Equal(s_Fc1Rows, Rows());
+            Assert.Equal(s_Fc1Rows, m_Model.Rows());
 
             Feed(analyzers[1], m_Model.Start, ObjectChanges.Deleted());
-            Assert.Equal(s_Fc1Rows.Skip(1), Rows());
+            Assert.Equal(s_Fc1Rows.Skip(1), m_Model.Rows());
             Feed(analyzers[1], m_Model.Fc1, ObjectChanges.Deleted());
-            Assert.Empty(Rows());
+            Assert.Empty(m_Model.Rows());
 
             analyzers[1].CreateData(new ICoreObject[] { m_Model.Fc1, m_Model.Fb1, m_Model.Start }, Collection);
-            Assert.Equal(8, Rows().Length);
+            Assert.Equal(8, m_Model.Rows().Length);
         }
 
         // Job 29: added links between objects become XRef rows.
@@ -228,7 +214,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests
                 "FunctionBlock FB1 -> BlockInstruction GEN_PROXY WriteAccess/Extended",
                 "CodeBlockMember FB1 -> UserDataType MotorData TypeReference/Definition",
                 "FunctionBlock FB1 -> UserDataType MotorData Plain/Definition",
-            }, Rows());
+            }, m_Model.Rows());
         }
 
         [Theory]
@@ -245,7 +231,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests
             Analyzers()[7].AnalyzeModifications(new[] { container }, changes, Collection);
             FeedLink(Analyzers()[7], container, true, IdentContainerData.TypeOperandToProgramObj, m_Model.Db1);
 
-            Assert.Equal(sourceCreated ? s_Fc1Rows.Skip(1).Take(2) : s_Fc1Rows.Take(3), Rows());
+            Assert.Equal(sourceCreated ? s_Fc1Rows.Skip(1).Take(2) : s_Fc1Rows.Take(3), m_Model.Rows());
         }
 
         // Linking writes one row, unlinking removes it, from either end of the link; for the DB of a technology object too.
@@ -269,7 +255,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests
             Assert.Single(m_Model.Store.Rows);
 
             FeedLink(link, source, false, relation, destination);
-            Assert.Empty(Rows());
+            Assert.Empty(m_Model.Rows());
         }
 
         [Fact]
@@ -285,7 +271,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests
             {
                 "DataBlock FB1_DB -> FunctionBlock FB1 Usage/CallFbGeneratedInstanceDb",
                 "Tag Motor -> UserDataType MotorData Reference/" + (UsageKind)SPLUsageKind.SpecificType,
-            }, Rows().OrderBy(r => r));
+            }, m_Model.Rows().OrderBy(r => r));
         }
 
         // Job 30: the addresses of a PLC tag and of its members, as bit ranges.

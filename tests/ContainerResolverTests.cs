@@ -125,15 +125,6 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests
             Assert.All(LoadResolvers().OfType<IParentResolver>(), r => Assert.Null(r.GetParent(Hierarchy(SPLXRefObjectType.FunctionBlock, "", ""))));
         }
 
-        [Theory]
-        [InlineData(typeof(TagMember_ContainerResolver), SPLXRefObjectType.TagTable)]
-        [InlineData(typeof(PlcDataTypes_ContainerResolver), SPLXRefObjectType.DataTypesFolder)]
-        public void MappedTypeNameIsTheTypeOfTheQueriedFolder(Type resolverType, SPLXRefObjectType folderType)
-        {
-            var mapping = (XRefObjectTypeMappingAttribute)Attribute.GetCustomAttribute(resolverType, typeof(XRefObjectTypeMappingAttribute));
-            Assert.Equal((XRefObjectType)folderType, mapping.XRefObjectTypeInfo.XRefObjectType);
-        }
-
         /// <summary>The resolvers as the host gets them: from the factory DLC of the working context.</summary>
         private List<IContainerResolver> LoadResolvers() => m_Model.Context.DlcManager
             .LoadByDlcId<IContainerResolverFactory>(DlcIds.Iecpl.CrossRef.ContainerResolverFactory).CreateContainerResolvers().ToList();

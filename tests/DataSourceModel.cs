@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using Siemens.Automation.Basics;
 using Siemens.Automation.DomainModel;
 using Siemens.Automation.Basics.Browsing;
@@ -6,6 +8,7 @@ using Siemens.Automation.DomainServices.StructureProvider;
 using Siemens.Automation.DomainServices.StructureProvider.TypeSystem;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.BusinessLogic;
+using Siemens.Automation.XRef.Data;
 using Siemens.Automation.XRef.ExtensionContract.DataSource;
 using Siemens.Welrator.Lang.API.TypeSystem;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
@@ -16,6 +19,7 @@ using Siemens.Welrator.Lang.Model.Idents;
 using Siemens.Welrator.Lang.PLInternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.CrossReference;
+using Siemens.Welrator.PlcLanguages.CrossReference.ObjectDescription;
 using Siemens.Welrator.PlcLanguages.Crossreference;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Utilities;
@@ -95,6 +99,20 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests
                 .SetSynchronizationState(XRefDataBaseSynchronizationState.ObjectsAreConsidered);
             return this;
         }
+
+        private static readonly Dictionary<XRefObjectType, string> s_TypeNames = new Dictionary<XRefObjectType, string>
+        {
+            { SPLXRefObjectType.Function, "Function" }, { SPLXRefObjectType.FunctionBlock, "FunctionBlock" },
+            { SPLXRefObjectType.DataBlock, "DataBlock" }, { SPLXRefObjectType.UserDataType, "UserDataType" }, { SPLXRefObjectType.Tag, "Tag" },
+            { SPLXRefObjectType.CodeBlockMember, "CodeBlockMember" }, { SPLXRefObjectType.DataBlockMember, "DataBlockMember" },
+            { SPLXRefObjectType.TagMember, "TagMember" }, { SPLXRefObjectType.BlockInstruction, "BlockInstruction" }
+        };
+
+        private static string Side(IXRefHierarchyObject h) => s_TypeNames[h.GetXRefObjectType()] + " " + h.GetPrimaryObject();
+
+        /// <summary>The rows of the XRef store, each as "SourceType source -> ReferenceType reference Relation/Usage".</summary>
+        public string[] Rows() => Store.Rows
+            .Select(r => Side(r.Source) + " -> " + Side(r.Reference) + " " + r.ReferenceInfo.Relation + "/" + r.ReferenceInfo.Usage).ToArray();
 
         public static int ChangeCounter(ICoreObject block) => block.GetAttributeSet<IGeneralBlockSourceData>().XRefChangeCounter;
 

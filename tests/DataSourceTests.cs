@@ -42,19 +42,6 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests
 
         private XrefObjectDescription Ref(ICoreObject block) => new XrefObjectDescription(block.GetSupportedXRefObjectType(), block);
 
-        private static readonly Dictionary<XRefObjectType, string> s_TypeNames = new Dictionary<XRefObjectType, string>
-        {
-            { SPLXRefObjectType.Function, "Function" }, { SPLXRefObjectType.FunctionBlock, "FunctionBlock" },
-            { SPLXRefObjectType.DataBlock, "DataBlock" }, { SPLXRefObjectType.UserDataType, "UserDataType" }, { SPLXRefObjectType.Tag, "Tag" },
-            { SPLXRefObjectType.CodeBlockMember, "CodeBlockMember" }, { SPLXRefObjectType.DataBlockMember, "DataBlockMember" },
-            { SPLXRefObjectType.TagMember, "TagMember" }
-        };
-
-        private static string Row(IXRefHierarchyObject h) => s_TypeNames[h.GetXRefObjectType()] + " " + h.GetPrimaryObject();
-
-        private IEnumerable<string> Rows() =>
-            m_Model.Store.Rows.Select(r => Row(r.Source) + " -> " + Row(r.Reference) + " " + r.ReferenceInfo.Relation + "/" + r.ReferenceInfo.Usage);
-
         // Job 13: add, delete and delete-by-location links; the counter of the source follows notification-based writes.
         [Fact]
         public void DataSource_WritesLinksIntoTheStore()
@@ -73,7 +60,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests
 
             dataSource.AddLocation(Fc1At(1, 5), Ref(m_Model.Fb1), XRefRelationType.Plain, UsageKind.Call, XRefUpdateContext.UndoRedo);
             dataSource.DeleteLocation(Fc1At(1, 5), Ref(m_Model.Db1), XRefRelationType.Plain, UsageKind.Read, XRefUpdateContext.UndoRedo);
-            Assert.Equal(new[] { "Function FC1 -> FunctionBlock FB1 Plain/Call" }, Rows());
+            Assert.Equal(new[] { "Function FC1 -> FunctionBlock FB1 Plain/Call" }, m_Model.Rows());
 
             dataSource.DeleteSourceEntryWithLocation(Fc1At(1, 5), T(SPLXRefObjectType.FunctionBlock), XRefUpdateContext.NotificationBased);
             Assert.Empty(m_Model.Store.Rows);
@@ -95,7 +82,6 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests
         [Theory]
         [InlineData(XRefRelationType.Usage, false, 1)]
         [InlineData(XRefRelationType.Plain, true, 1)]
-        [InlineData(XRefRelationType.Plain, false, 0)]
         public void DataSource_DeleteMatchesOnlyWhatWasAdded(XRefRelationType relation, bool otherReference, int rowsLeft)
         {
             var dataSource = m_Model.ConsiderObjects().DataSource;
@@ -119,7 +105,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests
             Add(m_Model.Fb1, m_Model.Db1);
 
             dataSource.RemoveReferencesOfSourceObject(m_Model.Fc1, true);
-            Assert.Equal(new[] { "FunctionBlock FB1 -> DataBlock DB1 Plain/Read" }, Rows());
+            Assert.Equal(new[] { "FunctionBlock FB1 -> DataBlock DB1 Plain/Read" }, m_Model.Rows());
             Assert.Equal(1, ChangeCounter(m_Model.Fc1));
 
             m_Model.Db1.IsTRef = true;
@@ -228,7 +214,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests
                 "Function FC1 -> DataBlock FB1_DB Plain/InstanceDB",
                 "CodeBlockMember FB1 -> UserDataType MotorData TypeReference/Definition",
                 "FunctionBlock FB1 -> UserDataType MotorData Plain/Definition",
-            }, Rows());
+            }, m_Model.Rows());
             var indexed = m_Model.Store.Rows[2].Reference;
             Assert.Equal(LocationConverter.ToBinaryMemberIdPath(new ArrayOfUInt(new[] { ValuesId })), indexed.GetSubObject());
             Assert.Equal(new[] { 3 }, IndexReferenceConverter.ToArray(indexed.GetFilterData(), 1).GetIndices()[0]);

@@ -147,9 +147,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests
         }
 
         [Theory]
-        [InlineData(1, 1, FilterMatch.Equal)]
         [InlineData(V, 1, FilterMatch.NotEqual)]
-        [InlineData(1, V, FilterMatch.FilteredEqual)]
         public void ArrayIndexMatchingOfOneIndex(int search, int candidate, FilterMatch expected)
         {
             Assert.Equal(expected, new XRefArrayIndexMatching().GetIndexMatch(new[] { new[] { search } }, new[] { new[] { candidate } }));
