@@ -12,6 +12,7 @@ using Siemens.Automation.XRef.Data;
 using Siemens.Automation.XRef.ExtensionContract.DataSource;
 using Siemens.Automation.XRef.ExtensionContract.XRefSupport;
 using Siemens.Welrator.Lang.API.TypeSystem;
+using Siemens.Welrator.Lang.CrossReference.XRefBrowsable;
 using Siemens.Welrator.Lang.CrossReference.XRefUndoRedo.PlcTagAddress;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Notification;
@@ -119,6 +120,8 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests
             Assert.Equal(9, m_Model.Store.Rows.Count);
             foreach (var row in m_Model.Store.Rows)
                 Assert.NotNull(supports.GetHandlingXRefSupport(row.Reference.GetXRefObjectType()).GetDisplayInformation(row.Reference));
+            var label = new LabelXRefBrowsable(m_Model.Fc1, 30);
+            Assert.Contains(supports.GetHandlingXRefSupport(label).GetXRefHierarchyObject(label), m_Model.Store.Rows.Select(r => r.Reference));
 
             foreach (IdentBase ident in Fc1Idents.Idents)
                 ident.IsDeleted = true;
