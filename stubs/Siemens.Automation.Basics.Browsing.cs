@@ -34,21 +34,13 @@ namespace Siemens.Automation.Basics.Browsing
     public interface IBrowsableTypeInfo
     {
         string TypeName { get; }
-        IBrowsableTypeInfo[] GetBaseTypes();
         ImageResource GetIcon();
-        MultiLanguageString GetLocalizedAttributeName(string attributeName);
         MultiLanguageString GetLocalizedTypeName(bool plural);
-        string GetNameOfNameAttribute();
     }
 
     /// <summary>An object the generic browser shows.</summary>
     public interface IBrowsable : IServiceProvider
     {
         IBrowsableTypeInfo GetBrowsableType();
-        IBrowsableCollection GetRelatedObjects(string[] relationNames, IBrowsingFilter filter, IBrowsingSorter sorter,
-            string[] preloadAttributes, BrowsableCollectionBehavior collectionBehavior);
-        bool IsDeleted { get; }
-        bool IsLink { get; }
-        bool SupportsMultiRelationQuery { get; }
     }
 }

@@ -1,7 +1,6 @@
 // Stand-in for the host engineering framework, not part of this project: Siemens.Automation.Basics.DataBinding.
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 
 namespace Siemens.Automation.Basics.DataBinding
 {
@@ -14,14 +13,6 @@ namespace Siemens.Automation.Basics.DataBinding
     {
         object PropertyValue { get; set; }
         void SetValueWithoutCommand(object value);
-        TypeConverter TypeConverter { get; }
-        object TypeEditor { get; }
-        bool ReadOnly { get; }
-        bool Browsable { get; }
-        bool Enable { get; }
-        string PropertyName { get; }
-        object PropertyOwner { get; }
-        Type PropertyType { get; }
         event EventHandler<PropertyAdapterUpdateEventArgs> PropertyChanged;
     }
 
@@ -36,18 +27,10 @@ namespace Siemens.Automation.Basics.DataBinding
     /// <summary>The stand-in's read-only property with a fixed value.</summary>
     public class ValuePropertyAdapter : IPropertyAdapter
     {
-        public ValuePropertyAdapter(string name, object value) { PropertyName = name; PropertyValue = value; }
+        public ValuePropertyAdapter(object value) { PropertyValue = value; }
         public object GetService(Type serviceType) => null;
         public object PropertyValue { get; set; }
         public void SetValueWithoutCommand(object value) => PropertyValue = value;
-        public TypeConverter TypeConverter => null;
-        public object TypeEditor => null;
-        public bool ReadOnly => true;
-        public bool Browsable => true;
-        public bool Enable => true;
-        public string PropertyName { get; }
-        public object PropertyOwner => null;
-        public Type PropertyType => PropertyValue?.GetType();
         public event EventHandler<PropertyAdapterUpdateEventArgs> PropertyChanged { add { } remove { } }
     }
 
@@ -55,7 +38,7 @@ namespace Siemens.Automation.Basics.DataBinding
     public class PropertyContainer : IPropertyContainer
     {
         private readonly Dictionary<string, IPropertyAdapter> m_Properties = new Dictionary<string, IPropertyAdapter>();
-        public PropertyContainer Set(string name, object value) { m_Properties[name] = new ValuePropertyAdapter(name, value); return this; }
+        public PropertyContainer Set(string name, object value) { m_Properties[name] = new ValuePropertyAdapter(value); return this; }
         public IPropertyAdapter this[string name] => m_Properties.TryGetValue(name, out var adapter) ? adapter : null;
         public IList<string> Properties => new List<string>(m_Properties.Keys);
         public event EventHandler ObjectChanged { add { } remove { } }

@@ -1,7 +1,6 @@
 // Stand-in for the host engineering framework, not part of this project: Siemens.Automation.Basics.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Resources;
@@ -14,8 +13,6 @@ namespace Siemens.Automation.Basics
     {
         private readonly Func<string> m_Text;
         public MultilingualText(Func<string> text) { m_Text = text; }
-        public string this[string language] => m_Text();
-        public string this[CultureInfo culture] => m_Text();
         public override string ToString() => m_Text() ?? string.Empty;
         public static implicit operator MultilingualText(string text) => new MultilingualText(() => text ?? string.Empty);
     }

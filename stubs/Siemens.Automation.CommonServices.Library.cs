@@ -19,7 +19,7 @@ namespace Siemens.Automation.CommonServices.Library
     public class VersionObject : IVersionObject, ILogicObject
     {
         private readonly Dictionary<string, IPropertyAdapter> m_Adapters = new Dictionary<string, IPropertyAdapter>();
-        public VersionObject Set(string name, object value) { m_Adapters[name] = new ValuePropertyAdapter(name, value); return this; }
+        public VersionObject Set(string name, object value) { m_Adapters[name] = new ValuePropertyAdapter(value); return this; }
         public IPropertyAdapter GetAdapter(string name) => name != null && m_Adapters.TryGetValue(name, out var a) ? a : null;
     }
 }

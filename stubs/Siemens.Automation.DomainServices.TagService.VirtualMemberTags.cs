@@ -18,18 +18,10 @@ namespace Siemens.Automation.DomainServices.TagService.VirtualMemberTags
 
         public ImageResource Icon { get; }
         public string TypeName => GetType().FullName;
-        public bool IsDeleted => false;
-        public bool IsLink => false;
-        public bool SupportsMultiRelationQuery => false;
 
         public IBrowsableTypeInfo GetBrowsableType() => this;
-        public IBrowsableCollection GetRelatedObjects(string[] relationNames, IBrowsingFilter filter, IBrowsingSorter sorter,
-            string[] preloadAttributes, BrowsableCollectionBehavior collectionBehavior) => null;
-        public IBrowsableTypeInfo[] GetBaseTypes() => null;
         public ImageResource GetIcon() => Icon;
-        public MultiLanguageString GetLocalizedAttributeName(string attributeName) => null;
         public MultiLanguageString GetLocalizedTypeName(bool plural) => null;
-        public string GetNameOfNameAttribute() => "Name";
 
         public object GetService(Type serviceType) =>
             serviceType == typeof(IBLTag) ? m_MemberTag : serviceType.IsInstanceOfType(this) ? this : null;

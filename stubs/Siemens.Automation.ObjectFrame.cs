@@ -212,8 +212,6 @@ namespace Siemens.Automation.ObjectFrame
         public ICoreContext Context => m_Context ?? Parent?.Context;
         public bool IsDeleted { get; set; }
         public bool IsDeleting { get; set; }
-        public bool IsLink => false;
-        public bool SupportsMultiRelationQuery => false;
 
         /// <summary>Stores an attribute set, keyed by its interface type.</summary>
         public CoreObject With<T>(T attributeSet) where T : class { m_AttributeSets[typeof(T)] = attributeSet; return this; }
@@ -255,7 +253,6 @@ namespace Siemens.Automation.ObjectFrame
                 m_Links[relation] = list = new List<ICoreObject>();
             list.Add(target);
         }
-        public void Unlink(string relation, ICoreObject target) { if (m_Links.TryGetValue(relation, out var list)) list.Remove(target); }
         public ICoreObject GetLinkedObject(string relation) => EnumerateLinkedObjects(relation).FirstOrDefault();
 
         /// <summary>The relation to the controller target; the parents' target is the object's own.</summary>
@@ -284,24 +281,13 @@ namespace Siemens.Automation.ObjectFrame
         public IEnumerable<ICoreObject> EnumerateLinkedObjects(string relation) =>
             m_Links.TryGetValue(relation, out var list) ? list.ToList() : Enumerable.Empty<ICoreObject>();
 
-        public void Delete()
-        {
-            IsDeleted = true;
-            (Parent as CoreObject)?.m_Children.Remove(this);
-        }
-
         public IBrowsableTypeInfo GetBrowsableType() => this;
-        public IBrowsableCollection GetRelatedObjects(string[] relationNames, IBrowsingFilter filter, IBrowsingSorter sorter,
-            string[] preloadAttributes, BrowsableCollectionBehavior collectionBehavior) => null;
-        public IBrowsableTypeInfo[] GetBaseTypes() => null;
         /// <summary>The icon of the object's type, if the model gives one.</summary>
         public ImageResource Icon { get; set; }
         /// <summary>The display name of the object's type (e.g. "FB"), if the model gives one.</summary>
         public string TypeDisplayName { get; set; }
         public ImageResource GetIcon() => Icon;
-        public MultiLanguageString GetLocalizedAttributeName(string attributeName) => null;
         public MultiLanguageString GetLocalizedTypeName(bool plural) => TypeDisplayName == null ? null : new MultiLanguageString(TypeDisplayName);
-        public string GetNameOfNameAttribute() => "Name";
 
         public override string ToString() => Name;
 

@@ -37,7 +37,6 @@ namespace Siemens.Automation.XRef.Data
         void AppendInt16(short value);
         void AppendUInt16(ushort value);
         void AppendInt32(int value);
-        void AppendUInt32(uint value);
         Binary ToBinary();
     }
 
@@ -49,7 +48,6 @@ namespace Siemens.Automation.XRef.Data
         public void AppendInt16(short value) => m_Bytes.AddRange(BitConverter.GetBytes(value));
         public void AppendUInt16(ushort value) => m_Bytes.AddRange(BitConverter.GetBytes(value));
         public void AppendInt32(int value) => m_Bytes.AddRange(BitConverter.GetBytes(value));
-        public void AppendUInt32(uint value) => m_Bytes.AddRange(BitConverter.GetBytes(value));
         public Binary ToBinary() => new Binary(m_Bytes.ToArray());
     }
 
@@ -70,14 +68,9 @@ namespace Siemens.Automation.XRef.Data
             return result;
         }
 
-        public bool IsAtEnd => m_Position >= m_Bytes.Length;
         public byte ReadByte() => Take(1)[0];
-        public short ReadInt16() => BitConverter.ToInt16(Take(2), 0);
-        public ushort ReadUInt16() => BitConverter.ToUInt16(Take(2), 0);
         public int ReadInt32() => BitConverter.ToInt32(Take(4), 0);
-        public uint ReadUInt32() => BitConverter.ToUInt32(Take(4), 0);
         public byte[] ReadBytes() => Take(m_Bytes.Length - m_Position);
-        public byte[] ReadBytes(int count) => Take(count);
     }
 
     /// <summary>Object type of an XRef row; converts from any enum value and to short.</summary>

@@ -9,24 +9,24 @@ using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 {
-    /// <summary>An ident of the ident manager: one object per operand of a block. An ident that does not tell its details gives the defaults.</summary>
+    /// <summary>An ident of the ident manager: one object per operand of a block.</summary>
     public interface IIdent
     {
-        int RefId => 0;
-        IIdentManager IdentManager => null;
-        IdentStates IdentState => IdentStates.None;
-        bool IsDeleted => false;
-        bool IsValid() => true;
+        int RefId { get; }
+        IIdentManager IdentManager { get; }
+        IdentStates IdentState { get; }
+        bool IsDeleted { get; }
+        bool IsValid();
 
         /// <summary>Where the ident is used in its block.</summary>
-        IEnumerable<IIdentXRefLocation> XRefLocations => new IIdentXRefLocation[0];
+        IEnumerable<IIdentXRefLocation> XRefLocations { get; }
     }
 
     /// <summary>An access to a PLC storage (tag, DB member); may use other idents as array index.</summary>
     public interface IWelratorStorage : IIdent
     {
-        /// <summary>The declaration of the accessed member; none for an access that does not tell it.</summary>
-        IMember GetMember() => null;
+        /// <summary>The declaration of the accessed member.</summary>
+        IMember GetMember();
     }
 
     /// <summary>A constant of a tag table.</summary>
@@ -158,6 +158,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
         public bool IsValid() => Valid;
         public IEnumerable<IIdentXRefLocation> XRefLocations => m_Locations;
 
+        /// <summary>The declaration of the accessed member; an access without one has none.</summary>
+        public virtual IMember GetMember() => null;
+
         /// <summary>Records where the ident is used.</summary>
         public IdentBase At(IIdentXRefLocation location) { m_Locations.Add(location); return this; }
     }
@@ -183,7 +186,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
         protected virtual ICoreObject MemberRootObject => null;
 
         /// <summary>The declaration of the accessed member, found in the member view of the root object.</summary>
-        public IMember GetMember() => (MemberRootObject?.GetService(typeof(IMemberRoot)) as IMemberRoot)?.Find(new MemberID(IdPath));
+        public override IMember GetMember() => (MemberRootObject?.GetService(typeof(IMemberRoot)) as IMemberRoot)?.Find(new MemberID(IdPath));
     }
 
     /// <summary>An access to a member of another block; its index array starts with the block.</summary>
@@ -193,13 +196,6 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
         public GlobalAccessIdent(ICoreObject block, uint[] idPath, int[][] indices = null) : base(idPath, indices) { m_Block = block; }
         public ICoreObject GetBlock() => m_Block;
         protected override ICoreObject MemberRootObject => m_Block;
-    }
-
-    /// <summary>An access to a member of the own block.</summary>
-    public class InterfaceAccessIdent : MemberAccessIdent, IInterfaceAccess
-    {
-        public InterfaceAccessIdent(uint[] idPath, int[][] indices = null) : base(idPath, indices) { }
-        protected override ICoreObject MemberRootObject => IdentManager?.ExternalContext.ContextObject;
     }
 
     /// <summary>An access to a member of a structured tag.</summary>
@@ -225,20 +221,12 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
         public ICoreObject GetBlock() => m_Block;
     }
 
-    /// <summary>A data type used as operand.</summary>
-    public class DataTypeBlockIdent : IdentBase, IDataTypeBlock
-    {
-        private readonly ICoreObject m_Block;
-        public DataTypeBlockIdent(ICoreObject block) { m_Block = block; }
-        public ICoreObject GetBlock() => m_Block;
-    }
-
     /// <summary>A constant of the own block's interface.</summary>
     public class LocalConstantIdent : IdentBase, ILocalConstant
     {
         private readonly IMember m_Member;
         public LocalConstantIdent(IMember member) { m_Member = member; }
-        public IMember GetMember() => m_Member;
+        public override IMember GetMember() => m_Member;
     }
 
     /// <summary>A jump label.</summary>

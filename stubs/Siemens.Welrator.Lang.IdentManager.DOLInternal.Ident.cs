@@ -21,13 +21,13 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident
         uint[] IdPath { get; }
     }
 
-    /// <summary>Internal view of a storage access: its structure and array indices; an access that does not tell them has none.</summary>
+    /// <summary>Internal view of a storage access: its structure and array indices.</summary>
     public interface IWelratorStorageInternal
     {
-        bool HasStructureInformation() => false;
+        bool HasStructureInformation();
 
         /// <summary>The array indices per part of the access path (null for a part without index; int.MinValue for a variable index).</summary>
-        int[][] GetIndexArray() => null;
+        int[][] GetIndexArray();
     }
 
     /// <summary>A storage access with index information.</summary>

@@ -126,10 +126,4 @@ namespace Siemens.Welrator.Lang.Model.Idents
     {
         int RefId { get; }
     }
-
-    public class IdentData : IIdentData
-    {
-        public IdentData(int refId) { RefId = refId; }
-        public int RefId { get; }
-    }
 }

@@ -32,8 +32,7 @@ namespace Siemens.Welrator.Lang.PLInternal.TypeSystem
         /// <summary>The absolute address text, e.g. "%DB1.DBW2" or "%DB1.DBX2.3".</summary>
         public static string GetAbsString(int blockNumber, OperandRange range, OperandWidth width, ushort offset, ushort bit, bool withPercent, object mnemonics)
         {
-            string prefix = withPercent ? "%" : string.Empty;
-            string area = range == OperandRange.DataTable || range == OperandRange.InstanceDataTable ? prefix + "DB" + blockNumber + ".DB" : prefix;
+            string area = "%DB" + blockNumber + ".DB";
             switch (width)
             {
                 case OperandWidth.Bit: return area + "X" + offset + "." + bit;

@@ -46,12 +46,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockInterface.Browsable
 
         public IUnifiedMember Member { get; }
         public string TypeName => BrowsableTypeName;
-        public bool IsDeleted => false;
-        public bool IsLink => false;
-        public bool SupportsMultiRelationQuery => false;
         public IBrowsableTypeInfo GetBrowsableType() => this;
-        public IBrowsableCollection GetRelatedObjects(string[] relationNames, IBrowsingFilter filter, IBrowsingSorter sorter,
-            string[] preloadAttributes, BrowsableCollectionBehavior collectionBehavior) => null;
 
         /// <summary>Itself, or the <see cref="IMember"/> it shows, found in its block's member view.</summary>
         public object GetService(Type serviceType)
@@ -64,10 +59,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockInterface.Browsable
                 : null;
         }
 
-        public IBrowsableTypeInfo[] GetBaseTypes() => null;
         public ImageResource GetIcon() => null;
-        public MultiLanguageString GetLocalizedAttributeName(string attributeName) => null;
         public MultiLanguageString GetLocalizedTypeName(bool plural) => null;
-        public string GetNameOfNameAttribute() => "Name";
     }
 }

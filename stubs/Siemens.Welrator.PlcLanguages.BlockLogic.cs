@@ -11,15 +11,15 @@ using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
-    /// <summary>The business logic of a block; a block logic that does not tell its details gives the defaults.</summary>
+    /// <summary>The business logic of a block.</summary>
     public interface IBlock
     {
-        ICoreObject CoreObject => null;
-        string Name => null;
-        ProgrammingLanguage Language => ProgrammingLanguage.Undefined;
-        ICompileUnits CompileUnits => null;
-        IUnitCodeElement UnitCodeElement => null;
-        bool OnlySymbolicAccess => false;
+        ICoreObject CoreObject { get; }
+        string Name { get; }
+        ProgrammingLanguage Language { get; }
+        ICompileUnits CompileUnits { get; }
+        IUnitCodeElement UnitCodeElement { get; }
+        bool OnlySymbolicAccess { get; }
     }
 
     /// <summary>The software unit a block belongs to.</summary>
