@@ -105,8 +105,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Example
         /// <summary>Prints rows as the XRef view shows them: source and location, reference, address, type, access.</summary>
         private static void PrintRows(DataSourceModel plc, IEnumerable<XRefRow> rows)
         {
-            var meta = plc.Context.FindDlcMetaInfos(new DlcLoadFilter { InterfaceIds = new[] { nameof(IXRefSupportFactory) } }).Single();
-            var supports = (IXRefSupportFactory)plc.Context.Load(meta.ServiceId);
+            var supports = plc.Supports();
             foreach (var row in rows)
             {
                 var source = supports.GetHandlingXRefSupport(row.Source.GetXRefObjectType()).GetDisplayInformation(row.Source, row.ReferenceInfo);

@@ -43,6 +43,7 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
         public static bool IsDataBlockData(this ICoreObject coreObject) => coreObject.IsTypeOf(DataBlockData.FullName);
 
         /// <summary>A service of the provider; none for none.</summary>
-        public static T GetService<T>(this IServiceProvider serviceProvider) where T : class => serviceProvider?.GetService(typeof(T)) as T;
+        public static T GetService<T>(this IServiceProvider serviceProvider) where T : class =>
+            Siemens.Automation.Basics.Extensions.ServiceProviderExtensions.GetService<T>(serviceProvider);
     }
 }

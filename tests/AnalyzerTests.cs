@@ -114,8 +114,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests
             Fc1Idents.Add(new InstructionIdent(proxy)).At(Location(XRefAccessKind.Call, 3, 9));
             Fc1Idents.Add(new LabelIdent("Retry") { RefId = 30 }).At(Location(XRefAccessKind.Read, 3, 10));
             m_Model.DataSource.FillUsages(m_Model.Fc1, XrefModelChangeSynchronizeTypes.XRefDataCompilableUnit);
-            var meta = m_Model.Context.FindDlcMetaInfos(new DlcLoadFilter { InterfaceIds = new[] { nameof(IXRefSupportFactory) } }).Single();
-            var supports = (IXRefSupportFactory)m_Model.Context.Load(meta.ServiceId);
+            var supports = m_Model.Supports();
 
             Assert.Equal(9, m_Model.Store.Rows.Count);
             foreach (var row in m_Model.Store.Rows)

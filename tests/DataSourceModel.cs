@@ -10,6 +10,7 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.BusinessLogic;
 using Siemens.Automation.XRef.Data;
 using Siemens.Automation.XRef.ExtensionContract.DataSource;
+using Siemens.Automation.XRef.ExtensionContract.XRefSupport;
 using Siemens.Welrator.Lang.API.TypeSystem;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.IdentManager.DOLInternal.Utilities;
@@ -91,6 +92,13 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests
         /// <summary>The data source, loaded as the host loads it.</summary>
         public IIECPL_XRefDataSourceService DataSource =>
             Context.DlcManager.LoadByDlcId<IIECPL_XRefDataSourceService>(DlcIds.Iecpl.CrossRef.XRefDataSource);
+
+        /// <summary>The XRef support factory, found through the DLC manager as the XRef view finds it.</summary>
+        public IXRefSupportFactory Supports()
+        {
+            var meta = Context.FindDlcMetaInfos(new DlcLoadFilter { InterfaceIds = new[] { nameof(IXRefSupportFactory) } }).Single();
+            return (IXRefSupportFactory)Context.Load(meta.ServiceId);
+        }
 
         /// <summary>Sets the database state as the host does once the XRef database follows the model.</summary>
         public DataSourceModel ConsiderObjects()

@@ -71,8 +71,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests.Display
         /// <summary>The support the XRef view asks for objects of the type, from the support factory the DLC manager finds.</summary>
         public IXRefSupport Support(SPLXRefObjectType type)
         {
-            var meta = Context.FindDlcMetaInfos(new DlcLoadFilter { InterfaceIds = new[] { nameof(IXRefSupportFactory) } }).Single();
-            return ((IXRefSupportFactory)Context.Load(meta.ServiceId)).GetHandlingXRefSupport((XRefObjectType)type);
+            return Model.Supports().GetHandlingXRefSupport((XRefObjectType)type);
         }
 
         public static Block Logic(ICoreObject block) => (Block)IecplUtilities.GetBusinessLogicBlock(block);
