@@ -309,8 +309,11 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests
             analyzer.CreateData(new[] { optimized }, Collection);
             Assert.Empty(m_Model.Store.Addresses);
 
-            analyzer.CreateData(new[] { tag }, Collection);
+            var (ipiTag, ipiItems) = AddressedTag("Timer");
+            ipiTag.Link("Target", new CoreObject("Siemens.Welrator.HwConfiguration.IPI.Core.Model.IPIControllerTargetData", "IPI_1"));
+            analyzer.CreateData(new[] { ipiTag, tag }, Collection);
             Assert.Equal("2:80-95", Addresses(tag, items));
+            Assert.Empty(Addresses(ipiTag, ipiItems));
         }
 
         private string Addresses(ICoreObject tag, IEnumerable<StructureItem> items) =>
@@ -333,6 +336,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests
                 case "Optimized": root.DataType = new DataType("Int", 16); break;
                 case "Struct":
                     Address(root, 2, 20, 0, new DataType("Struct", 16, isStruct: true));
+                    new StructureItem("spare", root);
                     items.Add(Address(Member(tag, root, "on"), 2, 20, 3, new DataType("Bool", 1)));
                     items.Add(Address(Member(tag, root, "level"), 2, 21, -1, new DataType("Byte", 8)));
                     break;

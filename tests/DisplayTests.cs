@@ -289,6 +289,8 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests.Display
             var missing = m.Support(IecplDataBlockMember).GetDisplayInformation(Row(m.Db1, MemberLocation(9)), Read);
             Assert.Equal("Unexpected result: recreate the cross-reference database", missing.GetName());
             Assert.Null(missing.GetDetailedLocationProvider());
+            var unknownTagMember = Row(m.Motor, subObject: LocationConverter.ToBinaryMemberIdPath(new ArrayOfUInt(new uint[] { 9 })), filter: Index(new[] { int.MinValue }));
+            Assert.Equal("||||Exists", Shown(IecplPlcTagMember, unknownTagMember));
         }
 
         private static Binary Index(params int[][] indices) =>

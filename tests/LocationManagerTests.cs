@@ -96,12 +96,12 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests.LocationManager
         [Theory]
         [InlineData("ref", XRefAccessKind.Read, 10, "KindCreateRef", false)]
         [InlineData("ref", XRefAccessKind.KindStaticSymIdInfoComponent, 10, "KindCreateRef_SymbInfoPathAccess", false)]
-        [InlineData("ref", XRefAccessKind.Read, 5, "Read", false)]
+        [InlineData("ref", XRefAccessKind.Read, 5, "KindCreateRef", false)]
         [InlineData("chain", XRefAccessKind.Read, 10, "KindCreateRef", false)]
         [InlineData("tag", XRefAccessKind.Read, 10, "Read", true)]
         [InlineData("addr", XRefAccessKind.Write, 10, "Write", false)]
         [InlineData("index", XRefAccessKind.Write, 10, "Index", false)]
-        [InlineData("index", XRefAccessKind.Write, 5, "Write", false)]
+        [InlineData("index", XRefAccessKind.Write, 5, "Index", false)]
         [InlineData("storage", XRefAccessKind.Read, 10, null, false)]
         public void PropagatedLocationFollowsTheStrategyOfTheSource(string source, XRefAccessKind kind, int uid, string expectedKind, bool hidden)
         {

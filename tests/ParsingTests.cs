@@ -89,6 +89,8 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests
             Assert.Equal(new[] { 3, 4 }, info.GetIndices()[1]);
             Assert.Equal(new[] { V }, info.GetIndices()[2]);
             Assert.True(info.HasVariableIndexInformation());
+            Assert.True(new ReferenceIndexElement(1, 2, RefSign.NonArray, VarPosition.None, new[] { 3, 4 })
+                .Equals(new ReferenceIndexElement(1, 2, RefSign.NonArray, VarPosition.None, new[] { 3, 4 })));
         }
 
         [Fact]

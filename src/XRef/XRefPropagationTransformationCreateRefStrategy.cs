@@ -27,7 +27,7 @@ namespace Siemens.Welrator.Lang.CrossReference.DOL.XRefLocationManager
 
         public XRefLocation TransformXRef(XRefLocation xRefLocation)
         {
-            if (xRefLocation.UID == 5)
+            if (xRefLocation.AccessKind == XRefAccessKind.KindCreateRef)
             {
                 return xRefLocation;
             }

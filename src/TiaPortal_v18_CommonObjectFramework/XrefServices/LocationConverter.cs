@@ -158,12 +158,12 @@ namespace Siemens.Welrator.Lang.CrossReference.Services
             if ( HasIdPathEncoded( location ) )
             {
                 int arrayLength = reader.ReadByte();
-                memberPath = new UInt32[arrayLength];
+                var idPath = new UInt32[arrayLength];
                 for ( int i = 0; i < arrayLength; i++ )
                 {
                     try
                     {
-                        memberPath[i] = (UInt32) reader.ReadInt32();
+                        idPath[i] = (UInt32) reader.ReadInt32();
                     }
                     catch ( InvalidOperationException )
                     {
@@ -171,6 +171,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Services
                         return Binary.Empty;
                     }
                 }
+                memberPath = idPath;
 
                 // Extract the encoded index information from the binary
                 indexInformation = new Binary( reader.ReadBytes() );

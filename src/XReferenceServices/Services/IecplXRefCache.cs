@@ -68,6 +68,10 @@ namespace Siemens.Welrator.Lang.CrossReference.Services
 
                 // cached ident cache is invalid, delete it
                 identManagerCache.Remove(coreObject.Id.ToString());
+                if (cachedIdentManager != null && !cachedIdentManager.IsDisposed)
+                {
+                    cachedIdentManagerCookie.Dispose();
+                }
             }
 
             // Create a new identManager for the given ICoreObject and register it with it's Id
@@ -75,7 +79,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Services
 
             var idenManagerCookie = identManager.Register(IdentManagerRegisterMode);
 
-            identManagerCache.Add(coreObject.Id.ToString(), idenManagerCookie, new CacheItemPolicy());
+            identManagerCache.Add(coreObject.Id.ToString(), idenManagerCookie, new CacheItemPolicy { RemovedCallback = DisposeEvictedCookie });
 
             return identManager;
         }
@@ -155,6 +159,18 @@ namespace Siemens.Welrator.Lang.CrossReference.Services
 
             // Clear cache that caches if a failsafe needs an supression or not
             m_NeedToSuppressXRefForFBlockCache.Clear();
+        }
+
+        /// <summary>
+        /// Disposes the cookie of an entry that the cache evicts, or drops when it is disposed; an explicit Remove disposes it itself.
+        /// </summary>
+        private static void DisposeEvictedCookie(CacheEntryRemovedArguments arguments)
+        {
+            var idenManagerCookie = arguments.CacheItem.Value as IIdentManagerCookie;
+            if (arguments.RemovedReason != CacheEntryRemovedReason.Removed && idenManagerCookie != null && !idenManagerCookie.IdentManager.IsDisposed)
+            {
+                idenManagerCookie.Dispose();
+            }
         }
 
         protected MemoryCache GetIdentManagerCache()

@@ -133,7 +133,7 @@ namespace Siemens.Welrator.Lang.CrossReference.DisplayInformation {
           return (MultiLanguageString)m_Browsable.GetService<IBLTag>().DataTypeName;
         } else if (m_Browsable.GetType() == typeof(XRefBrowsable.VariableTagMemberAccessXRefBrowsable)) {
           var idPath = new ArrayOfUInt(m_IdPath);
-          return (MultiLanguageString)(BrowsableHelper.GetInterfaceMember(((IBusinessLogicObject)m_BlTag.DataType).CoreObject, idPath, m_IndexInformation).TypeData).ToString();
+          return (MultiLanguageString)(BrowsableHelper.GetInterfaceMember(((IBusinessLogicObject)m_BlTag.DataType).CoreObject, idPath, m_IndexInformation)?.TypeData.ToString() ?? string.Empty);
         }
       }
       return (MultiLanguageString)string.Empty;

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Collections;
+using System.Linq;
 using Siemens.Welrator.PlcLanguages.CrossReference;
 
 namespace Siemens.Welrator.Lang.CrossReference.Services.IndexInformation
@@ -42,7 +43,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Services.IndexInformation
 			flag &= Dimension.Equals(referenceIndexElement.Dimension);
 			flag &= Reference.Equals(referenceIndexElement.Reference);
 			flag &= VariablePosition.Equals(referenceIndexElement.VariablePosition);
-			return flag & Values.Equals(referenceIndexElement.Values);
+			return flag & Values.SequenceEqual(referenceIndexElement.Values);
 		}
 
 		internal static VarPosition GetVarPosition(int i)

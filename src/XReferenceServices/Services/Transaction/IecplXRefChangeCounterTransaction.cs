@@ -41,13 +41,15 @@ namespace Siemens.Welrator.Lang.CrossReference.Services.Transaction
                     foreach (var mapping in m_ChangeCounterMapping)
                     {
                         ICoreObject coreObject = mapping.Key;
-                        int count = mapping.Value;
-                        IecplXRefChangeCounterTransaction.IncrementXRefChangeCounter(coreObject, count);
+                        int count;
+                        if (m_ChangeCounterMapping.TryRemove(coreObject, out count))
+                            IecplXRefChangeCounterTransaction.IncrementXRefChangeCounter(coreObject, count);
                     }
-                } finally
+                } catch
                 {
-                    // NOTE: the mapping will be cleared even if exceptions have been thrown before to prevent any further commits from failing
+                    // NOTE: the mapping will be cleared if exceptions have been thrown to prevent any further commits from failing
                     m_ChangeCounterMapping.Clear();
+                    throw;
                 }
             }
         }

@@ -182,6 +182,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Services.EditableXRef.Resolver
 			if (!isQuoted)
 			{
 				identifier = input.Substring(startPos, index - startPos);
+				isValid &= !isSKZ; // an opening quote that is never closed
 			}
 
 			startPos = index;

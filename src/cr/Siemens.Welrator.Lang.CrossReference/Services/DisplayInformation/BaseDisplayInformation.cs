@@ -57,8 +57,8 @@ namespace Siemens.Welrator.Lang.CrossReference.DisplayInformation
         {
             if (string.IsNullOrEmpty(m_DeviceName))
             {
-                ICoreAttributes device = (ICoreAttributes)this.HierarchyObject.GetPrimaryObject().GetLinkedObject("Target", GetLinkedObjectsFlags.RecursiveUp | GetLinkedObjectsFlags.OneOnly).GetAttributeSet(typeof(ICoreAttributes), false);
-                m_DeviceName = device.Name;
+                ICoreAttributes device = (ICoreAttributes)this.HierarchyObject.GetPrimaryObject().GetLinkedObject("Target", GetLinkedObjectsFlags.RecursiveUp | GetLinkedObjectsFlags.OneOnly)?.GetAttributeSet(typeof(ICoreAttributes), false);
+                m_DeviceName = device?.Name ?? string.Empty;
             }
             return m_DeviceName;
         }

@@ -148,7 +148,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Services.EditableXRef
 
             IStructureItem structureItem = structureRoot.TryFindStructureItem(path);
 
-            return structureItem.GetService<IBrowsable>();
+            return structureItem?.GetService<IBrowsable>();
         }
 
         private static string GetMemberPath(SymbolicInfo symbolInfo)

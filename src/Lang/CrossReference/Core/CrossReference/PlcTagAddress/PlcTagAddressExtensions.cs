@@ -28,7 +28,7 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefUndoRedo.PlcTagAddress
       {
         IBrowsable browsable1 = ServiceProviderHelper.AccessService<IBrowsable>((object) child);
         if(browsable1 == null)
-          break;
+          continue;
         dataCollector.AddAddresses(browsable1);
       }
     }

@@ -48,7 +48,7 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefUndoRedo.PlcTagAddress
         {
           ICoreObject current = enumerator.Current;
           if(IecplModelAnalyzerUtil.IsIpiContext(current))
-            break;
+            continue;
           collector.RefreshAddresses(current.GetService<IBrowsable>());
         }
       }

@@ -50,7 +50,7 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefUndoRedo
 
             m_CookieRead = m_GlobalIdentMangerEvents.SubscribeForIdents(NotificationType.AfterRead,
                 ExtendedIdentChangeTypes.AllMask, NotificationHandler);
-            IsRegistered = IsRegistered & m_CookieWrite != null;
+            IsRegistered = IsRegistered & m_CookieRead != null;
 
             return IsRegistered;
         }

@@ -57,7 +57,7 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefUndoRedo
                         text += "Added|";
                     if (lc.IsRemoved)
                         text += "Removed|";
-                    if (lc.LinkDestination.IsTRef)
+                    if (lc.LinkDestination != null && lc.LinkDestination.IsTRef)
                         text += "TREF|";
 
                     string destinationDescription = lc.LinkDestination != null ? "<" + ((ICoreAttributes)lc.LinkDestination.GetAttributeSet(typeof(ICoreAttributes))).Name + ">" : "";

@@ -35,7 +35,14 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefUndoRedo
             if (obj == null)
                 throw new ArgumentNullException("obj");
 
-            return GetHashCode() == obj.GetHashCode();
+            return Equals(ModifiedObject, obj.ModifiedObject) && Flags(ObjectChanges) == Flags(obj.ObjectChanges);
+        }
+
+        private static (bool, bool, bool, bool, bool)? Flags(IObjectChanges changes)
+        {
+            if (changes == null)
+                return null;
+            return (changes.IsCreated, changes.IsDeleted, changes.IsChanged, changes.IsLinksChanged, changes.IsAttributesChanged);
         }
         #endregion
     }

@@ -25,7 +25,7 @@ namespace Siemens.Welrator.PlcLanguages.CrossReference
 			References = references ?? new List<RefSign>();
 		}
 
-		public XRefIndexInformation(XRefIndexInformation other) : this(other?.GetIndices(), other?.References)
+		public XRefIndexInformation(XRefIndexInformation other) : this(other?.GetIndices(), other?.References.ToList())
 		{
 		}
 
@@ -35,7 +35,7 @@ namespace Siemens.Welrator.PlcLanguages.CrossReference
 		/// <summary>A copy of the indices: callers may change it.</summary>
 		public int[][] GetIndices()
 		{
-			return (int[][])m_Indices.Clone();
+			return m_Indices.Select(i => (int[])i?.Clone()).ToArray();
 		}
 
 		public bool HasIndexInformation()

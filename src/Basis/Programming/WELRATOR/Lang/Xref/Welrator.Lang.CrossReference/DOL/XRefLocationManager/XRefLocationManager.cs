@@ -407,7 +407,7 @@ namespace Siemens.Welrator.Lang.CrossReference.DOL.XRefLocationManager
         private XRefLocationManagerInternal.XRefLocation CreateIndexLocationFromLocation(
             XRefLocationManagerInternal.XRefLocation originalLocation)
         {
-            if (originalLocation.UID == 5)
+            if (originalLocation.AccessKind == XRefLocationManagerInternal.XRefAccessKind.Index)
                 return originalLocation;
 
             return new XRefLocationManagerInternal.XRefLocation(XRefLocationManagerInternal.XRefAccessKind.Index,
