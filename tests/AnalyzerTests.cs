@@ -72,7 +72,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests
 
         private BlockIdentManager Fc1Idents => (BlockIdentManager)IdentManagerUtilities.GetIdentManagerFor(m_Model.Fc1);
 
-        // Job 27: the factory makes the analyzers; its ident analyzer keeps the store in step with the ident changes of a block.
+        // The factory makes the analyzers; its ident analyzer keeps the store in step with the ident changes of a block.
         [Fact]
         public void Factory_CreatesTheAnalyzersAndFollowsIdentChanges()
         {
@@ -155,7 +155,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests
             Assert.Equal((counter, rows), (ChangeCounter(m_Model.Fc1), m_Model.Rows().Length));
         }
 
-        // Job 28: a replayed change counter (undo/redo) rebuilds the block; created blocks are filled, deleted objects removed.
+        // A replayed change counter (undo/redo) rebuilds the block; created blocks are filled, deleted objects removed.
         [Theory]
         [InlineData(true, 6)]
         [InlineData(false, 1)]
@@ -193,7 +193,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests
             Assert.Equal(8, m_Model.Rows().Length);
         }
 
-        // Job 29: added links between objects become XRef rows.
+        // Added links between objects become XRef rows.
         [Fact]
         public void LinkAnalyzers_WriteTheRowsOfAddedLinks()
         {
@@ -276,7 +276,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests
             }, m_Model.Rows().OrderBy(r => r));
         }
 
-        // Job 30: the addresses of a PLC tag and of its members, as bit ranges.
+        // The addresses of a PLC tag and of its members, as bit ranges.
         [Theory]
         [InlineData("Int", "2:80-95")]
         [InlineData("Struct", "2:160-175 2:163-163 2:168-175")]

@@ -76,7 +76,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests
         [InlineData("axis", "x,y")]
         [InlineData("drive", "start,cfg")]
         [InlineData("drives", "drives[0],drives[1]")]
-        public void Job31_ElementsOfAContainerThroughTheFactory(string container, string expected)
+        public void ElementsOfAContainerThroughTheFactory(string container, string expected)
         {
             var browsable = m_Members.TryGetValue(container, out var member) ? member : Find(m_Model.Plc, container);
             var resolver = ContainerResolverLookup.Find(LoadResolvers(), browsable);

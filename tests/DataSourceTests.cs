@@ -42,7 +42,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests
 
         private XrefObjectDescription Ref(ICoreObject block) => new XrefObjectDescription(block.GetSupportedXRefObjectType(), block);
 
-        // Job 13: add, delete and delete-by-location links; the counter of the source follows notification-based writes.
+        // Add, delete and delete-by-location links; the counter of the source follows notification-based writes.
         [Fact]
         public void DataSource_WritesLinksIntoTheStore()
         {
@@ -195,7 +195,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests
             Assert.False(synchronization.IsIdentChangedHandlerActive());
         }
 
-        // Job 14: the rebuild of a block writes one link per location of its idents, and the links of its interface.
+        // The rebuild of a block writes one link per location of its idents, and the links of its interface.
         [Fact]
         public void FillUsages_WritesTheLinksOfTheBlockIdentsAndInterface()
         {
@@ -244,7 +244,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests
             return (IXRefSupportFactory)dlcManager.Load(meta.ServiceId);
         }
 
-        // Job 15: the factory finds the support of a browsable or an object type; the supports make hierarchy objects.
+        // The factory finds the support of a browsable or an object type; the supports make hierarchy objects.
         [Fact]
         public void SupportFactory_FindsTheSupportsAndTheirHierarchyObjects()
         {
@@ -301,7 +301,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests
             Assert.Null(codeBlockSupport.GetService(typeof(IIndirectedObjectsProvider)));
         }
 
-        // Job 16: the filter attributes of a row and the values the filter offers.
+        // The filter attributes of a row and the values the filter offers.
         [Fact]
         public void Filtering_GivesObjectTypeAccessTypeAndDefaults()
         {
@@ -335,7 +335,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests
             Assert.False(udtVersionFiltering.TryGetDefaultValues(FilterableAttribute.ReferenceAccessType, m_Model.Fc1, out usages));
         }
 
-        // Job 17: FBs and UDTs lead to their instance DBs, instance DBs to their FB.
+        // FBs and UDTs lead to their instance DBs, instance DBs to their FB.
         [Theory]
         [InlineData("FB1", SPLXRefObjectType.iecpl_s7_db_member, "FB1_DB")]
         [InlineData("FB1_DB", SPLXRefObjectType.iecpl_s7_fb_member, "FB1")]
@@ -355,7 +355,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests
             Assert.All(related, r => Assert.Equal((T(expectedType), sub, filter), (r.GetXRefObjectType(), r.GetSubObject(), r.GetFilterData())));
         }
 
-        // Job 18: the persistent ids of label and member-access browsables are written and resolved back.
+        // The persistent ids of label and member-access browsables are written and resolved back.
         [Fact]
         public void CommonObjectIds_RoundTripThroughTheSupportAndResolverDlcs()
         {
@@ -384,7 +384,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests
             return resolver.Resolve(CommonObjectIdFormat.Persistent, stream, parent);
         }
 
-        // Job 19: one registered ident manager per object while a command runs; the failsafe check is cached.
+        // One registered ident manager per object while a command runs; the failsafe check is cached.
         [Fact]
         public void Cache_KeepsIdentManagersPerCommandAndCachesTheFailsafeCheck()
         {

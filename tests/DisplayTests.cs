@@ -63,7 +63,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests.Display
         }
 
         [Fact]
-        public void Job20_RowDisplayInformationOfEachObjectKind()
+        public void RowDisplayInformationOfEachObjectKind()
         {
             Assert.Equal("FB1|%FB1|FBD-FB|drives|UpToDate", Shown(IecplCodeBlockFB, Row(m.Fb1)));
             Assert.Equal("PLC_1", m.Support(IecplCodeBlockFB).GetDisplayInformation(Row(m.Fb1)).GetDeviceName());
@@ -92,7 +92,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests.Display
         }
 
         [Fact]
-        public void Job21_UsageDisplayOfEachSourceKind()
+        public void UsageDisplayOfEachSourceKind()
         {
             var code = m.Support(IecplCodeBlockFB).GetDisplayInformation(Row(m.Fb1, NetUid(20, 5)), Read);
             Assert.Equal("@FB1 ▶ NW2 (Start)|Read|", Usage(code));
@@ -112,7 +112,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests.Display
         }
 
         [Fact]
-        public void Job22_LocationTextsFromTheDlcAndTheByBlockPlugIn()
+        public void LocationTextsFromTheDlcAndTheByBlockPlugIn()
         {
             Assert.Equal("@FB1 ▶ NW2 (Start)", m.LocationTexts.GetXRefLocationUIText(m.Fb1, 20, 5).ToString());
             Assert.Equal("@FC1 ▶ Type instance reference", m.LocationTexts.GetXRefLocationUIText(m.Model.Fc1, 20, 5).ToString());
@@ -122,7 +122,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests.Display
         [Theory]
         [InlineData(0, "Edge 7 at 5")]
         [InlineData(99, "")]
-        public void Job23_DetailTextsByDetailType(int netOffset, string expected)
+        public void DetailTextsByDetailType(int netOffset, string expected)
         {
             m.Context.Register("test.EdgeDetails", new EdgeDetails());
             var details = new DetailInfoProviderService(m.Context.DlcManager);
@@ -133,7 +133,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests.Display
         }
 
         [Fact]
-        public void Job24_NavigateToALocation()
+        public void NavigateToALocation()
         {
             var navigators = new LocationNavigatorProviderService(m.Context.DlcManager);
             var standard = navigators.GetXRefLocationNavigator(Logic(m.Fb1), 20, 5);
@@ -150,7 +150,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests.Display
         }
 
         [Fact]
-        public void Job25_BrowsablesOfIdentsAndOfInstructionProxies()
+        public void BrowsablesOfIdentsAndOfInstructionProxies()
         {
             var provider = m.Context.DlcManager.LoadByDlcId<IXRefBrowsableProvider>(DlcIds.Iecpl.CrossRef.XRefBrowsableProvider);
             var idents = (BlockIdentManager)m.Model.Fc1.GetIdentManagerFor();
@@ -173,7 +173,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests.Display
         }
 
         [Fact]
-        public void Job26_BrowsablesForLabelsMemberAccessesAndTagMembers()
+        public void BrowsablesForLabelsMemberAccessesAndTagMembers()
         {
             var label = new LabelXRefBrowsable(m.Fb1, 7);
             Assert.Equal("M1", label["Name"].PropertyValue);

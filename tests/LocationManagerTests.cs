@@ -18,7 +18,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests.LocationManager
         private const string Ref9 = "KindCreateRef/L9/x/N4/Op7/U40/H=False";
 
         [Fact]
-        public void Job11_RecordsQueriesAndWithdrawsAReferencePropagatedAlongTheDependencies()
+        public void RecordsQueriesAndWithdrawsAReferencePropagatedAlongTheDependencies()
         {
             var m = Manager();
             var a = new RefOperand("A");
@@ -42,7 +42,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Tests.LocationManager
         }
 
         [Fact]
-        public void Job12_FollowsDependencyChangesSuspendsForgetsAndResets()
+        public void FollowsDependencyChangesSuspendsForgetsAndResets()
         {
             var m = Manager();
             var a = new RefOperand("A");
