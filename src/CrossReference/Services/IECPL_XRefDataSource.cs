@@ -366,10 +366,10 @@ namespace Siemens.Welrator.Lang.CrossReference.Services
         throw new ArgumentNullException("memberBrowsable");
       }
 
-      var sourceType = IecplXRefSupportUtil.GetSupportedXRefObjectType(sourceBrowsable, (ArrayOfUInt)null);
+      var sourceType = IecplXRefSupportUtil.GetSupportedXRefObjectType(sourceBrowsable, null);
       var memberIdPath = new ArrayOfUInt(((UnifiedBrowsable)memberBrowsable).Member.MemberId.IdPath);
-      var uid = new IIdentXRefLocation(default(XRefAccessKind), 0, string.Empty, 0, 0, 0, false);
-      var description = new XrefSourceObjectDescription(sourceType, (ICoreObject)sourceBrowsable, memberIdPath, uid);
+      var location = new IIdentXRefLocation(default(XRefAccessKind), 0, string.Empty, 0, 0, 0, false);
+      var description = new XrefSourceObjectDescription(sourceType, (ICoreObject)sourceBrowsable, memberIdPath, location);
       return this.GetSourceHierarchyObject(description, XRefObjectType.Unspecified);
     }
 
@@ -466,14 +466,14 @@ namespace Siemens.Welrator.Lang.CrossReference.Services
           }
           else if (description.HasIndexInformation())
           {
-            Binary memberIdPath = IndexReference.IndexReferenceConverter.ToBinary(
+            Binary encodedIndexInformation = IndexReference.IndexReferenceConverter.ToBinary(
                 description.IndexInformation.GetIndices(),
                 description.IndexInformation.References);
             secondaryLocation = LocationConverter.ToBinaryNetIdUidMemberIdPathAndIndexInformation(
                 description.Location.Value.NetID,
                 description.Location.Value.UID,
                 description.MemberIdPath,
-                memberIdPath);
+                encodedIndexInformation);
           }
           else
           {
@@ -507,7 +507,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Services
       Binary primaryLocation = Binary.Empty;
       Binary indexInformation = Binary.Empty;
 
-      if (IecplXRefSupportUtil.IsMemberType(description.ObjectType) || description.ObjectType == (XRefObjectType)SPLXRefObjectType.BlockParameter)
+      if (IecplXRefSupportUtil.IsMemberType(description.ObjectType) || description.ObjectType == SPLXRefObjectType.BlockParameter)
       {
         primaryLocation = LocationConverter.ToBinaryMemberIdPath(description.MemberIdPath);
         if (description.HasIndexInformation())
@@ -515,7 +515,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Services
           indexInformation = IndexReference.IndexReferenceConverter.ToBinary(description.IndexInformation.GetIndices(), description.IndexInformation.References);
         }
       }
-      else if (description.ObjectType == (XRefObjectType)SPLXRefObjectType.SharedTagsOrUdtOrConstant)
+      else if (description.ObjectType == SPLXRefObjectType.SharedTagsOrUdtOrConstant)
       {
         primaryLocation = LocationConverter.ToBinaryRefId(description.RefId.Value);
       }

@@ -192,47 +192,47 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefUndoRedo
         {
             if (ident is IStructuredTagAccess)
             {
-                return (XRefObjectType)SPLXRefObjectType.SPLStructTag;
+                return SPLXRefObjectType.SPLStructTag;
             }
             else if (ident is IGlobalAccess)
             {
-                return (XRefObjectType)SPLXRefObjectType.SPLGlobalTag;
+                return SPLXRefObjectType.SPLGlobalTag;
             }
             else if (ident is ISimpleAccess)
             {
-                return (XRefObjectType)SPLXRefObjectType.SPLTag;
+                return SPLXRefObjectType.SPLTag;
             }
             else if (ident is ILabel)
             {
-                return (XRefObjectType)SPLXRefObjectType.SPLLabel;
+                return SPLXRefObjectType.SPLLabel;
             }
             else if (ident is ILocalConstant || ident is IInterfaceAccess)
             {
-                return (XRefObjectType)SPLXRefObjectType.SPLLocalConstant;
+                return SPLXRefObjectType.SPLLocalConstant;
             }
             else if (ident is IGlobalConstant)
             {
-                return (XRefObjectType)SPLXRefObjectType.SPLGlobalConstant;
+                return SPLXRefObjectType.SPLGlobalConstant;
             }
             else if (ident is IFBBlock)
             {
-                return (XRefObjectType)SPLXRefObjectType.SPLFB;
+                return SPLXRefObjectType.SPLFB;
             }
             else if (ident is IFCBlock)
             {
-                return (XRefObjectType)SPLXRefObjectType.SPLFC;
+                return SPLXRefObjectType.SPLFC;
             }
             else if (ident is IAufDBBlock)
             {
-                return (XRefObjectType)SPLXRefObjectType.SPLDB;
+                return SPLXRefObjectType.SPLDB;
             }
             else if (ident is IDataTypeBlock)
             {
-                return (XRefObjectType)SPLXRefObjectType.SPLDataType;
+                return SPLXRefObjectType.SPLDataType;
             }
             else if (ident is IInstruction)
             {
-                return (XRefObjectType)SPLXRefObjectType.SPLFunctionCall;
+                return SPLXRefObjectType.SPLFunctionCall;
             }
             else
             {

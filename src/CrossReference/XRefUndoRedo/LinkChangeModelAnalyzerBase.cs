@@ -103,17 +103,15 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefUndoRedo
             {
                 foreach (ObjectFrameLinkRelation handableLink in handableLinks)
                 {
-                    var currentLink = handableLink;
-
-                    if (modifiedObject.IsTypeOf(currentLink.SourceLinkObjectType))
+                    if (modifiedObject.IsTypeOf(handableLink.SourceLinkObjectType))
                     {
-                        foreach (ILinkChange linkChange in changes.GetChangedLinks().Where(item => item.Relation.Id == currentLink.ExpectedLinkType && item.LinkDestination.IsTypeOf(currentLink.ReferencedLinkObjectType)))
+                        foreach (ILinkChange linkChange in changes.GetChangedLinks().Where(item => item.Relation.Id == handableLink.ExpectedLinkType && item.LinkDestination.IsTypeOf(handableLink.ReferencedLinkObjectType)))
                         {
                             if (!(modifiedObject.IsTRef || linkChange.LinkDestination.IsTRef))
                             {
                                 if (!IsModifiedObjectCreated(modifiedObject, modelChanges)) // fill-usage should only be called for "old" objects, besause newly created objects are resolved by "normal" fill-usage
                                 {
-                                    wasHandled |= currentLink.ChangeDelegate.Invoke(modifiedObject, linkChange);
+                                    wasHandled |= handableLink.ChangeDelegate.Invoke(modifiedObject, linkChange);
                                 }
                             }
                         }
@@ -141,8 +139,8 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefUndoRedo
                                         if (!IsModifiedObjectCreated(modifiedObject, modelChanges)) // fill-usage should only be called for "old" objects, besause newly created objects are resolved by "normal" fill-usage
                                         {
                                             // simulate a link change, objFrame calls do not work weil the process is already ongoing and the newly create "modified object" is not valid yet in the models DB
-                                            var cfc = new SimpleLinkChange { IsAdded = changes.IsCreated, IsRemoved = changes.IsDeleted, LinkDestination = linkedObject };
-                                            wasHandled |= handableLink.ChangeDelegate.Invoke(modifiedObject, cfc);
+                                            var simulatedLinkChange = new SimpleLinkChange { IsAdded = changes.IsCreated, IsRemoved = changes.IsDeleted, LinkDestination = linkedObject };
+                                            wasHandled |= handableLink.ChangeDelegate.Invoke(modifiedObject, simulatedLinkChange);
                                         }
                                     }
                                 }

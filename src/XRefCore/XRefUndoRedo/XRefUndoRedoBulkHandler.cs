@@ -275,7 +275,7 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefUndoRedo
         private static InsertDelegate GetDelegateForInstruction(ICoreObject sourceObject, XRefObjectType sourceObjectType, IInstructionInternal instruction)
         {
             XRefObjectType referenceType;
-            referenceType = (XRefObjectType)SPLXRefObjectType.BlockInstruction;
+            referenceType = SPLXRefObjectType.BlockInstruction;
 
             var instructionBlock = instruction.GetLinkedLibraryProxy();
 
@@ -376,7 +376,7 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefUndoRedo
                 // Add a source entry into each interface specific reference.
                 XRefDataSourceServiceCoordinator.ReaddLocation(sourceDescription, referenceDescription, XRefRelationType.Plain, usage, recreateDatabase, XRefUpdateContext.UndoRedo);
 
-                if (sourceType == (XRefObjectType)SPLXRefObjectType.Interface)
+                if (sourceType == SPLXRefObjectType.Interface)
                 {
                     // if type of source is interface, then there is no representation for the block as such  - hence we need
                     // to add a corresponding reference to the backing block as source
@@ -526,7 +526,7 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefUndoRedo
             {
                 var linkedObject = blockContainingAccess.GetLinkedObject(CoreObject.IsDerivedFrom);
 
-                referenceDescription = new XrefObjectDescription((XRefObjectType)SPLXRefObjectType.BlockInstruction, linkedObject);
+                referenceDescription = new XrefObjectDescription(SPLXRefObjectType.BlockInstruction, linkedObject);
             }
 
             var usage = IecplXRefSupportUtil.GetUsageKindFromAccessKind(xrefUsage.AccessKind);
@@ -561,8 +561,8 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefUndoRedo
                     // We need to store the "normal" references in case of FB/SFB usage,
                     // cos the used FB has to be located in the asys that also includes the using OB/FC/FB
                     // The usage of the currently used instance can be retrieved through an XRefUpdate from CreateInstanceInDB
-                    if (sourceObjectType != (XRefObjectType)SPLXRefObjectType.ArrayDB &&
-                        sourceObjectType != (XRefObjectType)SPLXRefObjectType.UserDataTypeInstance)
+                    if (sourceObjectType != SPLXRefObjectType.ArrayDB &&
+                        sourceObjectType != SPLXRefObjectType.UserDataTypeInstance)
                     {
                         XRefDataSourceServiceCoordinator.ReaddLocation(
                             new XrefSourceObjectDescription(
@@ -670,7 +670,7 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefUndoRedo
         {
             ICoreObject referenceBlock = sourceObject;
             XrefObjectDescription referenceDescription = new XrefObjectDescription(
-                (XRefObjectType)SPLXRefObjectType.LabelAccess,
+                SPLXRefObjectType.LabelAccess,
                 referenceBlock,
                 label.RefId);
 

@@ -23,12 +23,12 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefSupport.FilteringSupport
                     XRefRelationTypeUsageKind relTypeUsageKind = new XRefRelationTypeUsageKind(referenceInfoProvider.GetXRefRelationType(), referenceInfoProvider.GetUsageKind());
 
                     // test whether relation type and usage kind is expected to be suppressed
-                    if (!s_SuppressedReferences.Any(s => (s.XRefRelationType == relTypeUsageKind.XRefRelationType) && (s.UsageKind == relTypeUsageKind.UsageKind)))
+                    if (!m_SuppressedReferences.Any(s => (s.XRefRelationType == relTypeUsageKind.XRefRelationType) && (s.UsageKind == relTypeUsageKind.UsageKind)))
                     {
                         var originalUsageKind = referenceInfoProvider.GetUsageKind();
-                        if (s_MappedUsageKinds.ContainsKey(originalUsageKind))
+                        if (m_MappedUsageKinds.ContainsKey(originalUsageKind))
                         {
-                            return s_MappedUsageKinds[originalUsageKind];
+                            return m_MappedUsageKinds[originalUsageKind];
                         }
 
                         return originalUsageKind;
@@ -63,13 +63,13 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefSupport.FilteringSupport
             return new List<DefaultValue<UsageKind>>(result);
         }
 
-        private readonly List<XRefRelationTypeUsageKind> s_SuppressedReferences = new List<XRefRelationTypeUsageKind>
+        private readonly List<XRefRelationTypeUsageKind> m_SuppressedReferences = new List<XRefRelationTypeUsageKind>
         {
             new XRefRelationTypeUsageKind(XRefRelationType.HardConstraint, UsageKind.SystemConstantOperation),
             new XRefRelationTypeUsageKind(XRefRelationType.SoftConstraint, UsageKind.SystemConstantOperation)
         };
 
-        private readonly Dictionary<UsageKind, UsageKind> s_MappedUsageKinds = new Dictionary<UsageKind, UsageKind>
+        private readonly Dictionary<UsageKind, UsageKind> m_MappedUsageKinds = new Dictionary<UsageKind, UsageKind>
         {
             { UsageKind.UnassignableSystemConstantOperation, UsageKind.SystemConstantOperation },
             { UsageKind.UnassignableSystemFlagOperation, UsageKind.SystemFlagOperation },

@@ -23,8 +23,7 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefSupport.FilteringSupport
                 throw new ArgumentNullException(nameof(displayInformation));
             }
 
-            var xrefObjectType = IecplXRefSupportUtil.GetSupportedXRefObjectType(displayInformation.GetBrowsable(), null);
-            return xrefObjectType;
+            return IecplXRefSupportUtil.GetSupportedXRefObjectType(displayInformation.GetBrowsable(), null);
         } // GetAttributeValue
 
         public IReadOnlyList<DefaultValue<XRefObjectType>> GetDefaultValues(ICoreObject scopeObject)
@@ -55,20 +54,20 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefSupport.FilteringSupport
             return new List<DefaultValue<XRefObjectType>>(
                     new DefaultValue<XRefObjectType>[]
                     {
-                        new DefaultValue<XRefObjectType>((XRefObjectType)SPLXRefObjectType.OrganizationBlock, obName),
-                        new DefaultValue<XRefObjectType>((XRefObjectType)SPLXRefObjectType.FunctionBlock, fbName),
-                        new DefaultValue<XRefObjectType>((XRefObjectType)SPLXRefObjectType.Function, fcName),
-                        new DefaultValue<XRefObjectType>((XRefObjectType)SPLXRefObjectType.DataBlock, dbName),
-                        new DefaultValue<XRefObjectType>((XRefObjectType)SPLXRefObjectType.BasicInstructionCall, instruction),
-                        new DefaultValue<XRefObjectType>((XRefObjectType)SPLXRefObjectType.Tag, tagTable),
-                        new DefaultValue<XRefObjectType>((XRefObjectType)SPLXRefObjectType.UserDataType, userDataType),
-                        new DefaultValue<XRefObjectType>((XRefObjectType)SPLXRefObjectType.ConstantTag, constant),
-                        new DefaultValue<XRefObjectType>((XRefObjectType)SPLXRefObjectType.TechnologyDataBlock, tdb),
-                        new DefaultValue<XRefObjectType>((XRefObjectType)SPLXRefObjectType.Label, label),
-                        new DefaultValue<XRefObjectType>((XRefObjectType)SPLXRefObjectType.CodeBlockMember, codeBlockMember),
-                        new DefaultValue<XRefObjectType>((XRefObjectType)SPLXRefObjectType.DataBlockMember, dataBlockMember),
-                        new DefaultValue<XRefObjectType>((XRefObjectType)SPLXRefObjectType.UserDataTypeMember, userDataTypeMember),
-                        new DefaultValue<XRefObjectType>((XRefObjectType)SPLXRefObjectType.TagMember, tagMember),
+                        new DefaultValue<XRefObjectType>(SPLXRefObjectType.OrganizationBlock, obName),
+                        new DefaultValue<XRefObjectType>(SPLXRefObjectType.FunctionBlock, fbName),
+                        new DefaultValue<XRefObjectType>(SPLXRefObjectType.Function, fcName),
+                        new DefaultValue<XRefObjectType>(SPLXRefObjectType.DataBlock, dbName),
+                        new DefaultValue<XRefObjectType>(SPLXRefObjectType.BasicInstructionCall, instruction),
+                        new DefaultValue<XRefObjectType>(SPLXRefObjectType.Tag, tagTable),
+                        new DefaultValue<XRefObjectType>(SPLXRefObjectType.UserDataType, userDataType),
+                        new DefaultValue<XRefObjectType>(SPLXRefObjectType.ConstantTag, constant),
+                        new DefaultValue<XRefObjectType>(SPLXRefObjectType.TechnologyDataBlock, tdb),
+                        new DefaultValue<XRefObjectType>(SPLXRefObjectType.Label, label),
+                        new DefaultValue<XRefObjectType>(SPLXRefObjectType.CodeBlockMember, codeBlockMember),
+                        new DefaultValue<XRefObjectType>(SPLXRefObjectType.DataBlockMember, dataBlockMember),
+                        new DefaultValue<XRefObjectType>(SPLXRefObjectType.UserDataTypeMember, userDataTypeMember),
+                        new DefaultValue<XRefObjectType>(SPLXRefObjectType.TagMember, tagMember),
                     }
                 );
         }

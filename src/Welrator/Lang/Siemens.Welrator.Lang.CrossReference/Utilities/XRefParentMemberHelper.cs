@@ -53,7 +53,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Utilities
             else
             {
                 return new PlainHierarchyObject(
-                    (XRefObjectType)element.GetPrimaryObject().GetSupportedXRefObjectType(),
+                    element.GetPrimaryObject().GetSupportedXRefObjectType(),
                     element.GetScopeObject(),
                     element.GetPrimaryObject(),
                     Binary.Empty,

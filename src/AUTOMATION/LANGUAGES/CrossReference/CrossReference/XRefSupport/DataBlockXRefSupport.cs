@@ -57,9 +57,7 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefSupport
                 throw new ArgumentNullException("source");
 
             //check if an id path is encoded in the location => interface member present
-            bool isAssignments = LocationConverter.HasIdPathEncoded(source.GetLocation());
-
-            if (isAssignments)
+            if (LocationConverter.HasIdPathEncoded(source.GetLocation()))
             {
                 return new CodeBlockInterfaceDetailedDisplayInformation(WorkingContext, source, sourceDetails);
             }

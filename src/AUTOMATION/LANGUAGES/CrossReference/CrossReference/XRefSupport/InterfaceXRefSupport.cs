@@ -55,23 +55,23 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefSupport
             ICoreObject target = GetTargetFromBrowsable(browsable);
             ICoreObject block = GetBlockFromBrowsable(browsable);
             var idPath = GetIdPathFromBrowsable(browsable);
-            var iii = GetIndexInformationFromBrowsable(browsable);
+            var indexInformation = GetIndexInformationFromBrowsable(browsable);
 
-            Binary hasUsage = LocationConverter.ToBinaryMemberIdPath(new ArrayOfUInt(idPath));
-            Binary gotUsage = Binary.Empty;
+            Binary encodedMemberIdPath = LocationConverter.ToBinaryMemberIdPath(new ArrayOfUInt(idPath));
+            Binary encodedIndexInformation = Binary.Empty;
 
-            if (iii?.GetIndices()?.Length > 0 || iii?.References.Count > 0)
+            if (indexInformation?.GetIndices()?.Length > 0 || indexInformation?.References.Count > 0)
             {
-                gotUsage = IndexReferenceConverter.ToBinary(iii.GetIndices(), iii.References);
+                encodedIndexInformation = IndexReferenceConverter.ToBinary(indexInformation.GetIndices(), indexInformation.References);
             }
 
-            var coType = IecplUtilities.GetIECPLObject(block);
+            var iecplObject = IecplUtilities.GetIECPLObject(block);
             SPLXRefObjectType type;
-            if (coType.Blocktype == BlockClass.DataBlock)
+            if (iecplObject.Blocktype == BlockClass.DataBlock)
             {
                 type = SPLXRefObjectType.iecpl_s7_db_member;
             }
-            else if (coType.Blocktype == BlockClass.Function)
+            else if (iecplObject.Blocktype == BlockClass.Function)
             {
                 type = SPLXRefObjectType.iecpl_s7_fc_member;
             }
@@ -84,10 +84,10 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefSupport
                 type,
                 target,
                 block,
-                hasUsage,
+                encodedMemberIdPath,
                 Binary.Empty,
                 Binary.Empty,
-                gotUsage);
+                encodedIndexInformation);
         }
 
         /// <inheritdoc/>

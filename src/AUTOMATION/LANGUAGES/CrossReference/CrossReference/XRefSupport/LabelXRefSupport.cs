@@ -41,9 +41,7 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefSupport
             var reader = subObject.CreateReader();
             int refId = reader.ReadInt32();
 
-            LabelXRefBrowsable LabelBrowsable = new LabelXRefBrowsable(primaryObject, refId);
-
-            return LabelBrowsable;
+            return new LabelXRefBrowsable(primaryObject, refId);
         }
 
         /// <inheritdoc/>
@@ -54,17 +52,17 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefSupport
                 throw new System.ArgumentNullException("browsable");
             }
 
-            LabelXRefBrowsable a_LabelBrowsable = (LabelXRefBrowsable)browsable;
+            LabelXRefBrowsable labelBrowsable = (LabelXRefBrowsable)browsable;
 
-            ICoreObject target = a_LabelBrowsable.ControllerTarget;
-            ICoreObject block = a_LabelBrowsable.RootObject;
-            Binary hasUsage = LocationConverter.ToBinaryRefId(a_LabelBrowsable.RefId);
+            ICoreObject target = labelBrowsable.ControllerTarget;
+            ICoreObject block = labelBrowsable.RootObject;
+            Binary encodedRefId = LocationConverter.ToBinaryRefId(labelBrowsable.RefId);
 
             return new PlainHierarchyObject(
                 SPLXRefObjectType.iecpl_s7_label,
                 target,
                 block,
-                hasUsage,
+                encodedRefId,
                 Binary.Empty,
                 Binary.Empty);
         }

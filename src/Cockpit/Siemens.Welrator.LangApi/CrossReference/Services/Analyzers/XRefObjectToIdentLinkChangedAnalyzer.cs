@@ -137,10 +137,10 @@ namespace Siemens.Welrator.Lang.CrossReference.Services
                 if (m_Cache.GetSuppressionOfXRefDataBaseSynchronizationForFailsafeBlockNeccessaryFor(blockSource))
                     return false;
 
-                var simpleAccData_1 = (IIdentData)simpleAccData.GetAttributeSet(typeof(IIdentData));
-                var identInSimpleAccessIdentContainer_1 = identManager.Get(simpleAccData_1.RefId);
+                var identData = (IIdentData)simpleAccData.GetAttributeSet(typeof(IIdentData));
+                var simpleAccessIdent = identManager.Get(identData.RefId);
 
-                xrefDataSourceBulkHandler.AddXRefLocationsByIdent(blockSource, identInSimpleAccessIdentContainer_1, XrefModelChangeSynchronizeTypes.Update);
+                xrefDataSourceBulkHandler.AddXRefLocationsByIdent(blockSource, simpleAccessIdent, XrefModelChangeSynchronizeTypes.Update);
 
                 return true;
             }

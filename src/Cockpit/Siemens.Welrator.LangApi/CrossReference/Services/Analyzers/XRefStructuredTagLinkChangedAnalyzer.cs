@@ -42,12 +42,12 @@ namespace Siemens.Welrator.Lang.CrossReference.Services
         {
             m_HandableLinkRelations.Add(new ObjectFrameLinkRelation(
                 typeof(EAMTZTagData), typeof(UserTypeData),
-                (RelationId)EAMTZTagData.DataTypeRef.Id,
+                EAMTZTagData.DataTypeRef.Id,
                 (modified, linkchange) => { return HandleTagToUdtLinkAction(linkchange, modified, linkchange.LinkDestination); }));
 
             m_HandableLinkRelations.Add(new ObjectFrameLinkRelation(
                 typeof(UserTypeData), typeof(EAMTZTagData),
-                (RelationId)BasicDataTypeData.DataTypeRefInverse.Id,
+                BasicDataTypeData.DataTypeRefInverse.Id,
                 (modified, linkchange) => { return HandleTagToUdtLinkAction(linkchange, linkchange.LinkDestination, modified); }));
         }
 
@@ -74,20 +74,20 @@ namespace Siemens.Welrator.Lang.CrossReference.Services
 
         private static void AddStructuredTagToUdtRelation(ICoreObject structuredTag, ICoreObject udt)
         {
-            var source = new XrefSourceObjectDescription((XRefObjectType)SPLXRefObjectType.UdtInstance, structuredTag);
+            var source = new XrefSourceObjectDescription(SPLXRefObjectType.UdtInstance, structuredTag);
             var target = new XrefObjectDescription(IecplXRefSupportUtil.GetSupportedXRefObjectType(udt), udt);
             XRefDataSourceServiceCoordinator.AddLocation(source, target, XRefRelationType.Reference, (UsageKind)SPLUsageKind.SpecificType);
         }
 
         private static void RemoveStructuredTagToUdtRelation(ICoreObject structuredTag, ICoreObject udt)
         {
-            var block = (structuredTag.IsDeleted ? udt.GetTarget() : structuredTag.GetTarget());
-            if (block == null)
+            var target = (structuredTag.IsDeleted ? udt.GetTarget() : structuredTag.GetTarget());
+            if (target == null)
                 return;
 
-            var structuredTagSource = new XrefSourceObjectDescription((XRefObjectType)SPLXRefObjectType.UdtInstance, block, structuredTag);
-            var udtTarget = new XrefObjectDescription(IecplXRefSupportUtil.GetSupportedXRefObjectType(udt), block, udt);
-            IecplXRefSupportUtil.LoadXRefDataSourceService(block).DeleteLocation(structuredTagSource, udtTarget, XRefRelationType.Reference, (UsageKind)SPLUsageKind.SpecificType);
+            var structuredTagSource = new XrefSourceObjectDescription(SPLXRefObjectType.UdtInstance, target, structuredTag);
+            var udtTarget = new XrefObjectDescription(IecplXRefSupportUtil.GetSupportedXRefObjectType(udt), target, udt);
+            IecplXRefSupportUtil.LoadXRefDataSourceService(target).DeleteLocation(structuredTagSource, udtTarget, XRefRelationType.Reference, (UsageKind)SPLUsageKind.SpecificType);
         }
     }
 }

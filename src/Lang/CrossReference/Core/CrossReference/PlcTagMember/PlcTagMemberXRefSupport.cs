@@ -41,7 +41,7 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefSupport
       Binary empty2 = Binary.Empty;
       if(indexInformation != null && (indexInformation.GetIndices()?.Length > 0 || indexInformation.References?.Count > 0))
         empty2 = IndexReferenceConverter.ToBinary(indexInformation.GetIndices(), indexInformation.References);
-      return (IXRefHierarchyObject) new PlainHierarchyObject((XRefObjectType) SPLXRefObjectType.IecplPlcTagMember, tag.GetTarget(), tag, empty1, Binary.Empty, Binary.Empty, empty2);
+      return (IXRefHierarchyObject) new PlainHierarchyObject(SPLXRefObjectType.IecplPlcTagMember, tag.GetTarget(), tag, empty1, Binary.Empty, Binary.Empty, empty2);
     }
 
     public override IDisplayInformation GetDisplayInformation(IXRefHierarchyObject destination)

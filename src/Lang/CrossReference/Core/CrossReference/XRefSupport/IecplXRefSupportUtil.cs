@@ -74,9 +74,9 @@ namespace Siemens.Welrator.PlcLanguages.CrossReference
             switch (browsable.GetBrowsableType().TypeName)
             {
                 case LabelBrowsableTypeName:
-                    return (XRefObjectType)SPLXRefObjectType.Label;
+                    return SPLXRefObjectType.Label;
                 case TagMemberAccessBrowsableTypeName:
-                    return (XRefObjectType)SPLXRefObjectType.TagMember;
+                    return SPLXRefObjectType.TagMember;
                 case MemberAccessBrowsableTypeName:
                     return GetXRefObjectType((browsable as XRefBrowsableBase)?.RootObject, true);
             }
@@ -109,42 +109,42 @@ namespace Siemens.Welrator.PlcLanguages.CrossReference
             string typeName = coreObject.GetObjectType().FullName;
             if (typeName == CodeBlockData.FullName)
             {
-                return isMember ? (XRefObjectType)SPLXRefObjectType.CodeBlockMember : (XRefObjectType)GetCodeBlockType(coreObject);
+                return isMember ? SPLXRefObjectType.CodeBlockMember : GetCodeBlockType(coreObject);
             }
 
             if (typeName == DataBlockData.FullName)
             {
-                return isMember ? (XRefObjectType)SPLXRefObjectType.DataBlockMember : (XRefObjectType)SPLXRefObjectType.DataBlock;
+                return isMember ? SPLXRefObjectType.DataBlockMember : SPLXRefObjectType.DataBlock;
             }
 
             if (typeName == TechnologicalDataBlockData.FullName)
             {
-                return isMember ? (XRefObjectType)SPLXRefObjectType.DataBlockMember : (XRefObjectType)SPLXRefObjectType.TechnologyDataBlock;
+                return isMember ? SPLXRefObjectType.DataBlockMember : SPLXRefObjectType.TechnologyDataBlock;
             }
 
             if (typeName == UserTypeData.FullName)
             {
-                return isMember ? (XRefObjectType)SPLXRefObjectType.UserDataTypeMember : (XRefObjectType)SPLXRefObjectType.UserDataType;
+                return isMember ? SPLXRefObjectType.UserDataTypeMember : SPLXRefObjectType.UserDataType;
             }
 
             if (typeName == EAMTZTagData.FullName)
             {
-                return isMember ? (XRefObjectType)SPLXRefObjectType.TagMember : (XRefObjectType)SPLXRefObjectType.Tag;
+                return isMember ? SPLXRefObjectType.TagMember : SPLXRefObjectType.Tag;
             }
 
             if (typeName == WelratorConstantTagData.FullName)
             {
-                return (XRefObjectType)SPLXRefObjectType.ConstantTag;
+                return SPLXRefObjectType.ConstantTag;
             }
 
             if (typeName == IECPLInstructionProxyData.FullName || typeName == InstructionTypeName)
             {
-                return (XRefObjectType)SPLXRefObjectType.BlockInstruction;
+                return SPLXRefObjectType.BlockInstruction;
             }
 
             if (typeName == UserTypeDataByCopyVersionObject.FullName)
             {
-                return (XRefObjectType)SPLXRefObjectType.IecplUserDataTypeVersion;
+                return SPLXRefObjectType.IecplUserDataTypeVersion;
             }
 
             return XRefObjectType.Unspecified;
@@ -186,11 +186,11 @@ namespace Siemens.Welrator.PlcLanguages.CrossReference
         /// </summary>
         public static bool IsMemberType(XRefObjectType xrefObjectType)
         {
-            return xrefObjectType == (XRefObjectType)SPLXRefObjectType.CodeBlockMember
-                || xrefObjectType == (XRefObjectType)SPLXRefObjectType.DataBlockMember
-                || xrefObjectType == (XRefObjectType)SPLXRefObjectType.UserDataTypeMember
-                || xrefObjectType == (XRefObjectType)SPLXRefObjectType.TagMember
-                || xrefObjectType == (XRefObjectType)SPLXRefObjectType.Interface;
+            return xrefObjectType == SPLXRefObjectType.CodeBlockMember
+                || xrefObjectType == SPLXRefObjectType.DataBlockMember
+                || xrefObjectType == SPLXRefObjectType.UserDataTypeMember
+                || xrefObjectType == SPLXRefObjectType.TagMember
+                || xrefObjectType == SPLXRefObjectType.Interface;
         }
 
         /// <summary>

@@ -25,7 +25,7 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefSupport.IndirectRelations
                 throw new ArgumentNullException("hierarchy");
             }
 
-            var location = hierarchy.GetSubObject();
+            var subObject = hierarchy.GetSubObject();
             ICoreObject requestedObject = hierarchy.GetPrimaryObject();
             string type = requestedObject.GetObjectType().FullName;
 
@@ -90,7 +90,7 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefSupport.IndirectRelations
                     objectType,
                     relatedObj.GetTarget(),
                     relatedObj,
-                    location,
+                    subObject,
                     Binary.Empty,
                     Binary.Empty,
                     hierarchy.GetFilterData());

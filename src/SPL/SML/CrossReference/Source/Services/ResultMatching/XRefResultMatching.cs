@@ -43,12 +43,12 @@ namespace Siemens.Welrator.Lang.CrossReference.Services.ResultMatching
 
 		private static bool IsInterfaceMember(IXRefHierarchyObject referencedObject)
 		{
-			return referencedObject.GetXRefObjectType() == (XRefObjectType)(Enum)SPLXRefObjectType.InterfaceMember;
+			return referencedObject.GetXRefObjectType() == SPLXRefObjectType.InterfaceMember;
 		}
 
 		private bool IsLabel(IXRefHierarchyObject referencedObject)
 		{
-			return referencedObject.GetXRefObjectType() == (XRefObjectType)(Enum)SPLXRefObjectType.Label;
+			return referencedObject.GetXRefObjectType() == SPLXRefObjectType.Label;
 		}
 	}
 }

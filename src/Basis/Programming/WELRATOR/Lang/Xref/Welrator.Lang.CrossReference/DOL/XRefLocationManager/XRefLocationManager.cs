@@ -344,7 +344,7 @@ namespace Siemens.Welrator.Lang.CrossReference.DOL.XRefLocationManager
         }
 
         private void RemovePropagatedLocations(XRefLocationManagerInternal.IXRefSymbol xRefSymbol,
-            IEnumerable<XRefLocationManagerInternal.XRefLocation> xRefLocation, XRefOperationResult result)
+            IEnumerable<XRefLocationManagerInternal.XRefLocation> xRefLocations, XRefOperationResult result)
         {
             PEHashSet<XRefLocationManagerInternal.XRefLocation> transformedLocations = null;
 
@@ -354,7 +354,7 @@ namespace Siemens.Welrator.Lang.CrossReference.DOL.XRefLocationManager
                 {
                     var xRefLocationStrategy = xRefSymbol.GetXRefPropagationTransformationStrategy();
                     transformedLocations = new PEHashSet<XRefLocationManagerInternal.XRefLocation>();
-                    foreach (var transformedLocation in xRefLocation.Select(xRefLocationStrategy.TransformXRef))
+                    foreach (var transformedLocation in xRefLocations.Select(xRefLocationStrategy.TransformXRef))
                         transformedLocations.Add(transformedLocation);
                 }
 
@@ -382,7 +382,7 @@ namespace Siemens.Welrator.Lang.CrossReference.DOL.XRefLocationManager
                 if (transformedLocations == null)
                 {
                     transformedLocations = new PEHashSet<XRefLocationManagerInternal.XRefLocation>();
-                    foreach (var transformedLocation in xRefLocation.Select(CreateIndexLocationFromLocation))
+                    foreach (var transformedLocation in xRefLocations.Select(CreateIndexLocationFromLocation))
                         transformedLocations.Add(transformedLocation);
                 }
 
