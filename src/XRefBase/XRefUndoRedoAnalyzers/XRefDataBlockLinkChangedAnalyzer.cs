@@ -133,7 +133,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Services
                 return 0;
             }
 
-            var xrefRefObject = new XrefSourceObjectDescription((XRefObjectType)(dataBlock.IsTypeOf(TechnologicalDataBlockData.FullName) ? SPLXRefObjectType.TechnologicalDataBlock : SPLXRefObjectType.DataBlock), dataBlock);
+            var xrefRefObject = new XrefSourceObjectDescription(dataBlock.IsTypeOf(TechnologicalDataBlockData.FullName) ? SPLXRefObjectType.TechnologicalDataBlock : SPLXRefObjectType.DataBlock, dataBlock);
             var xrefLocationObject = new XrefObjectDescription(IecplXRefSupportUtil.GetSupportedXRefObjectType(refBlock as IBrowsable, null), refBlock);
 
             XRefDataSourceServiceCoordinator.AddLocation(xrefRefObject, xrefLocationObject,
@@ -153,7 +153,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Services
                 return;
             }
 
-            var dataBlockTarget = new XrefSourceObjectDescription((XRefObjectType)(dataBlock.IsTypeOf(TechnologicalDataBlockData.FullName) ? SPLXRefObjectType.TechnologicalDataBlock : SPLXRefObjectType.DataBlock), target, dataBlock);
+            var dataBlockTarget = new XrefSourceObjectDescription(dataBlock.IsTypeOf(TechnologicalDataBlockData.FullName) ? SPLXRefObjectType.TechnologicalDataBlock : SPLXRefObjectType.DataBlock, target, dataBlock);
             var xrefObjectTarget = new XrefObjectDescription(IecplXRefSupportUtil.GetSupportedXRefObjectType(refBlock as IBrowsable, null), target, refBlock);
 
             IecplXRefSupportUtil.LoadXRefDataSourceService(target)

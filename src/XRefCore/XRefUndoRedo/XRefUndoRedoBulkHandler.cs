@@ -63,7 +63,7 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefUndoRedo
 
             var sourceObjectType = IecplXRefSupportUtil.GetSupportedXRefObjectType((IBrowsable)sourceObject);
 
-            bool shouldDeletereAdd = (synchronizeTypes & XrefModelChangeSynchronizeTypes.SourceAndReferencedObjects) > 0;
+            bool deleteBeforeAdd = (synchronizeTypes & XrefModelChangeSynchronizeTypes.SourceAndReferencedObjects) > 0;
 
             var attr = (IGeneralDataBlockSourceData)sourceObject.GetAttributeSet(typeof(IGeneralDataBlockSourceData), false);
 
@@ -107,7 +107,7 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefUndoRedo
                 }
 
                 var orderNr = (int)(referenced.MemberID).LastId;
-                insertDelegate(new IIdentXRefLocation(referenced.AccessKind, 0, "", 0, 0, orderNr, false), shouldDeletereAdd);
+                insertDelegate(new IIdentXRefLocation(referenced.AccessKind, 0, "", 0, 0, orderNr, false), deleteBeforeAdd);
                 ++count;
             }
 
@@ -190,8 +190,6 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefUndoRedo
                         sourceObject,
                         xRefLoc);
                 }
-
-                var usage = IecplXRefSupportUtil.GetUsageKindFromAccessKind(xRefLoc.AccessKind);
 
                 XRefDataSourceServiceCoordinator.DeleteSourceEntryWithLocation(sourceDescription, referenceType, XRefUpdateContext.UndoRedo);
             }
@@ -497,14 +495,14 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefUndoRedo
             ICoreObject sourceObject,
             XRefUsage xrefUsage)
         {
-            SPLXRefObjectType referenceType1 = SPLXRefObjectType.ArrayDB;
+            SPLXRefObjectType sourceType = SPLXRefObjectType.ArrayDB;
             XrefSourceObjectDescription sourceDescription = new XrefSourceObjectDescription(
-                referenceType1,
+                sourceType,
                 sourceObject,
                 (IIdentXRefLocation?)null);
 
-            SPLXRefObjectType referenceType2 = SPLXRefObjectType.UserDataTypeInstance;
-            XrefObjectDescription referenceDescription = new XrefObjectDescription(referenceType2, xrefUsage.ReferencedBlock);
+            SPLXRefObjectType referenceType = SPLXRefObjectType.UserDataTypeInstance;
+            XrefObjectDescription referenceDescription = new XrefObjectDescription(referenceType, xrefUsage.ReferencedBlock);
 
             return new InsertDelegate(
                 (xrefLoc, recreateDatabase) =>
@@ -518,13 +516,13 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefUndoRedo
             XRefObjectType sourceObjectType,
             XRefUsage xrefUsage)
         {
-            ICoreObject blockContainingAccess = xrefUsage.ReferencedBlock;
-            XRefObjectType refObjType = IecplXRefSupportUtil.GetSupportedXRefObjectType(blockContainingAccess as IBrowsable);
-            XrefObjectDescription referenceDescription = new XrefObjectDescription(refObjType, blockContainingAccess);
+            ICoreObject referencedBlock = xrefUsage.ReferencedBlock;
+            XRefObjectType refObjType = IecplXRefSupportUtil.GetSupportedXRefObjectType(referencedBlock as IBrowsable);
+            XrefObjectDescription referenceDescription = new XrefObjectDescription(refObjType, referencedBlock);
 
-            if (IecplXRefSupportUtil.HasLinkedInstructionType(blockContainingAccess))
+            if (IecplXRefSupportUtil.HasLinkedInstructionType(referencedBlock))
             {
-                var linkedObject = blockContainingAccess.GetLinkedObject(CoreObject.IsDerivedFrom);
+                var linkedObject = referencedBlock.GetLinkedObject(CoreObject.IsDerivedFrom);
 
                 referenceDescription = new XrefObjectDescription(SPLXRefObjectType.BlockInstruction, linkedObject);
             }
@@ -534,29 +532,29 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefUndoRedo
             return new InsertDelegate(
                 (xrefLoc, recreateDatabase) =>
                 {
-                    XRefRelationType sourceType;
-                    XRefObjectType referenceType;
+                    XRefRelationType relationType;
+                    XRefObjectType sourceType;
 
                     ArrayOfUInt sourceMemberUids = null;
                     if (xrefLoc.NetID == 0)
                     {
-                        sourceType = XRefRelationType.TypeReference;
+                        relationType = XRefRelationType.TypeReference;
                         sourceMemberUids = new ArrayOfUInt(xrefUsage.MemberID.IdPathArray);
-                        referenceType = IecplXRefSupportUtil.GetSupportedXRefObjectType(sourceObject as IBrowsable, sourceMemberUids);
+                        sourceType = IecplXRefSupportUtil.GetSupportedXRefObjectType(sourceObject as IBrowsable, sourceMemberUids);
                     }
                     else
                     {
-                        sourceType = XRefRelationType.Plain;
-                        referenceType = sourceObjectType;
+                        relationType = XRefRelationType.Plain;
+                        sourceType = sourceObjectType;
                     }
 
                     XrefSourceObjectDescription sourceDescription = new XrefSourceObjectDescription(
-                        referenceType,
+                        sourceType,
                         sourceObject,
                         sourceMemberUids,
                         xrefLoc);
 
-                    XRefDataSourceServiceCoordinator.ReaddLocation(sourceDescription, referenceDescription, sourceType, usage, recreateDatabase, XRefUpdateContext.UndoRedo);
+                    XRefDataSourceServiceCoordinator.ReaddLocation(sourceDescription, referenceDescription, relationType, usage, recreateDatabase, XRefUpdateContext.UndoRedo);
 
                     // We need to store the "normal" references in case of FB/SFB usage,
                     // cos the used FB has to be located in the asys that also includes the using OB/FC/FB

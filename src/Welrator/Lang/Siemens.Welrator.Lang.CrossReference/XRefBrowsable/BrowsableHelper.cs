@@ -41,8 +41,8 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefBrowsable
 		/// </summary>
 		internal static bool StructureRootIsStruct(ICoreObject rootCoreObject)
 		{
-			var rootIStructureItem = rootCoreObject.GetService<IStructureRoot>();
-			return rootIStructureItem != null ? rootIStructureItem.DataType.IsStruct : false;
+			var structureRoot = rootCoreObject.GetService<IStructureRoot>();
+			return structureRoot != null ? structureRoot.DataType.IsStruct : false;
 		}
 
 		/// <summary>
@@ -119,7 +119,7 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefBrowsable
 			if (indices != null && indices.Length > 0)
 			{
 				IMemberRoot dataView = MemberViewUtils.CreateMemberDataView(interfaceRoot, viewElements);
-				return dataView?.Find(new MemberID(idPath, (IList<IList<int>>)indices));
+				return dataView?.Find(new MemberID(idPath, indices));
 			}
 			IMemberRoot structuralView = MemberViewUtils.CreateMemberStructuralView(interfaceRoot, viewElements);
 			return structuralView?.Find(new MemberID(idPath.ToArray()));

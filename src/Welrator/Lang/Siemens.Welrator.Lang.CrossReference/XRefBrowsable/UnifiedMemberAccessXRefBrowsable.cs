@@ -26,11 +26,11 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefBrowsable
     /// <summary>
     /// constructor
     /// </summary>
-    private UnifiedMemberAccessXRefBrowsable(ICoreObject rootObject, ArrayOfUInt idPath, XRefIndexInformation indexInformation, bool varMemberParent = false) : base(rootObject)
+    private UnifiedMemberAccessXRefBrowsable(ICoreObject rootObject, ArrayOfUInt idPath, XRefIndexInformation indexInformation, bool isMemberParentNeeded = false) : base(rootObject)
     {
       m_IndexInformation = new XRefIndexInformation(indexInformation);
       m_IdPath = idPath;
-      m_IsMemberParentNeeded = varMemberParent;
+      m_IsMemberParentNeeded = isMemberParentNeeded;
       m_IsReadOnly = rootObject.IsReadOnly;
     }
 

@@ -41,7 +41,7 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefBrowsable
 
 				var xRefStringBuilder = new XRefStringBuilder(string.Empty, Separator.Unit, Separator.Path, BrowsableHelper.REF_CHAR, string.Empty);
 
-				foreach (var accessPart in BrowsableHelper.GetAccessParts(m_IdPath, m_IndexInformation, (AccessPath)rootMemberAccessParts))
+				foreach (var accessPart in BrowsableHelper.GetAccessParts(m_IdPath, m_IndexInformation, rootMemberAccessParts))
 				{
 					xRefStringBuilder.AddAccess(accessPart, XRefStringBuilder.Quote.Never);
 				}

@@ -57,7 +57,7 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefBrowsable
 
                 var accessParts = element.AccessPath.AccessParts;
 
-                var stringBuilder = new XRefStringBuilder(string.Empty, Separator.Unit, Separator.Path, "^", string.Empty);
+                var stringBuilder = new XRefStringBuilder(string.Empty, Separator.Unit, Separator.Path, BrowsableHelper.REF_CHAR, string.Empty);
                 foreach (var accessPart in BrowsableHelper.GetAccessParts(m_IdPath, m_IndexInformation, accessParts))
                 {
                     stringBuilder.AddAccess(accessPart, XRefStringBuilder.Quote.Never);
@@ -165,9 +165,9 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefBrowsable
             var indexInformationArray = new PlcLanguages.CrossReference.XRefIndexInformation(m_IndexInformation).GetIndices();
             XRefBrowsableUtil.GetParent(ref parentMemberPath, ref indexInformationArray);
             var parentBrowsable = UnifiedMemberAccessXRefBrowsable.CreateXRefBrowsable(RootObject, parentMemberPath, new PlcLanguages.CrossReference.XRefIndexInformation(indexInformationArray), true);
-            var collection2 = new BrowsableCollection(BrowsableCollectionBehavior.None);
-            collection2.Add(parentBrowsable);
-            return collection2;
+            var parentCollection = new BrowsableCollection(BrowsableCollectionBehavior.None);
+            parentCollection.Add(parentBrowsable);
+            return parentCollection;
         }
 
         public IPropertyAdapter this[string name] => name == "Name" ? new VariableTagMemberNameAdapter(RootObject, m_IdPath, m_IndexInformation) : null;

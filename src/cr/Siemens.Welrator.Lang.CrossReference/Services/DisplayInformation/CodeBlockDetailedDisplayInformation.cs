@@ -28,7 +28,7 @@ namespace Siemens.Welrator.Lang.CrossReference.DisplayInformation
         {
             if (hierarchyObject == null)
                 throw new ArgumentNullException("hierarchyObject");
-            if (referenceInfo.Relation == (XRefRelationType) 0)
+            if (referenceInfo.Relation == XRefRelationType.Undefined)
                 throw new ArgumentException("Unknown relation type", "referenceInfo");
             if (locationTextService == null)
                 throw new ArgumentNullException("locationTextService");
@@ -67,7 +67,7 @@ namespace Siemens.Welrator.Lang.CrossReference.DisplayInformation
         /// </summary>
         public MultilingualText GetMoreDetail()
         {
-            var codeBlock = (PlcLanguages.BlockLogic.ICodeBlock)ModelIEcplUtilities.GetBusinessLogicBlock((ICoreObject)m_HierarchyObject.GetPrimaryObject());
+            var codeBlock = (PlcLanguages.BlockLogic.ICodeBlock)ModelIEcplUtilities.GetBusinessLogicBlock(m_HierarchyObject.GetPrimaryObject());
             return m_DetailInfoTextService.GetXRefDetailInfoUIText(codeBlock, m_NetId, m_UId, m_ReferenceInfo.DetailInfo);
         }
 
@@ -76,7 +76,7 @@ namespace Siemens.Welrator.Lang.CrossReference.DisplayInformation
         /// </summary>
         public XRefObjectState GetState(IXRefHierarchyObject sourceObject, IXRefHierarchyObject referencedObject, ReferenceInfo referenceInfo)
         {
-            return 0;
+            return XRefObjectState.Default;
         }
 
         /// <summary>
@@ -87,7 +87,7 @@ namespace Siemens.Welrator.Lang.CrossReference.DisplayInformation
             ICoreObject sourceCodeBlock = m_HierarchyObject.GetPrimaryObject();
 
             if (KhpMatching.Instance.IsBlockKnowHowProtectedAndLocked(sourceCodeBlock))
-                return (MultilingualText)string.Empty;
+                return string.Empty;
 
             return MultilingualTextFactory.CreateResourceBased("AccessKind_" + m_ReferenceInfo.Usage.ToString(), typeof(DisplayInformationResources).Assembly.FullName, typeof(DisplayInformationResources).FullName);
         }

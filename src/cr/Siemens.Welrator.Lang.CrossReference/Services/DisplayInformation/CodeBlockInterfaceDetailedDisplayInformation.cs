@@ -13,7 +13,6 @@ using Siemens.Welrator.Lang.Model.Idents;
 using Siemens.Welrator.PlcLanguages.CrossReference;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
-using BinaryToByteDataConverter = Siemens.Welrator.Lang.CrossReference.Services.LocationConverter;
 using MemberProperty = Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemberProperty;
 using ModelIndexInformationConverter = Siemens.Welrator.Lang.CrossReference.Services.IndexInformation.IndexInformationConverter;
 using Siemens.Welrator.Lang.CrossReference.XRefBrowsable.LocationNavigator;
@@ -48,7 +47,7 @@ namespace Siemens.Welrator.Lang.CrossReference.DisplayInformation
                 throw new ArgumentNullException("hierarchyObject");
             if (workingContext == null)
                 throw new ArgumentNullException("workingContext");
-            if (referenceInfo.Relation == (XRefRelationType)0)
+            if (referenceInfo.Relation == XRefRelationType.Undefined)
                 throw new ArgumentException("Unknown relation type", "referenceInfo");
 
             m_CodeBlock = hierarchyObject.GetPrimaryObject();
@@ -128,22 +127,22 @@ namespace Siemens.Welrator.Lang.CrossReference.DisplayInformation
             if (m_InterfaceMember != null)
             {
                 if (IsLockedKhpCodeBlockAndMemberFromInvisibleSection())
-                    return (MultilingualText)string.Empty;
+                    return string.Empty;
                 return MultilingualTextFactory.CreateResourceBased(string.Format("AccessKind_{0}", m_ReferenceInfo.Usage),
                     typeof(DisplayInformationResources).Assembly.FullName, typeof(DisplayInformationResources).FullName);
             }
 
-            return (MultilingualText)string.Empty;
+            return string.Empty;
         }
 
         public MultilingualText GetMoreDetail()
         {
-            return m_ReferenceInfo.DetailInfo == 0 ? (MultilingualText)string.Empty : ((AwlOperator)m_ReferenceInfo.DetailInfo).ToString();
+            return m_ReferenceInfo.DetailInfo == 0 ? string.Empty : ((AwlOperator)m_ReferenceInfo.DetailInfo).ToString();
         }
 
         public XRefObjectState GetState(IXRefHierarchyObject sourceObject, IXRefHierarchyObject referencedObject, ReferenceInfo referenceInfo)
         {
-            return 0;
+            return XRefObjectState.Default;
         }
 
         public object GetService(Type serviceType)

@@ -86,7 +86,7 @@ namespace Siemens.Welrator.Lang.CrossReference.DisplayInformation
         /// <returns>Current state of the result,i.e Unchanged, modified, deleted etc.</returns>
         public XRefObjectState GetState(IXRefHierarchyObject sourceObject, IXRefHierarchyObject referencedObject, ReferenceInfo referenceInfo)
         {
-            return 0;
+            return XRefObjectState.Default;
         }
 
         public object GetService(Type serviceType)

@@ -50,11 +50,11 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefBrowsable.util
                 elem = memberDataView.Find(new MemberID(memberIdPath.ToArray()));
             }
             
-            var dropCandidate = elem.GetService<IStructureItem>();
-            if (dropCandidate == null)
+            var memberStructureItem = elem.GetService<IStructureItem>();
+            if (memberStructureItem == null)
                 return null;
 
-            var namePath = dropCandidate.GetNamePath();
+            var namePath = memberStructureItem.GetNamePath();
 
             if(!tag.GetService<IStructureRoot>().TryResolveRelativeNamePath(namePath, out var structureItem))
                 throw new InvalidOperationException("tag member not found");
