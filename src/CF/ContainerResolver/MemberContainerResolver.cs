@@ -53,14 +53,14 @@ namespace Siemens.Welrator.Lang.CrossReference.ContainerResolver
     {
       if ( element != null )
       {
-        LocationConverter.GetEncodedIndexInformationBinary( element, out var encodedIndexInformation );
-        if ( encodedIndexInformation != null && encodedIndexInformation.Length > 0 )
+        LocationConverter.GetEncodedIndexInformationBinary( element, out var memberPath );
+        if ( memberPath != null && memberPath.Length > 0 )
         {
-          var indices = IndexReferenceConverter.ToArray( element.GetFilterData(), encodedIndexInformation.Length ).GetIndices();
+          var indices = IndexReferenceConverter.ToArray( element.GetFilterData(), memberPath.Length ).GetIndices();
           if ( indices != null && indices.Length > 0 )
           {
-            XRefParentMemberHelper.GetParentMemberPath( ref encodedIndexInformation, ref indices );
-            return XRefParentMemberHelper.CreateHierarchyObject( element, encodedIndexInformation, indices );
+            XRefParentMemberHelper.GetParentMemberPath( ref memberPath, ref indices );
+            return XRefParentMemberHelper.CreateHierarchyObject( element, memberPath, indices );
           }
         }
       }

@@ -40,14 +40,14 @@ namespace Siemens.Welrator.Lang.CrossReference.ContainerResolver
     {
       if ( element != null )
       {
-        LocationConverter.GetEncodedIndexInformationBinary( element, out var binaryEncodedIndexInformation );
-        if ( binaryEncodedIndexInformation != null && binaryEncodedIndexInformation.Length > 0 )
+        LocationConverter.GetEncodedIndexInformationBinary( element, out var memberPath );
+        if ( memberPath != null && memberPath.Length > 0 )
         {
-          var curTagMemberIndices = IndexReferenceConverter.ToArray( element.GetFilterData(), binaryEncodedIndexInformation.Length ).GetIndices();
+          var curTagMemberIndices = IndexReferenceConverter.ToArray( element.GetFilterData(), memberPath.Length ).GetIndices();
           if ( curTagMemberIndices != null && curTagMemberIndices.Length > 0 )
           {
-            Siemens.Welrator.Lang.CrossReference.Utilities.XRefParentMemberHelper.GetParentMemberPath( ref binaryEncodedIndexInformation, ref curTagMemberIndices );
-            return Siemens.Welrator.Lang.CrossReference.Utilities.XRefParentMemberHelper.CreateHierarchyObject( element, binaryEncodedIndexInformation, curTagMemberIndices );
+            Siemens.Welrator.Lang.CrossReference.Utilities.XRefParentMemberHelper.GetParentMemberPath( ref memberPath, ref curTagMemberIndices );
+            return Siemens.Welrator.Lang.CrossReference.Utilities.XRefParentMemberHelper.CreateHierarchyObject( element, memberPath, curTagMemberIndices );
           }
         }
       }
