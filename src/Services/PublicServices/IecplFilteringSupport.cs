@@ -47,9 +47,9 @@ namespace Siemens.Welrator.Lang.CrossReference.Services
 
         private bool TryGetProvision<T>(FilterableAttribute attribute, out IAttributeProvision<T> provision)
         {
-            object temp;
-            bool result = this.m_AttributeProvisions.TryGetValue(attribute, out temp);
-            provision = result ? (IAttributeProvision<T>) temp : null;
+            object storedProvision;
+            bool result = this.m_AttributeProvisions.TryGetValue(attribute, out storedProvision);
+            provision = result ? (IAttributeProvision<T>) storedProvision : null;
 
             return result;
         }

@@ -185,9 +185,9 @@ namespace Siemens.Welrator.Lang.CrossReference.Services
                 {
                     foreach (ICoreObject instruction in instructions)
                     {
-                        ICoreAttributes blocknames =
+                        ICoreAttributes instructionAttributes =
                             instruction.GetAttributeSet(typeof(ICoreAttributes)) as ICoreAttributes;
-                        if (blocknames != null && blocknames.Name.Equals(versionGuid.ToString(),
+                        if (instructionAttributes != null && instructionAttributes.Name.Equals(versionGuid.ToString(),
                             StringComparison.InvariantCultureIgnoreCase))
                         {
                             return instruction.GetService<IBrowsable>();
@@ -200,7 +200,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Services
 
         private static IBrowsable GetInterfaceAccessBrowsable(IInterfaceAccess interfaceAccessIdent)
         {
-            XRefIndexInformation xrefIndexInformation = XRefIndexInformationHelper.GetXRefIndexInformation((IWelratorStorageExtended)interfaceAccessIdent, 0);
+            XRefIndexInformation xrefIndexInformation = XRefIndexInformationHelper.GetXRefIndexInformation((IWelratorStorageExtended)interfaceAccessIdent, InterfaceAccessType.Simple);
             IBrowsable result = UnifiedMemberAccessXRefBrowsable.CreateXRefBrowsableIfVariableIndexAccess(interfaceAccessIdent.IdentManager.ExternalContext.ContextObject,
                 new ArrayOfUInt(interfaceAccessIdent.IdPath), xrefIndexInformation);
             return result ?? GetMemberBrowsableFromIdent(interfaceAccessIdent);

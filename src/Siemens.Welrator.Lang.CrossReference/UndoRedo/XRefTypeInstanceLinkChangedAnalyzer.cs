@@ -113,13 +113,13 @@ namespace Siemens.Welrator.Lang.CrossReference.Services
                     return false;
                 }
 
-                foreach (var mutliIvrd in udtIvrd.GetLinkedObjects(InterfaceVersionRootData.UsedByVersions))
+                foreach (var multiIvrd in udtIvrd.GetLinkedObjects(InterfaceVersionRootData.UsedByVersions))
                 {
                     ICoreObject[] blocks;
-                    var blockOfMultiIvrd = mutliIvrd.GetLinkedObject(InterfaceVersionRootData.UsedByBlock);
+                    var blockOfMultiIvrd = multiIvrd.GetLinkedObject(InterfaceVersionRootData.UsedByBlock);
                     if (blockOfMultiIvrd == null)
                     {
-                        var blocksOfUnlockedMultiIvrd = mutliIvrd.GetLinkedObjects(InterfaceVersionRootData.UsedByLibraryBlocks);
+                        var blocksOfUnlockedMultiIvrd = multiIvrd.GetLinkedObjects(InterfaceVersionRootData.UsedByLibraryBlocks);
                         if (blocksOfUnlockedMultiIvrd == null || blocksOfUnlockedMultiIvrd.Count == 0)
                         {
                             continue;

@@ -120,7 +120,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Utilities
                 return MultilingualTextFactory.CreateStringBased( builder.ToString() );
             }
             builder.Append( m_UsageSeparator );
-            return MultilingualTextFactory.Concat( (MultilingualText) builder.ToString(), m_UsageKind );
+            return MultilingualTextFactory.Concat( builder.ToString(), m_UsageKind );
         }
 
         public override string ToString()

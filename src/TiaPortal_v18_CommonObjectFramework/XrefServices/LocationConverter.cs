@@ -63,7 +63,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Services
             {
                 location.AppendInt32( (int) idArray[i] );
             }
-            location.AppendUInt16( (ushort) 0 );
+            location.AppendUInt16( 0 );
             return location.ToBinary();
         }
 

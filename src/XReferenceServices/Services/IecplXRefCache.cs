@@ -59,7 +59,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Services
             var cachedIdentManagerCookie = (IIdentManagerCookie)identManagerCache.Get(coreObject.Id.ToString());
             if (cachedIdentManagerCookie != null)
             {
-                var cachedIdentManager = cachedIdentManagerCookie.IdentManager;
+                var cachedIdentManager = (IIdentManager)cachedIdentManagerCookie.IdentManager;
                 if (cachedIdentManager != null && cachedIdentManager.IsInitialized && !cachedIdentManager.IsDisposed)
                 {
                     // cached ident manager is valid, use it

@@ -29,18 +29,18 @@ namespace Siemens.Welrator.Lang.CrossReference.Services.IndexInformation
 				return false;
 			}
 			IndexPositionElement indexPositionElement = (IndexPositionElement)obj;
-			bool flag = true;
-			flag &= (Fixed == null) == (indexPositionElement.Fixed == null);
+			bool isEqual = true;
+			isEqual &= (Fixed == null) == (indexPositionElement.Fixed == null);
 			if (Fixed != null)
 			{
-				flag &= Fixed.Equals(indexPositionElement.Fixed);
+				isEqual &= Fixed.Equals(indexPositionElement.Fixed);
 			}
-			flag &= (Var == null) == (indexPositionElement.Var == null);
+			isEqual &= (Var == null) == (indexPositionElement.Var == null);
 			if (Var != null)
 			{
-				flag &= Var.Equals(indexPositionElement.Var);
+				isEqual &= Var.Equals(indexPositionElement.Var);
 			}
-			return flag;
+			return isEqual;
 		}
 	}
 }

@@ -56,15 +56,15 @@ namespace Siemens.Welrator.Lang.CrossReference.Services.IndexInformation
 
 		private bool Contains(IndexPositionElement item)
 		{
-			bool flag = false;
-			foreach (IndexPositionElement item2 in this)
+			bool found = false;
+			foreach (IndexPositionElement existing in this)
 			{
-				if (item2.Equals(item))
+				if (existing.Equals(item))
 				{
-					flag = true;
+					found = true;
 				}
 			}
-			return flag;
+			return found;
 		}
 	}
 }

@@ -21,15 +21,15 @@ namespace Siemens.Welrator.Lang.CrossReference.Services.IndexInformation
 
 		public bool Equals(object obj)
 		{
-			bool flag = true;
+			bool isEqual = true;
 			if (!(obj is Pos))
 			{
 				return false;
 			}
 			Pos pos = (Pos)obj;
-			flag &= Level.Equals(pos.Level);
-			flag &= IndexPosition.Equals(pos.IndexPosition);
-			return flag & Value.Equals(pos.Value);
+			isEqual &= Level.Equals(pos.Level);
+			isEqual &= IndexPosition.Equals(pos.IndexPosition);
+			return isEqual & Value.Equals(pos.Value);
 		}
 	}
 }

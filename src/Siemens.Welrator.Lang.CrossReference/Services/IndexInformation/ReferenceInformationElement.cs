@@ -33,17 +33,17 @@ namespace Siemens.Welrator.Lang.CrossReference.Services.IndexInformation
 
 		public bool Equals(object obj)
 		{
-			bool flag = true;
+			bool isEqual = true;
 			if (!(obj is ReferenceIndexElement))
 			{
 				return false;
 			}
 			ReferenceIndexElement referenceIndexElement = (ReferenceIndexElement)obj;
-			flag &= MemberNumber.Equals(referenceIndexElement.MemberNumber);
-			flag &= Dimension.Equals(referenceIndexElement.Dimension);
-			flag &= Reference.Equals(referenceIndexElement.Reference);
-			flag &= VariablePosition.Equals(referenceIndexElement.VariablePosition);
-			return flag & Values.SequenceEqual(referenceIndexElement.Values);
+			isEqual &= MemberNumber.Equals(referenceIndexElement.MemberNumber);
+			isEqual &= Dimension.Equals(referenceIndexElement.Dimension);
+			isEqual &= Reference.Equals(referenceIndexElement.Reference);
+			isEqual &= VariablePosition.Equals(referenceIndexElement.VariablePosition);
+			return isEqual & Values.SequenceEqual(referenceIndexElement.Values);
 		}
 
 		internal static VarPosition GetVarPosition(int i)
@@ -67,10 +67,9 @@ namespace Siemens.Welrator.Lang.CrossReference.Services.IndexInformation
 			}
 		}
 
-		public bool GetVariableIndicesSet(int x)
+		public bool GetVariableIndicesSet(int dimensionIndex)
 		{
-			VarPosition arg = GetVarPosition(x);
-			if (IsSet(VariablePosition, arg))
+			if (IsSet(VariablePosition, GetVarPosition(dimensionIndex)))
 			{
 				return true;
 			}
@@ -79,9 +78,9 @@ namespace Siemens.Welrator.Lang.CrossReference.Services.IndexInformation
 
 		private static bool IsSet<T>(T flags, T flag) where T : struct
 		{
-			int num = (int)(object)flags;
-			int num2 = (int)(object)flag;
-			return (num & num2) != 0;
+			int flagsValue = (int)(object)flags;
+			int flagValue = (int)(object)flag;
+			return (flagsValue & flagValue) != 0;
 		}
 	}
 }

@@ -46,7 +46,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Services
                 return;
             }
 
-            foreach (var xrefSupport in ((IXRefSupportFactory)this).CreateXRefSupports())
+            foreach (var xrefSupport in CreateXRefSupports())
             {
                 foreach (var typeMap in (XRefObjectTypeMappingAttribute[])Attribute.GetCustomAttributes(xrefSupport.GetType(), typeof(XRefObjectTypeMappingAttribute)))
                 {
@@ -58,11 +58,11 @@ namespace Siemens.Welrator.Lang.CrossReference.Services
 
                 foreach (var typeMap in (BrowsableTypeMappingAttribute[])Attribute.GetCustomAttributes(xrefSupport.GetType(), typeof(BrowsableTypeMappingAttribute)))
                 {
-                    foreach (var browsableTypetypeName in typeMap.BrowsableTypes)
+                    foreach (var browsableTypeName in typeMap.BrowsableTypes)
                     {
-                        if (!this.m_XrefSupportCacheByBrowsableType.ContainsKey(browsableTypetypeName))
+                        if (!this.m_XrefSupportCacheByBrowsableType.ContainsKey(browsableTypeName))
                         {
-                            this.m_XrefSupportCacheByBrowsableType.Add(browsableTypetypeName, xrefSupport);
+                            this.m_XrefSupportCacheByBrowsableType.Add(browsableTypeName, xrefSupport);
                         }
                     }
                 }

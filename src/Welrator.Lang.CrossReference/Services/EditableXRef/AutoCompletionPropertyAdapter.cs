@@ -22,7 +22,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Services.EditableXRef
 			}
 			set
 			{
-				((IPropertyAdapter)this).SetValueWithoutCommand(value);
+				this.SetValueWithoutCommand(value);
 			}
 		}
 

@@ -91,19 +91,19 @@ namespace Siemens.Welrator.Lang.CrossReference.Services.EditableXRef
                 return false;
             }
 
-            ICoreObject core = tag.AccessService<ICoreObject>();
-            if (core == null)
+            ICoreObject tagObject = tag.AccessService<ICoreObject>();
+            if (tagObject == null)
             {
                 return false;
             }
 
             if (symbolInfo.Level > 1)
             {
-                browsable = GetMemberFromStructuredObject(symbolInfo, core);
+                browsable = GetMemberFromStructuredObject(symbolInfo, tagObject);
             }
             else
             {
-                browsable = core as IBrowsable;
+                browsable = tagObject as IBrowsable;
             }
 
             return browsable != null;
@@ -116,12 +116,12 @@ namespace Siemens.Welrator.Lang.CrossReference.Services.EditableXRef
             var absoluteInfo = Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion.Framework.Scanner.AbsoluteScanner.Scan(memberPath);
             if (absoluteInfo.IsValid)
             {
-                var ct = target.GetAttributeSet<IControllerTarget>();
+                var controllerTarget = target.GetAttributeSet<IControllerTarget>();
                 var dlcMgr = ((IDlc)target.Context).WorkingContext.DlcManager;
 
                 var addressService = dlcMgr.LoadByDlcId<IAddressService>(DlcIds.Platform.DomainServices.AddressService, true);
 
-                var addressDescriptor = addressService.GetAddressDescriptor(ct.AddressScope, "EAMTZTagData", absoluteInfo.GetAddress(Mnemonic.BOOL), (IBLDataType)null);
+                var addressDescriptor = addressService.GetAddressDescriptor(controllerTarget.AddressScope, "EAMTZTagData", absoluteInfo.GetAddress(Mnemonic.BOOL), (IBLDataType)null);
 
                 var addressFinder = dlcMgr.LoadByDlcId<IAddressFinder>(DlcIds.Platform.DomainServices.AddressFinder, true);
 
@@ -140,9 +140,9 @@ namespace Siemens.Welrator.Lang.CrossReference.Services.EditableXRef
             return false;
         }
 
-        static IBrowsable GetMemberFromStructuredObject(SymbolicInfo symbolInfo, ICoreObject coreBlock)
+        static IBrowsable GetMemberFromStructuredObject(SymbolicInfo symbolInfo, ICoreObject structuredObject)
         {
-            IStructureRoot structureRoot = coreBlock.AccessService<ICoreObject>().GetService<IStructureRoot>();
+            IStructureRoot structureRoot = structuredObject.AccessService<ICoreObject>().GetService<IStructureRoot>();
 
             string path = GetMemberPath(symbolInfo);
 

@@ -112,7 +112,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Services.EditableXRef.Resolver
 			bool isSKZ = false;
 			ArrayAccess arrayAccess = null;
 
-			bool isQuoted = false;
+			bool isIdentifierComplete = false;
 			bool isArrayAccess = false;
 			bool isValid = true;
 			int index = 0;
@@ -132,14 +132,14 @@ namespace Siemens.Welrator.Lang.CrossReference.Services.EditableXRef.Resolver
 				{
 					case '"':
                         {
-                            if (isQuoted)
+                            if (isIdentifierComplete)
                             {
                                 isValid = false;
                             }
                             else if (isSKZ)
                             {
                                 identifier = input.Substring(startPos, index - startPos);
-                                isQuoted = true;
+                                isIdentifierComplete = true;
                             }
                             else
                             {
@@ -150,14 +150,14 @@ namespace Siemens.Welrator.Lang.CrossReference.Services.EditableXRef.Resolver
 
 					case '[':
 						{
-							if (isQuoted)
+							if (isIdentifierComplete)
 							{
 								isArrayAccess = true;
 							}
 							else if (!isSKZ)
 							{
 								identifier = input.Substring(startPos, index - startPos);
-								isQuoted = true;
+								isIdentifierComplete = true;
 								isArrayAccess = true;
 							}
 						}
@@ -165,7 +165,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Services.EditableXRef.Resolver
 
 					default:
 						{
-							if (isQuoted)
+							if (isIdentifierComplete)
 							{
 								isValid = false;
 							}
@@ -179,7 +179,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Services.EditableXRef.Resolver
 				}
 			}
 
-			if (!isQuoted)
+			if (!isIdentifierComplete)
 			{
 				identifier = input.Substring(startPos, index - startPos);
 				isValid &= !isSKZ; // an opening quote that is never closed
@@ -219,11 +219,11 @@ namespace Siemens.Welrator.Lang.CrossReference.Services.EditableXRef.Resolver
 			int bracketLevel = 0;
 			int outerBracketStartPos = 0;
 
-			int startPos = 0;
+			int curPos = 0;
 
-			for (; startPos < input.Length; startPos++)
+			for (; curPos < input.Length; curPos++)
 			{
-				char c = input[startPos];
+				char c = input[curPos];
 
 				switch (c)
 				{
@@ -239,7 +239,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Services.EditableXRef.Resolver
 							{
 								if (bracketLevel == 0)
 								{
-									outerBracketStartPos = startPos + 1;
+									outerBracketStartPos = curPos + 1;
 								}
 								bracketLevel++;
 							}
@@ -254,9 +254,9 @@ namespace Siemens.Welrator.Lang.CrossReference.Services.EditableXRef.Resolver
 
 								if (bracketLevel == 0)
 								{
-									string ee = input.Substring(outerBracketStartPos, startPos - outerBracketStartPos);
-									list.Add(ee.Trim());
-									outerBracketStartPos = startPos + 1;
+									string indexText = input.Substring(outerBracketStartPos, curPos - outerBracketStartPos);
+									list.Add(indexText.Trim());
+									outerBracketStartPos = curPos + 1;
 								}
 								else
 								{
@@ -273,10 +273,10 @@ namespace Siemens.Welrator.Lang.CrossReference.Services.EditableXRef.Resolver
 						{
 							if (!isInsideSKZ && bracketLevel == 1)
 							{
-								string ee = input.Substring(outerBracketStartPos, startPos - outerBracketStartPos);
-								list.Add(ee.Trim());
+								string indexText = input.Substring(outerBracketStartPos, curPos - outerBracketStartPos);
+								list.Add(indexText.Trim());
 
-								outerBracketStartPos = startPos + 1;
+								outerBracketStartPos = curPos + 1;
 							}
 						}
 						break;
@@ -297,8 +297,8 @@ namespace Siemens.Welrator.Lang.CrossReference.Services.EditableXRef.Resolver
 			}
 			if (bracketLevel > 0)
 			{
-				string a = input.Substring(outerBracketStartPos, startPos - outerBracketStartPos);
-				list.Add(a.Trim());
+				string indexText = input.Substring(outerBracketStartPos, curPos - outerBracketStartPos);
+				list.Add(indexText.Trim());
 			}
 
 			result = new ArrayAccess(list);

@@ -68,7 +68,7 @@ namespace Siemens.Welrator.Lang.CrossReference.DisplayInformation {
       );
     }
 
-    public MultilingualText GetComment() => (MultilingualText)string.Empty;
+    public MultilingualText GetComment() => string.Empty;
 
     public XRefObjectState GetState() {
       IIdentManager manager = IdentManagerUtilities.GetIdentManagerFor(m_CodeBlockDataCore);

@@ -69,7 +69,6 @@ namespace Siemens.Welrator.Lang.CrossReference.DisplayInformation {
         var localBlockInterfaceMember = BrowsableHelper.GetInterfaceMember(((IBusinessLogicObject)m_BlTag.DataType).CoreObject, idPath, m_IndexInformation);
 
         var rootObject = ((IBusinessLogicObject)m_BlTag).CoreObject;
-        var tagObject = ((IBusinessLogicObject)m_BlTag).CoreObject;
         bool isStruct = BrowsableHelper.StructureRootIsStruct(rootObject);
         bool shouldDisplayRootName = BrowsableHelper.ShouldDisplayRootName(rootObject);
 
@@ -81,7 +80,7 @@ namespace Siemens.Welrator.Lang.CrossReference.DisplayInformation {
         XRefStringBuilder builder = new XRefStringBuilder(string.Empty, Separator.Unit, _XrefBrowsable.Separator.Name, "^", string.Empty);
 
         if (shouldDisplayRootName) {
-          var rootName = ((ICoreObject)rootObject).GetName();
+          var rootName = rootObject.GetName();
           if (isStruct) {
             builder.SetRootName(rootName, XRefStringBuilder.Quote.Always);
           } else {
@@ -144,7 +143,7 @@ namespace Siemens.Welrator.Lang.CrossReference.DisplayInformation {
         if (m_Browsable.GetType().FullName.Equals("Siemens.Automation.DomainServices.TagService.VirtualMemberTags.VirtualMemberTagBLObject")) {
           return (MultilingualText)m_Browsable.GetService<IBLTag>().Comment;
         } else if (m_Browsable.GetType().FullName.Equals(typeof(VariableTagMemberAccessXRefBrowsable).FullName)) {
-          return (MultilingualText)string.Empty;
+          return string.Empty;
         }
       }
       return null;

@@ -28,11 +28,11 @@ namespace Siemens.Welrator.Lang.CrossReference.Utilities
 
         public IEnumerator<IBrowsable> GetEnumerator()
         {
-            var coreObject = m_Browsable.GetService<ICoreObject>()?.FindBySubType(FolderData.AggregatedElements, "SystemDataTypeFolder");
-            if(coreObject == null)
+            var systemDataTypeFolder = m_Browsable.GetService<ICoreObject>()?.FindBySubType(FolderData.AggregatedElements, "SystemDataTypeFolder");
+            if(systemDataTypeFolder == null)
                 yield break;
 
-            foreach (var systemDataType in coreObject.EnumerateLinkedObjects(FolderData.AggregatedElements, false))
+            foreach (var systemDataType in systemDataTypeFolder.EnumerateLinkedObjects(FolderData.AggregatedElements, false))
             {
                 yield return (IBrowsable)systemDataType;
             }

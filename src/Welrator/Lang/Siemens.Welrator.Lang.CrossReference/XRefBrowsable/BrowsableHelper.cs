@@ -119,7 +119,7 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefBrowsable
 			if (indices != null && indices.Length > 0)
 			{
 				IMemberRoot dataView = MemberViewUtils.CreateMemberDataView(interfaceRoot, viewElements);
-				return dataView?.Find(new MemberID(idPath, indices));
+				return dataView?.Find(new MemberID(idPath, (IList<IList<int>>)indices));
 			}
 			IMemberRoot structuralView = MemberViewUtils.CreateMemberStructuralView(interfaceRoot, viewElements);
 			return structuralView?.Find(new MemberID(idPath.ToArray()));

@@ -42,12 +42,12 @@ namespace Siemens.Welrator.Lang.CrossReference.Services
         {
             m_HandableLinkRelations.Add(new ObjectFrameLinkRelation(
                 typeof(EAMTZTagData), typeof(UserTypeData),
-                EAMTZTagData.DataTypeRef.Id,
+                (RelationId)EAMTZTagData.DataTypeRef.Id,
                 (modified, linkchange) => { return HandleTagToUdtLinkAction(linkchange, modified, linkchange.LinkDestination); }));
 
             m_HandableLinkRelations.Add(new ObjectFrameLinkRelation(
                 typeof(UserTypeData), typeof(EAMTZTagData),
-                BasicDataTypeData.DataTypeRefInverse.Id,
+                (RelationId)BasicDataTypeData.DataTypeRefInverse.Id,
                 (modified, linkchange) => { return HandleTagToUdtLinkAction(linkchange, linkchange.LinkDestination, modified); }));
         }
 

@@ -113,8 +113,7 @@ namespace Siemens.Welrator.Lang.CrossReference.DisplayInformation.LocationTextSe
                 xRefStringBuilder.SetUnitName(unitName, XRefStringBuilder.Quote.OnSpecialCharacter);
             }
 
-            string value = sourceBlockBl.Name;
-            xRefStringBuilder.SetRootName(value, XRefStringBuilder.Quote.Never);
+            xRefStringBuilder.SetRootName(sourceBlockBl.Name, XRefStringBuilder.Quote.Never);
             if (isLockedProtected)
             {
                 xRefStringBuilder.SetUsageKind("?");
@@ -122,15 +121,15 @@ namespace Siemens.Welrator.Lang.CrossReference.DisplayInformation.LocationTextSe
             }
 
             ICompileUnit compileUnit = sourceBlockBl.CompileUnits.TryGetCompileUnit(netid);
-            string value2 = string.Empty;
-            int num = sourceBlockBl.CompileUnits.IndexOf(compileUnit) + 1;
+            string networkTitleSuffix = string.Empty;
+            int networkNumber = sourceBlockBl.CompileUnits.IndexOf(compileUnit) + 1;
             if (compileUnit != null && compileUnit.Title.IsNotEmpty())
             {
-                value2 = " (" + compileUnit.Title + ")";
+                networkTitleSuffix = " (" + compileUnit.Title + ")";
             }
 
-            MultilingualText left = MultilingualTextFactory.CreateResourceBased("NetworkAbbr", typeof(DisplayInformationResources));
-            xRefStringBuilder.SetUsageKind(MultilingualTextFactory.Concat(left, num + value2));
+            MultilingualText networkAbbreviation = MultilingualTextFactory.CreateResourceBased("NetworkAbbr", typeof(DisplayInformationResources));
+            xRefStringBuilder.SetUsageKind(MultilingualTextFactory.Concat(networkAbbreviation, networkNumber + networkTitleSuffix));
             return xRefStringBuilder.ToMultilingualText();
         }
     }
