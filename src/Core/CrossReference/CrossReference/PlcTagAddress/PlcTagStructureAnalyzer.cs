@@ -25,7 +25,7 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefUndoRedo.PlcTagAddress
         throw new ArgumentNullException("item");
       if(dataCollector == null)
         throw new ArgumentNullException("dataCollector");
-      IBrowsable browsable = ServiceProviderHelper.AccessService<IBrowsable>((object) item);
+      IBrowsable browsable = ServiceProviderHelper.AccessService<IBrowsable>(item);
       if(browsable == null)
         return;
       dataCollector.RefreshAddresses(browsable);

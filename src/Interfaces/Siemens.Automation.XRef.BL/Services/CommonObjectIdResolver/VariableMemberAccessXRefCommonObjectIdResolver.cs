@@ -23,10 +23,10 @@ namespace Siemens.Welrator.Lang.CrossReference.Services.CommonObjectIdResolver
 			{
 				throw new IECPL_XRefException("Resolve common object id: parent object must be a core object instance");
 			}
-			ArrayOfUInt networkUids;
-			XRefIndexInformation xrefIndexInfo = new XRefIndexInformation();
-			VariableMemberCommonObjectIdHelper.Resolve(reader, out networkUids, out xrefIndexInfo);
-			return UnifiedMemberAccessXRefBrowsable.TryCreateXRefBrowsable(coreObject, networkUids, xrefIndexInfo, false);
+			ArrayOfUInt idPath;
+			XRefIndexInformation xrefIndexInfo;
+			VariableMemberCommonObjectIdHelper.Resolve(reader, out idPath, out xrefIndexInfo);
+			return UnifiedMemberAccessXRefBrowsable.TryCreateXRefBrowsable(coreObject, idPath, xrefIndexInfo, false);
 		}
 	}
 }

@@ -30,7 +30,7 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefSupport
     {
       if(hierarchyObject == null)
         throw new ArgumentNullException("hierarchyObject");
-      return (IDisplayInformation) new InstructionDisplayInformation(this.WorkingContext, hierarchyObject);
+      return new InstructionDisplayInformation(this.WorkingContext, hierarchyObject);
     }
   }
 }

@@ -16,20 +16,20 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefUndoRedo.PlcTagAddress
         throw new ArgumentNullException("dataCollector");
       if(browsable == null)
         throw new ArgumentNullException("browsable");
-      IStructureItem service = browsable.GetService<IStructureItem>();
+      IStructureItem structureItem = browsable.GetService<IStructureItem>();
       IAddressGeneric genericAddress;
       IDataType dataType;
-      if(!HasValidAddress(service, out genericAddress, out dataType))
+      if(!HasValidAddress(structureItem, out genericAddress, out dataType))
         return;
       AddAddress(browsable, genericAddress, dataType, dataCollector);
       if(!dataType.HasChildren())
         return;
-      foreach(IStructureItem child in service.Children)
+      foreach(IStructureItem child in structureItem.Children)
       {
-        IBrowsable browsable1 = ServiceProviderHelper.AccessService<IBrowsable>((object) child);
-        if(browsable1 == null)
+        IBrowsable childBrowsable = ServiceProviderHelper.AccessService<IBrowsable>(child);
+        if(childBrowsable == null)
           continue;
-        dataCollector.AddAddresses(browsable1);
+        dataCollector.AddAddresses(childBrowsable);
       }
     }
 
@@ -48,23 +48,23 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefUndoRedo.PlcTagAddress
         throw new ArgumentNullException("dataCollector");
       if(browsable == null)
         throw new ArgumentNullException("browsable");
-      IStructureItem service = browsable.GetService<IStructureItem>();
-      if(service.Root == null)
+      IStructureItem structureItem = browsable.GetService<IStructureItem>();
+      if(structureItem.Root == null)
         return;
-      IBrowsable browsable1 = service.Root.GetService<IBrowsable>();
-      dataCollector.RemoveAllAddresses(browsable1);
-      dataCollector.AddAddresses(browsable1);
+      IBrowsable rootBrowsable = structureItem.Root.GetService<IBrowsable>();
+      dataCollector.RemoveAllAddresses(rootBrowsable);
+      dataCollector.AddAddresses(rootBrowsable);
     }
 
     private static bool HasValidAddress(IStructureItem item, out IAddressGeneric genericAddress, out IDataType dataType)
     {
       IAbsoluteAddress absoluteAddress = item.AbsoluteAddress;
-      bool flag = absoluteAddress.SupportsGenericAddressing && absoluteAddress.IsValidGenericAddress;
-      genericAddress = flag ? absoluteAddress.GenericAddress : (IAddressGeneric) null;
-      dataType = flag ? item.DataType : (IDataType) null;
+      bool hasGenericAddress = absoluteAddress.SupportsGenericAddressing && absoluteAddress.IsValidGenericAddress;
+      genericAddress = hasGenericAddress ? absoluteAddress.GenericAddress : null;
+      dataType = hasGenericAddress ? item.DataType : null;
       if(dataType != null && dataType.BitLength < 1)
         return false;
-      return flag;
+      return hasGenericAddress;
     }
 
     private static void AddAddress(IBrowsable browsable, IAddressGeneric genericAddress, IDataType dataType, IXRefDataCollector dataCollector)
@@ -74,20 +74,20 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefUndoRedo.PlcTagAddress
 
     private static AddressData CollectAddressData(IAddressGeneric genericAddress, IDataType dataType)
     {
-      int addressLength = 0;
+      int operandRange = 0;
       int startAddress = 0;
-      int num = 0;
-      object obj;
-      if(genericAddress.CategoriesAndValues.TryGetValue("OperandRange", out obj))
-        addressLength = (int) obj;
-      if(genericAddress.CategoriesAndValues.TryGetValue("Address", out obj))
-        startAddress = (int) obj;
-      if(genericAddress.CategoriesAndValues.TryGetValue("BitAddress", out obj))
-        num = (int) obj;
-      if(num == -1)
-        num = 0;
-      int bits = num + startAddress * 8;
-      return new AddressData(addressLength, bits, bits + (addressLength == 4 || addressLength == 5 || dataType == null ? 1 : dataType.BitLength) - 1);
+      int bitAddress = 0;
+      object value;
+      if(genericAddress.CategoriesAndValues.TryGetValue("OperandRange", out value))
+        operandRange = (int) value;
+      if(genericAddress.CategoriesAndValues.TryGetValue("Address", out value))
+        startAddress = (int) value;
+      if(genericAddress.CategoriesAndValues.TryGetValue("BitAddress", out value))
+        bitAddress = (int) value;
+      if(bitAddress == -1)
+        bitAddress = 0;
+      int startBit = bitAddress + startAddress * 8;
+      return new AddressData(operandRange, startBit, startBit + (operandRange == 4 || operandRange == 5 || dataType == null ? 1 : dataType.BitLength) - 1);
     }
   }
 }

@@ -62,10 +62,10 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefUndoRedo.PlcTagAddress
         throw new ArgumentNullException("changes");
       if(dataCollector == null)
         throw new ArgumentNullException("dataCollector");
-      IBrowsable service = coreObject.GetService<IBrowsable>();
+      IBrowsable browsable = coreObject.GetService<IBrowsable>();
       if(!changes.IsCreated || IecplModelAnalyzerUtil.IsIpiContext(coreObject))
         return;
-      dataCollector.RefreshAddresses(service);
+      dataCollector.RefreshAddresses(browsable);
     }
 
     public string RelevantType
@@ -80,7 +80,7 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefUndoRedo.PlcTagAddress
     {
       get
       {
-        return (IEnumerable<string>) new string[1]
+        return new string[1]
         {
           this.RelevantType
         };

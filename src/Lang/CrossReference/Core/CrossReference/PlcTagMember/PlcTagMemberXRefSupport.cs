@@ -37,25 +37,25 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefSupport
       uint[] idPath = new uint[0];
       XRefIndexInformation indexInformation = new XRefIndexInformation();
       this.GetIdPathAndIndexInformation(browsable, ref idPath, ref indexInformation);
-      Binary empty1 = LocationConverter.ToBinaryMemberIdPath(new ArrayOfUInt(idPath));
-      Binary empty2 = Binary.Empty;
+      Binary memberIdPath = LocationConverter.ToBinaryMemberIdPath(new ArrayOfUInt(idPath));
+      Binary encodedIndexInformation = Binary.Empty;
       if(indexInformation != null && (indexInformation.GetIndices()?.Length > 0 || indexInformation.References?.Count > 0))
-        empty2 = IndexReferenceConverter.ToBinary(indexInformation.GetIndices(), indexInformation.References);
-      return (IXRefHierarchyObject) new PlainHierarchyObject(SPLXRefObjectType.IecplPlcTagMember, tag.GetTarget(), tag, empty1, Binary.Empty, Binary.Empty, empty2);
+        encodedIndexInformation = IndexReferenceConverter.ToBinary(indexInformation.GetIndices(), indexInformation.References);
+      return new PlainHierarchyObject(SPLXRefObjectType.IecplPlcTagMember, tag.GetTarget(), tag, memberIdPath, Binary.Empty, Binary.Empty, encodedIndexInformation);
     }
 
     public override IDisplayInformation GetDisplayInformation(IXRefHierarchyObject destination)
     {
-      return (IDisplayInformation) new PlcTagMemberDisplayInformation(destination);
+      return new PlcTagMemberDisplayInformation(destination);
     }
 
     public override object GetService(Type serviceType)
     {
       if(serviceType == typeof (IXRefArrayIndexMatching))
-        return (object) new XRefArrayIndexMatching();
+        return new XRefArrayIndexMatching();
       if(serviceType == typeof (IXRefFilteringSupport))
-        return (object) this.m_FilteringSupport;
-      return (object) null;
+        return this.m_FilteringSupport;
+      return null;
     }
 
     private ICoreObject GetTag(IBrowsable browsable)
@@ -69,26 +69,26 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefSupport
 
     private void GetIdPathAndIndexInformation(IBrowsable browsable, ref uint[] idPath, ref XRefIndexInformation indexInformation)
     {
-      if(((object) browsable).GetType().FullName.Equals("Siemens.Automation.DomainServices.TagService.VirtualMemberTags.VirtualMemberTagBLObject"))
+      if(browsable.GetType().FullName.Equals("Siemens.Automation.DomainServices.TagService.VirtualMemberTags.VirtualMemberTagBLObject"))
       {
-        IStructureItem service1 = browsable.GetService<IStructureItem>();
-        IBLTag iblTag = ServiceProviderHelper.AccessService<IBusinessLogicConnector>((object) service1.Root.GetService<ICoreObject>()).GetBusinessLogic("Siemens.Automation.DomainServices.TagService") as IBLTag;
+        IStructureItem structureItem = browsable.GetService<IStructureItem>();
+        IBLTag iblTag = ServiceProviderHelper.AccessService<IBusinessLogicConnector>(structureItem.Root.GetService<ICoreObject>()).GetBusinessLogic("Siemens.Automation.DomainServices.TagService") as IBLTag;
         if(iblTag == null || iblTag.DataType == null)
           return;
-        SymbolicInfo info = SymbolicScanner.Scan(service1.GetQuotedNamePath());
-        IStructureItem itemInStructure = ServiceProviderHelper.AccessService<IStructureRoot>((object) iblTag.DataType.CoreObject).TryFindStructureItem(info.GetPath(1, "."));
+        SymbolicInfo info = SymbolicScanner.Scan(structureItem.GetQuotedNamePath());
+        IStructureItem itemInStructure = ServiceProviderHelper.AccessService<IStructureRoot>(iblTag.DataType.CoreObject).TryFindStructureItem(info.GetPath(1, "."));
         if(itemInStructure != null)
         {
-          UnifiedBrowsable service2 = itemInStructure.GetService(typeof (IBrowsable)) as UnifiedBrowsable;
-          idPath = service2.Member.MemberId.IdPath;
-          indexInformation = new XRefIndexInformation(service2.Member.MemberId.Indices);
+          UnifiedBrowsable unifiedBrowsable = itemInStructure.GetService(typeof (IBrowsable)) as UnifiedBrowsable;
+          idPath = unifiedBrowsable.Member.MemberId.IdPath;
+          indexInformation = new XRefIndexInformation(unifiedBrowsable.Member.MemberId.Indices);
         }
         else
           return;
       }
       else
       {
-        if(!((object) browsable).GetType().FullName.Equals(typeof (VariableTagMemberAccessXRefBrowsable).FullName))
+        if(!browsable.GetType().FullName.Equals(typeof (VariableTagMemberAccessXRefBrowsable).FullName))
           return;
         idPath = ((VariableTagMemberAccessXRefBrowsable) browsable).IdPath.ToArray<uint>();
         indexInformation = new XRefIndexInformation(((VariableTagMemberAccessXRefBrowsable) browsable).GetIndexInformation());
@@ -97,12 +97,12 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefSupport
 
     private bool IsVirtualTagMemberObject(IBrowsable browsable)
     {
-      return ((object) browsable).GetType().FullName.Equals("Siemens.Automation.DomainServices.TagService.VirtualMemberTags.VirtualMemberTagBLObject");
+      return browsable.GetType().FullName.Equals("Siemens.Automation.DomainServices.TagService.VirtualMemberTags.VirtualMemberTagBLObject");
     }
 
     private bool IsVariableIndexTagAccess(IBrowsable browsable)
     {
-      return ((object) browsable).GetType().FullName.Equals(typeof (VariableTagMemberAccessXRefBrowsable).FullName);
+      return browsable.GetType().FullName.Equals(typeof (VariableTagMemberAccessXRefBrowsable).FullName);
     }
   }
 }

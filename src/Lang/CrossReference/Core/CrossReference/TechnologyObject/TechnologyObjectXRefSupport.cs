@@ -24,22 +24,22 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefSupport
       if(source == null)
         throw new ArgumentNullException("source");
       if(LocationConverter.HasIdPathEncoded(source.GetLocation()))
-        return (IDetailedDisplayInformation) new CodeBlockInterfaceDetailedDisplayInformation(this.WorkingContext, source, sourceDetails);
-      return (IDetailedDisplayInformation) new TechnologyObjectDetailedDisplayInformation(this.WorkingContext, source, sourceDetails);
+        return new CodeBlockInterfaceDetailedDisplayInformation(this.WorkingContext, source, sourceDetails);
+      return new TechnologyObjectDetailedDisplayInformation(this.WorkingContext, source, sourceDetails);
     }
 
     public override IDisplayInformation GetDisplayInformation(IXRefHierarchyObject hierarchyObject)
     {
       if(hierarchyObject == null)
         throw new ArgumentNullException("hierarchyObject");
-      return (IDisplayInformation) new TechnologyObjectDisplayInformation(this.WorkingContext, hierarchyObject);
+      return new TechnologyObjectDisplayInformation(this.WorkingContext, hierarchyObject);
     }
 
     public bool IsTypeSupported(IBrowsable browsable)
     {
       if(browsable == null)
         throw new ArgumentNullException("browsable");
-      return browsable.GetSupportedXRefObjectType((Siemens.Welrator.Lang.Model.Idents.ArrayOfUInt) null) != XRefObjectType.Unspecified;
+      return browsable.GetSupportedXRefObjectType() != XRefObjectType.Unspecified;
     }
   }
 }

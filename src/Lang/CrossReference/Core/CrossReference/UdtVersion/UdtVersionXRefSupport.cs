@@ -27,19 +27,19 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefSupport
     public override object GetService(Type serviceType)
     {
       if(serviceType == typeof (IXRefFilteringSupport))
-        return (object) this.m_XRefFilteringSupport ?? (object) (this.m_XRefFilteringSupport = (IXRefFilteringSupport) new IecplFilteringSupport(FilterableAttribute.ReferenceType, (object) new XRefObjectTypeProvision()));
-      return (object) null;
+        return this.m_XRefFilteringSupport ?? (this.m_XRefFilteringSupport = new IecplFilteringSupport(FilterableAttribute.ReferenceType, new XRefObjectTypeProvision()));
+      return null;
     }
 
     public override IXRefHierarchyObject GetXRefHierarchyObject(IBrowsable browsable)
     {
       if(browsable == null)
         throw new ArgumentNullException("browsable");
-      ICoreObject coreObject = ServiceProviderHelper.AccessService<ICoreObject>((object) browsable);
-      ICoreObject environment = (ICoreObject) null;
+      ICoreObject coreObject = ServiceProviderHelper.AccessService<ICoreObject>(browsable);
+      ICoreObject environment = null;
       if(coreObject != null)
         environment = coreObject.GetLinkedObject("Siemens.Automation.ObjectFrame.CoreObject.Environment", (GetLinkedObjectsFlags) 32);
-      return (IXRefHierarchyObject) new PlainHierarchyObject(new XRefObjectTypeInfo((Enum) SPLXRefObjectType.IecplUserDataTypeVersion).XRefObjectType, environment, coreObject, Binary.Empty, Binary.Empty, Binary.Empty);
+      return new PlainHierarchyObject(new XRefObjectTypeInfo((Enum) SPLXRefObjectType.IecplUserDataTypeVersion).XRefObjectType, environment, coreObject, Binary.Empty, Binary.Empty, Binary.Empty);
     }
 
     public override IDisplayInformation GetDisplayInformation(IXRefHierarchyObject destination)
@@ -47,15 +47,15 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefSupport
       if(destination == null)
         throw new ArgumentNullException("destination");
       if(destination.GetPrimaryObject() == null)
-        return (IDisplayInformation) null;
-      return (IDisplayInformation) new UdtVersionDisplayInformation(this.WorkingContext, destination);
+        return null;
+      return new UdtVersionDisplayInformation(this.WorkingContext, destination);
     }
 
     public bool IsTypeSupported(IBrowsable browsable)
     {
       if(browsable == null)
         throw new ArgumentNullException("browsable");
-      return browsable.GetSupportedXRefObjectType((ArrayOfUInt) null) != XRefObjectType.Unspecified;
+      return browsable.GetSupportedXRefObjectType() != XRefObjectType.Unspecified;
     }
   }
 }

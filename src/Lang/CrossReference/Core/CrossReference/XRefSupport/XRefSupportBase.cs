@@ -20,7 +20,7 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefSupport
     {
       {
         FilterableAttribute.ReferenceType,
-        (object) new XRefObjectTypeProvision()
+        new XRefObjectTypeProvision()
       },
       {
          FilterableAttribute.ReferenceAccessType,
@@ -56,23 +56,23 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefSupport
     {
       if(browsable == null)
         throw new ArgumentNullException("browsable");
-      XRefObjectType supportedXrefObjectType = browsable.GetSupportedXRefObjectType((ArrayOfUInt) null);
+      XRefObjectType supportedXrefObjectType = browsable.GetSupportedXRefObjectType();
       if(supportedXrefObjectType == XRefObjectType.Unspecified)
         throw new ArgumentException("Browsable was not of expected type (currently any IECPL block type), but was: " + browsable.GetBrowsableType().TypeName);
-      ICoreObject coreObject = ServiceProviderHelper.AccessService<ICoreObject>((object) browsable);
+      ICoreObject coreObject = ServiceProviderHelper.AccessService<ICoreObject>(browsable);
       if(coreObject == null && browsable as IIECPLObject != null)
         coreObject = ((IIECPLObject) browsable).CoreObject;
       if(coreObject == null)
         throw new ArgumentException("Browsable was not of expected type (currently any IECPL block type), but was: " + browsable.GetBrowsableType().TypeName);
       ICoreObject target = coreObject.GetLinkedObject("Target", (GetLinkedObjectsFlags) 3);
-      return (IXRefHierarchyObject) new PlainHierarchyObject(supportedXrefObjectType, target, coreObject, Binary.Empty, Binary.Empty, Binary.Empty);
+      return new PlainHierarchyObject(supportedXrefObjectType, target, coreObject, Binary.Empty, Binary.Empty, Binary.Empty);
     }
 
     public virtual object GetService(Type serviceType)
     {
       if(serviceType == typeof (IXRefFilteringSupport))
-        return (object) this.m_FilteringSupport;
-      return (object) null;
+        return this.m_FilteringSupport;
+      return null;
     }
   }
 }

@@ -29,18 +29,18 @@ namespace Siemens.Welrator.Lang.CrossReference.DisplayInformation
 
         public override ImageResource GetIcon()
         {
-            IPropertyContainer service = m_CoreObject.GetService<IPropertyContainer>();
-            if (service != null)
+            IPropertyContainer propertyContainer = m_CoreObject.GetService<IPropertyContainer>();
+            if (propertyContainer != null)
             {
-                IPropertyAdapter iPropertyAdapter = service["FinalIcon"];
-                if (iPropertyAdapter == null)
+                IPropertyAdapter iconAdapter = propertyContainer["FinalIcon"];
+                if (iconAdapter == null)
                 {
-                    iPropertyAdapter = service["Icon"];
+                    iconAdapter = propertyContainer["Icon"];
                 }
 
-                if (iPropertyAdapter != null)
+                if (iconAdapter != null)
                 {
-                    ImageResource imageResource = iPropertyAdapter.PropertyValue as ImageResource;
+                    ImageResource imageResource = iconAdapter.PropertyValue as ImageResource;
                     if (imageResource != null)
                     {
                         return imageResource;

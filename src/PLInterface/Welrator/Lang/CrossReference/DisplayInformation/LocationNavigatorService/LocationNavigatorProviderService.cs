@@ -62,14 +62,14 @@ namespace Siemens.Welrator.Lang.CrossReference.DisplayInformation.LocationNaviga
                 return false;
             }
 
-            object obj = m_DlcManager.Load(serviceId);
-            xRefLocationNavigator = obj as IXRefLocationNavigator;
+            object loadedDlc = m_DlcManager.Load(serviceId);
+            xRefLocationNavigator = loadedDlc as IXRefLocationNavigator;
             if (xRefLocationNavigator != null)
             {
                 return true;
             }
 
-            if (obj is IServiceProvider serviceProvider)
+            if (loadedDlc is IServiceProvider serviceProvider)
             {
                 xRefLocationNavigator = serviceProvider.GetService(typeof(IXRefLocationNavigator)) as IXRefLocationNavigator;
                 if (xRefLocationNavigator != null)

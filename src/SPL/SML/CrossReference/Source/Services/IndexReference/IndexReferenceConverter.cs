@@ -45,11 +45,11 @@ namespace Siemens.Welrator.Lang.CrossReference.Services.IndexReference
 				indexInformation = new int[refSign.Count][];
 			}
 			IBinaryWriter binaryWriter = Binary.CreateWriter(0);
-			IList<int> list = new List<int>();
+			IList<int> indexValues = new List<int>();
 			binaryWriter.AppendByte(2);
-			int num = indexInformation.Count((int[] i) => i != null && i.Length != 0);
-			num += refSign.Count((RefSign reference) => reference.Equals(RefSign.ArraySlice));
-			binaryWriter.AppendByte((byte)num);
+			int elementCount = indexInformation.Count((int[] i) => i != null && i.Length != 0);
+			elementCount += refSign.Count((RefSign reference) => reference.Equals(RefSign.ArraySlice));
+			binaryWriter.AppendByte((byte)elementCount);
 			for (int j = 0; j < indexInformation.Length; j++)
 			{
 				if (refSign[j].Equals(RefSign.ArraySlice))
@@ -57,26 +57,26 @@ namespace Siemens.Welrator.Lang.CrossReference.Services.IndexReference
 					binaryWriter = WriteElementaryReference(binaryWriter, refSign, j);
 					continue;
 				}
-				int num2 = ((indexInformation[j] != null) ? indexInformation[j].Length : 0);
+				int dimension = ((indexInformation[j] != null) ? indexInformation[j].Length : 0);
 				VarPosition varPosition = VarPosition.None;
-				IList<int> list2 = new List<int>();
-				for (int k = 0; k < num2; k++)
+				IList<int> values = new List<int>();
+				for (int k = 0; k < dimension; k++)
 				{
-					int num3 = indexInformation[j][k];
-					if (num3 == int.MinValue)
+					int indexValue = indexInformation[j][k];
+					if (indexValue == int.MinValue)
 					{
 						varPosition |= ReferenceIndexElement.GetVarPosition(k);
 					}
-					list2.Add(num3);
+					values.Add(indexValue);
 				}
-				if (num2 > 0 || refSign[j] != RefSign.NonArray)
+				if (dimension > 0 || refSign[j] != RefSign.NonArray)
 				{
-					ReferenceIndexElement element = new ReferenceIndexElement(j, num2, refSign[j], varPosition, list2);
+					ReferenceIndexElement element = new ReferenceIndexElement(j, dimension, refSign[j], varPosition, values);
 					CreateBinaryIndexInformations(element, binaryWriter);
-					CreateBinaryIndexValues(element, list);
+					CreateBinaryIndexValues(element, indexValues);
 				}
 			}
-			foreach (int item in list)
+			foreach (int item in indexValues)
 			{
 				binaryWriter.AppendInt32(item);
 			}
@@ -93,10 +93,10 @@ namespace Siemens.Welrator.Lang.CrossReference.Services.IndexReference
 			return list;
 		}
 
-		private static IBinaryWriter WriteElementaryReference(IBinaryWriter writer, IList<RefSign> refSigns, int x)
+		private static IBinaryWriter WriteElementaryReference(IBinaryWriter writer, IList<RefSign> refSigns, int memberNumber)
 		{
-			writer.AppendByte(GetFirst(x, 0));
-			writer.AppendByte(GetSecond(refSigns[x], VarPosition.None));
+			writer.AppendByte(GetFirst(memberNumber, 0));
+			writer.AppendByte(GetSecond(refSigns[memberNumber], VarPosition.None));
 			return writer;
 		}
 
@@ -128,9 +128,9 @@ namespace Siemens.Welrator.Lang.CrossReference.Services.IndexReference
 			return array[0];
 		}
 
-		private static byte GetFirst(int x, int y)
+		private static byte GetFirst(int memberNumber, int dimension)
 		{
-			byte[] array = new byte[1] { (byte)x };
+			byte[] array = new byte[1] { (byte)memberNumber };
 			BitArray bitArray = new BitArray(8);
 			BitArray bitArray2 = new BitArray(array);
 			bitArray[7] = bitArray2[4];
@@ -138,7 +138,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Services.IndexReference
 			bitArray[5] = bitArray2[2];
 			bitArray[4] = bitArray2[1];
 			bitArray[3] = bitArray2[0];
-			array = new byte[1] { (byte)y };
+			array = new byte[1] { (byte)dimension };
 			bitArray2 = new BitArray(array);
 			bitArray[2] = bitArray2[2];
 			bitArray[1] = bitArray2[1];
@@ -217,30 +217,30 @@ namespace Siemens.Welrator.Lang.CrossReference.Services.IndexReference
 		{
 			IList<ReferenceIndexElement> list = new List<ReferenceIndexElement>();
 			byte[] bytes = indexFormationBinary.Bytes;
-			_ = bytes[0];
-			int num = bytes[1] * 2 + 2;
-			int num2 = num;
-			int num3 = 0;
-			for (int i = 2; i < num; i += 2)
+			_ = bytes[IDX_VERSION];
+			int infoEnd = bytes[IDX_PATHDIM] * 2 + IDX_START;
+			int valueOffset = infoEnd;
+			int nextMemberNumber = 0;
+			for (int i = IDX_START; i < infoEnd; i += 2)
 			{
 				ReferenceIndexElement referenceIndexElement = new ReferenceIndexElement();
 				referenceIndexElement = ReadFirstPart(referenceIndexElement, bytes[i]);
 				referenceIndexElement = ReadSecondPart(referenceIndexElement, bytes[i + 1]);
-				if (referenceIndexElement.MemberNumber < num3)
+				if (referenceIndexElement.MemberNumber < nextMemberNumber)
 				{
 					list.Add(new ReferenceIndexElement());
-					num3++;
+					nextMemberNumber++;
 				}
-				if (referenceIndexElement.MemberNumber > num3)
+				if (referenceIndexElement.MemberNumber > nextMemberNumber)
 				{
-					for (int j = num3; j < referenceIndexElement.MemberNumber; j++)
+					for (int j = nextMemberNumber; j < referenceIndexElement.MemberNumber; j++)
 					{
 						list.Add(new ReferenceIndexElement());
 					}
-					num3 = referenceIndexElement.MemberNumber;
+					nextMemberNumber = referenceIndexElement.MemberNumber;
 				}
-				referenceIndexElement = GetIndexValues(referenceIndexElement, bytes, ref num2);
-				num3++;
+				referenceIndexElement = GetIndexValues(referenceIndexElement, bytes, ref valueOffset);
+				nextMemberNumber++;
 				list.Add(referenceIndexElement);
 			}
 			return list;
@@ -249,55 +249,55 @@ namespace Siemens.Welrator.Lang.CrossReference.Services.IndexReference
 		private static ReferenceIndexElement ReadFirstPart(ReferenceIndexElement element, byte b)
 		{
 			byte[] array = new byte[1] { b };
-			BitArray bitArray2 = new BitArray(array);
-			BitArray bitArray3 = new BitArray(array);
-			int[] array2 = new int[1];
-			bitArray2[0] = bitArray2[3];
-			bitArray2[1] = bitArray2[4];
-			bitArray2[2] = bitArray2[5];
-			bitArray2[3] = bitArray2[6];
-			bitArray2[4] = bitArray2[7];
-			bitArray2[5] = false;
-			bitArray2[6] = false;
-			bitArray2[7] = false;
-			bitArray2.CopyTo(array2, 0);
-			element.MemberNumber = array2[0];
-			array2 = new int[1];
-			ResetRange(bitArray3, 3).CopyTo(array2, 0);
-			element.Dimension = array2[0];
+			BitArray memberNumberBits = new BitArray(array);
+			BitArray dimensionBits = new BitArray(array);
+			int[] value = new int[1];
+			memberNumberBits[0] = memberNumberBits[3];
+			memberNumberBits[1] = memberNumberBits[4];
+			memberNumberBits[2] = memberNumberBits[5];
+			memberNumberBits[3] = memberNumberBits[6];
+			memberNumberBits[4] = memberNumberBits[7];
+			memberNumberBits[5] = false;
+			memberNumberBits[6] = false;
+			memberNumberBits[7] = false;
+			memberNumberBits.CopyTo(value, 0);
+			element.MemberNumber = value[0];
+			value = new int[1];
+			ResetRange(dimensionBits, IDX_MEMNUM).CopyTo(value, 0);
+			element.Dimension = value[0];
 			return element;
 		}
 
 		private static ReferenceIndexElement ReadSecondPart(ReferenceIndexElement element, byte b)
 		{
 			byte[] array = new byte[1] { b };
-			BitArray bitArray2 = new BitArray(array);
-			BitArray bitArray3 = new BitArray(array);
-			int[] array2 = new int[8];
-			bitArray2[0] = bitArray2[6];
-			bitArray2[1] = bitArray2[7];
-			bitArray2[2] = false;
-			bitArray2[3] = false;
-			bitArray2[4] = false;
-			bitArray2[5] = false;
-			bitArray2[6] = false;
-			bitArray2[7] = false;
-			bitArray2.CopyTo(array2, 0);
-			element.Reference = (RefSign)array2[0];
-			array2 = new int[8];
-			ResetRange(bitArray3, 6).CopyTo(array2, 0);
-			element.VariablePosition = (VarPosition)array2[0];
+			BitArray referenceBits = new BitArray(array);
+			BitArray variablePositionBits = new BitArray(array);
+			int[] value = new int[8];
+			referenceBits[0] = referenceBits[6];
+			referenceBits[1] = referenceBits[7];
+			referenceBits[2] = false;
+			referenceBits[3] = false;
+			referenceBits[4] = false;
+			referenceBits[5] = false;
+			referenceBits[6] = false;
+			referenceBits[7] = false;
+			referenceBits.CopyTo(value, 0);
+			element.Reference = (RefSign)value[0];
+			value = new int[8];
+			ResetRange(variablePositionBits, IDX_REFERENCE).CopyTo(value, 0);
+			element.VariablePosition = (VarPosition)value[0];
 			return element;
 		}
 
-		private static ReferenceIndexElement GetIndexValues(ReferenceIndexElement element, byte[] arr, ref int idx_Value)
+		private static ReferenceIndexElement GetIndexValues(ReferenceIndexElement element, byte[] bytes, ref int valueOffset)
 		{
 			for (int i = 0; i < element.Dimension; i++)
 			{
 				if (!element.GetVariableIndicesSet(i))
 				{
-					element.Values.Add(BitConverter.ToInt32(arr, idx_Value));
-					idx_Value += 4;
+					element.Values.Add(BitConverter.ToInt32(bytes, valueOffset));
+					valueOffset += 4;
 				}
 				else
 				{
@@ -307,13 +307,13 @@ namespace Siemens.Welrator.Lang.CrossReference.Services.IndexReference
 			return element;
 		}
 
-		private static BitArray ResetRange(BitArray arr, int idxMemnum)
+		private static BitArray ResetRange(BitArray bits, int fromBit)
 		{
-			for (int i = idxMemnum; i < arr.Length; i++)
+			for (int i = fromBit; i < bits.Length; i++)
 			{
-				arr.Set(i, false);
+				bits.Set(i, false);
 			}
-			return arr;
+			return bits;
 		}
 	}
 }

@@ -25,11 +25,11 @@ namespace Siemens.Welrator.Lang.CrossReference.Services.ResultMatching
 
 		private static PlcLanguages.BlockLogic.IIecplObjectProtection GetIecplObjectProtection(ICoreObject coreBlock)
 		{
-			if (!(PlcLanguages.BlockLogic.IecplUtilities.GetBusinessLogicBlock(coreBlock) is PlcLanguages.BlockLogic.IBlock iIECPLObject))
+			if (!(PlcLanguages.BlockLogic.IecplUtilities.GetBusinessLogicBlock(coreBlock) is PlcLanguages.BlockLogic.IBlock block))
 			{
 				return null;
 			}
-			return PlcLanguages.BlockLogic.InternalUtilities.GetLanguageService<PlcLanguages.BlockLogic.IIecplObjectProtection>(iIECPLObject);
+			return PlcLanguages.BlockLogic.InternalUtilities.GetLanguageService<PlcLanguages.BlockLogic.IIecplObjectProtection>(block);
 		}
 
 		private bool IsKnowHowProtected(ICoreObject coreBlock)

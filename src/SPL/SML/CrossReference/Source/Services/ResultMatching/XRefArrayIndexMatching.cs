@@ -20,30 +20,30 @@ namespace Siemens.Welrator.Lang.CrossReference.Services.ResultMatching
 			{
 				throw new ArgumentNullException("matchingCandidate");
 			}
-			Binary filterData = searchObject.GetFilterData();
-			Binary filterData2 = matchingCandidate.GetFilterData();
-			IdxVersion indexVersion = IndexInformationConverter.GetIndexVersion(filterData);
-			IdxVersion indexVersion2 = IndexInformationConverter.GetIndexVersion(filterData2);
-			if (!indexVersion.Equals(indexVersion2))
+			Binary searchFilterData = searchObject.GetFilterData();
+			Binary candidateFilterData = matchingCandidate.GetFilterData();
+			IdxVersion indexVersion = IndexInformationConverter.GetIndexVersion(searchFilterData);
+			IdxVersion candidateIndexVersion = IndexInformationConverter.GetIndexVersion(candidateFilterData);
+			if (!indexVersion.Equals(candidateIndexVersion))
 			{
 				throw new DataCorruptedException("Not allowed matching with different index information versions! Do a recreate Database for XRef.");
 			}
-			uint[] array = LocationConverter.BinaryToMemberPath(searchObject.GetSubObject());
+			uint[] searchMemberPath = LocationConverter.BinaryToMemberPath(searchObject.GetSubObject());
 			int[][] searchArr;
-			uint[] array2 = LocationConverter.BinaryToMemberPath(matchingCandidate.GetSubObject());
+			uint[] candidateMemberPath = LocationConverter.BinaryToMemberPath(matchingCandidate.GetSubObject());
 			int[][] candidArr;
 			switch (indexVersion)
 			{
 				case IdxVersion.V1:
-					searchArr = IndexInformationConverter.ToArray(filterData, array.Length).GetIndices();
-					candidArr = IndexInformationConverter.ToArray(filterData2, array2.Length).GetIndices();
+					searchArr = IndexInformationConverter.ToArray(searchFilterData, searchMemberPath.Length).GetIndices();
+					candidArr = IndexInformationConverter.ToArray(candidateFilterData, candidateMemberPath.Length).GetIndices();
 					break;
 				case IdxVersion.V2:
 				{
-					XRefIndexInformation xRefIndexInformation = IndexReferenceConverter.ToArray(filterData, array.Length);
-					XRefIndexInformation xRefIndexInformation2 = IndexReferenceConverter.ToArray(filterData2, array2.Length);
-					searchArr = xRefIndexInformation.GetIndices();
-					candidArr = xRefIndexInformation2.GetIndices();
+					XRefIndexInformation searchIndexInformation = IndexReferenceConverter.ToArray(searchFilterData, searchMemberPath.Length);
+					XRefIndexInformation candidateIndexInformation = IndexReferenceConverter.ToArray(candidateFilterData, candidateMemberPath.Length);
+					searchArr = searchIndexInformation.GetIndices();
+					candidArr = candidateIndexInformation.GetIndices();
 					break;
 				}
 				default:
@@ -61,50 +61,50 @@ namespace Siemens.Welrator.Lang.CrossReference.Services.ResultMatching
 			}
 			for (int i = 0; i < searchArr.Length; i++)
 			{
-				int[] array = searchArr[i];
-				int[] array2 = candidArr[i];
-				if (array == null && array2 == null)
+				int[] searchIndices = searchArr[i];
+				int[] candidateIndices = candidArr[i];
+				if (searchIndices == null && candidateIndices == null)
 				{
 					continue;
 				}
-				int? num;
-				if (array != null)
+				int? searchLength;
+				if (searchIndices != null)
 				{
-					num = array.Length;
+					searchLength = searchIndices.Length;
 				}
 				else
 				{
-					num = null;
+					searchLength = null;
 				}
-				int? num3;
-				if (array2 != null)
+				int? candidateLength;
+				if (candidateIndices != null)
 				{
-					num3 = array2.Length;
+					candidateLength = candidateIndices.Length;
 				}
 				else
 				{
-					num3 = null;
+					candidateLength = null;
 				}
-				if (!((num.GetValueOrDefault() == num3.GetValueOrDefault()) & (num.HasValue == num3.HasValue)))
+				if (!((searchLength.GetValueOrDefault() == candidateLength.GetValueOrDefault()) & (searchLength.HasValue == candidateLength.HasValue)))
 				{
 					return FilterMatch.NotEqual;
 				}
-				for (int j = 0; j < array.Length; j++)
+				for (int j = 0; j < searchIndices.Length; j++)
 				{
-					if (array[j] == array2[j])
+					if (searchIndices[j] == candidateIndices[j])
 					{
 						continue;
 					}
-					if (array[j] != int.MinValue && array2[j] == int.MinValue)
+					if (searchIndices[j] != int.MinValue && candidateIndices[j] == int.MinValue)
 					{
 						result = FilterMatch.FilteredEqual;
 						continue;
 					}
-					if (array2[j] != int.MinValue && array[j] == int.MinValue)
+					if (candidateIndices[j] != int.MinValue && searchIndices[j] == int.MinValue)
 					{
 						return FilterMatch.NotEqual;
 					}
-					if (array[j] != array2[j])
+					if (searchIndices[j] != candidateIndices[j])
 					{
 						return FilterMatch.NotEqual;
 					}

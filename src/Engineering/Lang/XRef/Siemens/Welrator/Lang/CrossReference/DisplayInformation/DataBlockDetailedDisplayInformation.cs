@@ -62,15 +62,15 @@ namespace Siemens.Welrator.Lang.CrossReference.DisplayInformation
         {
             if (null == m_DetailedLocationNavigator)
             {
-                int fromAddr, toAddr;
-                if (this.GetNetIdUId(out fromAddr, out toAddr))
+                int netId, uId;
+                if (this.GetNetIdUId(out netId, out uId))
                 {
                     m_DetailedLocationNavigator =
                         new StandardDetailedLocationNavigator(
                             this.WorkingContext.DlcManager,
                             this.HierarchyObject.GetPrimaryObject(),
-                            fromAddr,
-                            toAddr);
+                            netId,
+                            uId);
                 }
                 else
                 {
@@ -95,7 +95,7 @@ namespace Siemens.Welrator.Lang.CrossReference.DisplayInformation
                     typeof(DisplayInformationResources).FullName);
             }
 
-            return (MultilingualText)string.Empty;
+            return string.Empty;
         }
 
         public MultilingualText GetMoreDetail()

@@ -178,9 +178,9 @@ namespace Siemens.Welrator.Lang.CrossReference.DisplayInformation
                 {
                     if (rangeProperty.PropertyValue.ToString().Contains("."))
                     {
-                        string[] tempArray = rangeProperty.PropertyValue?.ToString().Split('.');
-                        ushort.TryParse(tempArray[0], out ofs);
-                        ushort.TryParse(tempArray[1], out ofsBit);
+                        string[] rangeParts = rangeProperty.PropertyValue?.ToString().Split('.');
+                        ushort.TryParse(rangeParts[0], out ofs);
+                        ushort.TryParse(rangeParts[1], out ofsBit);
                     }
                     // In case of arrays in the data block, we don't have numerical values.
                     if (rangeProperty.PropertyValue.ToString().Contains("..."))
@@ -188,13 +188,13 @@ namespace Siemens.Welrator.Lang.CrossReference.DisplayInformation
                         return "DB" + dbNumber + ".???";
                     }
                 }
-                TypeClass operandTypeProp;
-                Enum.TryParse<TypeClass>(operandTypeProperty.PropertyValue.ToString(), out operandTypeProp);
+                TypeClass operandType;
+                Enum.TryParse<TypeClass>(operandTypeProperty.PropertyValue.ToString(), out operandType);
 
                 addressString = LexicalIdentString.GetAbsString(
                                     dbNumber,
                                     OperandRange.DataTable,
-                                    operandTypeProp.TypeToWidth(),
+                                    operandType.TypeToWidth(),
                                     ofs,
                                     ofsBit,
                                     true,
