@@ -166,10 +166,10 @@ namespace Siemens.Welrator.Lang.CrossReference.Services
         /// </summary>
         private static void DisposeEvictedCookie(CacheEntryRemovedArguments arguments)
         {
-            var idenManagerCookie = arguments.CacheItem.Value as IIdentManagerCookie;
-            if (arguments.RemovedReason != CacheEntryRemovedReason.Removed && idenManagerCookie != null && !idenManagerCookie.IdentManager.IsDisposed)
+            var identManagerCookie = arguments.CacheItem.Value as IIdentManagerCookie;
+            if (arguments.RemovedReason != CacheEntryRemovedReason.Removed && identManagerCookie != null && !identManagerCookie.IdentManager.IsDisposed)
             {
-                idenManagerCookie.Dispose();
+                identManagerCookie.Dispose();
             }
         }
 
